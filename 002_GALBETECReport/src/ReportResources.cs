@@ -1,0 +1,83 @@
+/*
+ * Reads id-keyed translated strings under an XML /strings root into a hashtable whose indexer
+ * returns a placeholder for unknown keys, so a missing or unreadable file still gives usable
+ * lookups.
+ */
+using System.Collections;
+using System.Xml;
+using TALBETRA.Controls;
+
+namespace GALBETEC.Report
+{
+	public class ReportResources : Hashtable
+	{
+		public ReportResources()
+		{
+		}
+
+		public static ReportResources Load(string path)
+		{
+			ReportResources instance = new ReportResources();
+
+			if (!System.IO.File.Exists(path))
+			{
+				return instance;
+			}
+
+			// load xml
+			XmlDocument xmlResources = new XmlDocument();
+
+			// Any IO or parse failure returns the empty instance instead of an exception.
+			try
+			{
+				xmlResources.Load(path);
+			}
+			catch
+			{
+				return instance;
+			}
+
+			// strings
+			XmlNode strings = xmlResources.SelectSingleNode("/strings");
+
+			if (strings == null)
+			{
+				return instance;
+			}
+
+			XmlAccessor strAccessor = new XmlAccessor(strings);
+
+			foreach (XmlNode xn in strings.ChildNodes)
+			{
+				if (xn.Attributes == null || xn.Attributes["id"] == null)
+				{
+					continue;
+				}
+
+				// A repeated id makes Hashtable.Add throw.
+				instance.Add(xn.Attributes["id"].Value, strAccessor.GetInternationalString(xn.Name + "[@id='" + xn.Attributes["id"].Value + "']"));
+			}
+
+			return instance;
+		}
+
+		public new object this[string key]
+		{
+			get
+			{
+				if (!ContainsKey(key))
+				{
+					return new InternationalString("#MISSING#");
+				}
+				
+				return base[key] as InternationalString;
+			}
+			
+			set
+			{
+				// This uses Add, not assignment, so setting an existing key throws.
+				base.Add(key, value);
+			}
+		}
+	}
+}

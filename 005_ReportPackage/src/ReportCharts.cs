@@ -1,0 +1,491 @@
+/*
+ * Renders three report charts off-screen with Syncfusion chart controls and writes each one as a
+ * PNG file. Each public method reads named values from a Hashtable of results, builds a
+ * ChartControl that is never shown, wires the label and style event handlers, and hands it to
+ * SaveChartToFile, which draws it into a white bitmap. The shared chartItems table holds the four
+ * section names of the chart being built. Every method clears and refills it before drawing, and
+ * the horizontal-axis label handler reads it while the chart draws, so one instance must build
+ * only one chart at a time.
+ */
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Resources;
+
+using TALBETRA.Utility;
+using TALBETRA.Controls;
+
+using Syncfusion.Drawing;
+using Syncfusion.Windows.Forms;
+using Syncfusion.Windows.Forms.Chart;
+using System.Drawing.Drawing2D;
+
+namespace ReportPackage
+{
+	/// <summary>
+	/// Provides a class to create the various charts for the Report document
+	/// </summary>
+	public class ReportCharts
+	{
+		/// <summary>
+		/// Maps the boxed int keys 0 to 3 to the section names used as category labels. The label
+		/// handler casts the axis value to int so that its boxed key matches these.
+		/// </summary>
+		Hashtable chartItems = new Hashtable();
+		/// <summary>
+		/// One font instance is shared by both axes of every chart this instance builds.
+		/// </summary>
+		Font axisFont = new Font("Arial",8);
+  
+		public ReportCharts()
+		{
+
+		}
+
+		#region distribution charts - defense in depth, risk distribution
+		/// <summary>
+		/// Draws the risk and defense scores as two bar series over four sections, at X positions 0
+		/// to 3. Every key read here must exist and hold a boxed double. A missing key or a value
+		/// of another type throws before anything is saved, and this method has no catch, so the
+		/// exception reaches the caller.
+		/// </summary>
+		public void RiskDefenseDistribution(string filename, Hashtable resultValues)
+		{
+			// Clearing first is required because Hashtable.Add throws on a key that is already
+			// present, so a second call on the same instance would fail without it.
+			chartItems.Clear();
+			chartItems.Add(0,resultValues["Section0"]);
+			chartItems.Add(1,resultValues["Section1"]);
+			chartItems.Add(2,resultValues["Section2"]);
+			chartItems.Add(3,resultValues["Section3"]);
+			
+			ArrayList brp_1 = new ArrayList();
+			brp_1.Add((double)resultValues["BRP.SRW.3"]);
+			brp_1.Add((double)resultValues["BRP.SRW.4"]);
+			brp_1.Add((double)resultValues["BRP.SRW.5"]);
+			brp_1.Add((double)resultValues["BRP.SRW.6"]);
+			ArrayList didi_1 = new ArrayList();
+			didi_1.Add((double)resultValues["DiDi.ARW.8"]);
+			didi_1.Add((double)resultValues["DiDi.ARW.9"]);
+			didi_1.Add((double)resultValues["DiDi.ARW.10"]);
+			didi_1.Add((double)resultValues["DiDi.ARW.11"]);
+
+			Syncfusion.Windows.Forms.Chart.ChartControl chart1 = new Syncfusion.Windows.Forms.Chart.ChartControl();
+			chart1.Text = (string)resultValues["Chart1Name"];
+			chart1.Font = new Font("Arial",12.0f,FontStyle.Regular);
+			chart1.BackColor = Color.White;
+			chart1.Legend.Visible = true;
+			
+			BrushInfo myBrush = new BrushInfo();
+			chart1.ChartInterior = new BrushInfo(Color.White);
+			chart1.ChartAreaShadow = false;
+			chart1.ForeColor = Color.Black;
+			chart1.Legend.Size = new Size(12,12);
+			chart1.Legend.Border.ForeColor = Color.FromArgb(0, 0, 0, 0);
+			chart1.Legend.Border.Width = 1.0f;
+			
+			chart1.Width = 560;
+			chart1.Height = 320;
+			// X-axis labels come from chartItems through this handler, so a tick at 2 is shown as
+			// the Section2 name.
+			chart1.ChartFormatAxisLabel += new  Syncfusion.Windows.Forms.Chart.ChartFormatAxisLabelEventHandler(ChartControlSeries_Chart1FormatAxisLabelEventHandler);
+			chart1.PrimaryXAxis.Font = axisFont;
+			chart1.PrimaryYAxis.Font = axisFont;
+			
+			chart1.LegendPosition = ChartLegendPosition.Bottom;
+			// The Y axis runs from 0 to 110 with a tick every 10, which leaves one tick above a
+			// value of 100.
+			chart1.PrimaryYAxis.Range = new Syncfusion.Windows.Forms.Chart.MinMaxInfo(0, 110, 10);
+			chart1.PrimaryXAxis.DrawGrid = false;
+			chart1.PrimaryYAxis.DrawGrid = true;
+
+			System.Drawing.Color[] colors = new Color[4];
+			colors[0] = Color.FromArgb(1,114,137);
+			colors[1] = Color.FromArgb(125,190,38);
+			colors[2] = Color.FromArgb(151,31,31);
+			colors[3] = Color.FromArgb(235,187,9);
+
+			
+			// With the Custom palette, series take these colors in the order they are added, so
+			// the risk series gets the first color and the defense series the second.
+			chart1.Model.ColorModel.CustomColors = colors;
+			chart1.Model.ColorModel.Palette = Syncfusion.Windows.Forms.Chart.ChartColorPalette.Custom;
+
+			ChartSeries risk_series1 = chart1.Model.NewSeries((string)resultValues["ReportText.204"],ChartSeriesType.Bar);
+			risk_series1.Text = risk_series1.Name;
+			risk_series1.PrepareStyle += new Syncfusion.Windows.Forms.Chart.ChartPrepareStyleInfoHandler(ChartControlSeries_PrepareStyle);
+			// Each loop adds exactly four points at X 0 to 3. These match the four entries in
+			// chartItems and the 0-to-4 range that the label handler accepts.
+			for( int k=0; k<4; k++)
+			{
+				risk_series1.Points.Add(k, double.Parse(brp_1[k].ToString()));
+			}
+			chart1.Series.Add (risk_series1);
+			
+			ChartSeries defense_series1 = chart1.Model.NewSeries((string)resultValues["ReportText.205"],ChartSeriesType.Bar);
+			defense_series1.Text = defense_series1.Name;
+			defense_series1.PrepareStyle += new Syncfusion.Windows.Forms.Chart.ChartPrepareStyleInfoHandler(ChartControlSeries_PrepareStyle);
+			for( int k=0; k<4; k++)
+			{
+				defense_series1.Points.Add(k, double.Parse(didi_1[k].ToString()));
+			}
+			chart1.Series.Add (defense_series1);
+			
+			chart1.ChartArea.BackColor = Color.White;
+			chart1.ChartInterior = new BrushInfo(Syncfusion.Drawing.GradientStyle.None, Color.White, Color.White);
+			chart1.BackColor = Color.White;
+			SaveChartToFile(chart1,filename);
+		}
+		#endregion
+		
+		#region bar chart for security maturity ranking
+		/// <summary>
+		/// Draws one stacked horizontal bar per result table: r[i] becomes the row at Y position i,
+		/// and its four DiDi.AM values stack as four segments. Only r[0] supplies the title, axis
+		/// labels and section names, so r must hold at least one table. Two tables give the
+		/// comparison view.
+		/// </summary>
+		public void SecurityMaturity(string filename, Hashtable[] r)
+		{
+			chartItems.Clear();
+			chartItems.Add(0,r[0]["Section0"]);
+			chartItems.Add(1,r[0]["Section1"]);
+			chartItems.Add(2,r[0]["Section2"]);
+			chartItems.Add(3,r[0]["Section3"]);
+
+			Syncfusion.Windows.Forms.Chart.ChartControl chart2 = new Syncfusion.Windows.Forms.Chart.ChartControl();
+			chart2.Text = (string)r[0]["Chart4Name"];
+			chart2.Font = new Font("Arial",12.0f, FontStyle.Regular);
+			chart2.BackColor = Color.White;
+			chart2.Legend.Visible = true;
+
+			BrushInfo myBrush = new BrushInfo();
+			chart2.ChartInterior = new BrushInfo(Color.White);
+			chart2.ChartAreaShadow = false;
+			chart2.ForeColor = Color.Black;
+			chart2.Legend.ShowBorder = false;
+			chart2.Legend.Size = new Size(12,12);
+			chart2.Width = 560;
+			chart2.Height = 220;
+
+			chart2.LegendPosition = ChartLegendPosition.Bottom;
+			// The X axis spans 0 to 400 with an interval of 400/6, so it is split into six equal
+			// steps.
+			chart2.PrimaryXAxis.Range = new Syncfusion.Windows.Forms.Chart.MinMaxInfo(0, 400, 66.66666666666667);
+			chart2.PrimaryXAxis.DrawGrid = false;
+			chart2.PrimaryYAxis.DrawGrid = false;
+			chart2.ChartFormatAxisLabel += new  Syncfusion.Windows.Forms.Chart.ChartFormatAxisLabelEventHandler(ChartControlSeries_Chart2FormatAxisLabelEventHandler);
+
+			chart2.PrimaryXAxis.Font = axisFont;
+			chart2.PrimaryYAxis.Font = axisFont;
+
+			System.Drawing.Color[] colors = new System.Drawing.Color[4];
+			colors[0] = Color.FromArgb(191,230,140);
+			colors[1] = Color.FromArgb(84,30,76);
+			colors[2] = Color.FromArgb(255,182,1);
+			colors[3] = Color.FromArgb(225,88,65);
+
+
+			chart2.Model.ColorModel.CustomColors = colors;
+			chart2.Model.ColorModel.Palette = Syncfusion.Windows.Forms.Chart.ChartColorPalette.Custom;
+
+			chart2.BackColor = Color.White;
+			chart2.ChartArea.BackColor = Color.White;
+
+			chart2.PrimaryXAxis.ValueType = Syncfusion.Windows.Forms.Chart.ChartValueType.Custom;
+			chart2.PrimaryXAxis.AutoValueType = false;
+			// Blank entries alternate with the three named labels, so text appears only at every
+			// second position.
+			chart2.PrimaryXAxis.LabelsImpl = new ChartAxisLabelModel(new string[] { "", (string)r[0]["BaselineLabel"], "", (string)r[0]["StandardizedLabel"], "", (string)r[0]["OptimizedLabel"] });
+			
+			// With a second table, both rows get names on the Y axis and the chart grows from 220
+			// to 270 pixels to fit them. With one table, the Y labels stay blank.
+			if (r.Length > 1) //COMPOSITE
+			{
+				chart2.PrimaryYAxis.LabelsImpl = new ChartAxisLabelModel(new string[] { r[0]["DidiName"].ToString(), r[1]["DidiName"].ToString() } );
+				chart2.Height += 50;
+			}
+			else {
+				chart2.PrimaryYAxis.LabelsImpl = new ChartAxisLabelModel(new string[] { "", "" } );
+			}
+			ChartStripLine verticalLine = new ChartStripLine();
+			verticalLine.Enabled = true;
+			verticalLine.Vertical = true;
+			verticalLine.StartAtAxisPosition = true;
+			// A period of 133 repeats the vertical line about every two X intervals, since 2 ×
+			// 66.67 ≈ 133.3.
+			verticalLine.Period = 133;
+			verticalLine.Text = "";
+			verticalLine.Interior = new BrushInfo(Color.Black);
+			chart2.PrimaryXAxis.StripLines.Add(verticalLine);
+
+			ChartStripLine horizontalLine = new ChartStripLine();
+			horizontalLine.Enabled = true;
+			horizontalLine.Vertical = false;
+			horizontalLine.StartAtAxisPosition = true;
+			// This line is 0.01 units wide and sits at Y 1.98, above the rows at positions 0 and
+			// 1.
+			horizontalLine.Offset = 1.98;
+			horizontalLine.Width = 0.01;
+			horizontalLine.Text = "";
+			horizontalLine.Interior = new BrushInfo(Color.Black);
+			chart2.PrimaryYAxis.StripLines.Add(horizontalLine);
+			
+			// All four series are created before any point is added, so Series[0] to Series[3]
+			// already exist when the loop below fills them by index.
+			for(int i=0; i<4; i++)
+			{
+				ChartSeries series2 = chart2.Model.NewSeries((string)chartItems[i],ChartSeriesType.StackingBar);
+				series2.Text = series2.Name;
+				series2.PrepareStyle += new Syncfusion.Windows.Forms.Chart.ChartPrepareStyleInfoHandler(ChartControlSeries_PrepareStyle2);
+				// Bars are narrowed to 0.75 only when there are two rows.
+				if (r.Length > 1)	//COMPOSITE
+					series2.Style.PointWidth = 0.75f;
+				chart2.Series.Add(series2);
+			}
+			// Each series gets one point per table: series k takes the k-th value of table i at
+			// position i, so all segments of one row share Y position i.
+			for(int i=0; i<r.Length; i++)
+			{
+				Hashtable t = r[i];
+				chart2.Series[0].Points.Add( i, (double)t["DiDi.AM.8"] );
+				chart2.Series[1].Points.Add( i, (double)t["DiDi.AM.9"] );
+				chart2.Series[2].Points.Add( i, (double)t["DiDi.AM.10"] );
+				chart2.Series[3].Points.Add( i, (double)t["DiDi.AM.11"] );
+			}
+			SaveChartToFile(chart2,filename);
+		}
+		#endregion
+
+		#region distribution chart - defense in depth change
+		/// <summary>
+		/// Draws the comparison result's defense scores beside the current ones as two bar series
+		/// over four sections. Any exception, such as a missing key or a value that is not a boxed
+		/// double, is caught and ignored. In that case no file is written and the caller is not
+		/// told.
+		/// </summary>
+		public void DefenseInDepthChange(string filename, Hashtable resultValues)
+		{
+			try
+			{
+				chartItems.Clear();
+				chartItems.Add(0,resultValues["Section0"]);
+				chartItems.Add(1,resultValues["Section1"]);
+				chartItems.Add(2,resultValues["Section2"]);
+				chartItems.Add(3,resultValues["Section3"]);
+
+				ArrayList brp_1 = new ArrayList();
+				brp_1.Add((double)resultValues["BRP.SRW.3"]);
+				brp_1.Add((double)resultValues["BRP.SRW.4"]);
+				brp_1.Add((double)resultValues["BRP.SRW.5"]);
+				brp_1.Add((double)resultValues["BRP.SRW.6"]);
+				ArrayList didi_1 = new ArrayList();
+				didi_1.Add((double)resultValues["DiDi.ARW.8"]);
+				didi_1.Add((double)resultValues["DiDi.ARW.9"]);
+				didi_1.Add((double)resultValues["DiDi.ARW.10"]);
+				didi_1.Add((double)resultValues["DiDi.ARW.11"]);
+
+				ArrayList brp_2 = new ArrayList();
+				brp_2.Add((double)resultValues["BRP.SRW.3"]);
+				brp_2.Add((double)resultValues["BRP.SRW.4"]);
+				brp_2.Add((double)resultValues["BRP.SRW.5"]);
+				brp_2.Add((double)resultValues["BRP.SRW.6"]);
+				ArrayList didi_2 = new ArrayList();
+				didi_2.Add((double)resultValues["DiDiComp.ARW.8"]);
+				didi_2.Add((double)resultValues["DiDiComp.ARW.9"]);
+				didi_2.Add((double)resultValues["DiDiComp.ARW.10"]);
+				didi_2.Add((double)resultValues["DiDiComp.ARW.11"]);
+
+				Syncfusion.Windows.Forms.Chart.ChartControl chart3 = new Syncfusion.Windows.Forms.Chart.ChartControl();
+				chart3.Text = resultValues["Chart3Name"].ToString();
+				chart3.Font = new Font("Arial", 12.0f, FontStyle.Regular);
+				chart3.BackColor = Color.White;
+				chart3.Legend.Visible = true;
+
+				BrushInfo myBrush = new BrushInfo();
+				chart3.ChartInterior = new BrushInfo(Color.White);
+				chart3.ChartAreaShadow = false;
+				chart3.ForeColor = Color.Black;
+				chart3.Legend.Size = new Size(12, 12);
+				chart3.Legend.Border.ForeColor = Color.FromArgb(0, 0, 0, 0);
+				chart3.Legend.Border.Width = 1.0f;
+
+				chart3.Width = 560;
+				chart3.Height = 320;
+				chart3.ChartFormatAxisLabel += new Syncfusion.Windows.Forms.Chart.ChartFormatAxisLabelEventHandler(ChartControlSeries_Chart1FormatAxisLabelEventHandler);
+				chart3.PrimaryXAxis.Font = axisFont;
+				chart3.PrimaryYAxis.Font = axisFont;
+
+				chart3.LegendPosition = ChartLegendPosition.Bottom;
+				chart3.PrimaryYAxis.Range = new Syncfusion.Windows.Forms.Chart.MinMaxInfo(0,110,10);
+				chart3.PrimaryXAxis.DrawGrid = false;
+				chart3.PrimaryYAxis.DrawGrid = true;
+
+				System.Drawing.Color[] colors = new System.Drawing.Color[4];
+				colors[0] = Color.FromArgb(151,31,31);
+				colors[1] = Color.FromArgb(235,187,9);
+				colors[2] = Color.FromArgb(1,114,137);
+				colors[3] = Color.FromArgb(125,190,38);
+	
+				chart3.Model.ColorModel.CustomColors = colors;
+				chart3.Model.ColorModel.Palette = Syncfusion.Windows.Forms.Chart.ChartColorPalette.Custom;
+
+				// The comparison series is added first, so it takes the first palette color and
+				// the current result takes the second.
+				ChartSeries comp1 = chart3.Model.NewSeries(resultValues["DidiCompName"].ToString(),ChartSeriesType.Bar);
+				comp1.Text = comp1.Name;
+				comp1.PrepareStyle += new Syncfusion.Windows.Forms.Chart.ChartPrepareStyleInfoHandler(ChartControlSeries_PrepareStyle);
+				for(int k=0; k<4; k++)
+				{
+					comp1.Points.Add(k, double.Parse(didi_2[k].ToString()));
+				}
+				chart3.Series.Add (comp1);
+
+				ChartSeries thisDidi1 = chart3.Model.NewSeries(resultValues["DidiName"].ToString(),ChartSeriesType.Bar);
+				thisDidi1.Text = thisDidi1.Name;
+				thisDidi1.PrepareStyle += new Syncfusion.Windows.Forms.Chart.ChartPrepareStyleInfoHandler(ChartControlSeries_PrepareStyle);
+				for(int k=0; k<4; k++)
+				{
+					thisDidi1.Points.Add(k, double.Parse(didi_1[k].ToString()));
+				}
+				chart3.Series.Add (thisDidi1);
+
+				chart3.BackColor = Color.White;
+				chart3.ChartArea.BackColor = Color.White;
+				chart3.ChartInterior = new BrushInfo(Syncfusion.Drawing.GradientStyle.None, Color.White, Color.White);
+				SaveChartToFile(chart3,filename);
+			}
+			catch
+			{
+			}
+		}
+		#endregion
+
+		#region misc. chart functions
+		//----------------------------------------------------------------------
+		private static void SaveChartToFile(Syncfusion.Windows.Forms.Chart.ChartControl chart, string filename)
+		{
+			// Any failure while drawing or saving is swallowed, which leaves no file and gives no
+			// error to the caller.
+			try
+			{
+				// The bitmap matches the control's size. A new bitmap starts transparent, so it is
+				// filled white before the chart draws on it; otherwise, areas the chart leaves
+				// uncovered would stay transparent in the PNG.
+				Image myBitmap = new Bitmap(chart.Width, chart.Height);
+				Graphics g = Graphics.FromImage(myBitmap);
+				g.FillRectangle(new SolidBrush(Color.White),0,0, chart.Width, chart.Height);
+				chart.Draw(myBitmap);
+				myBitmap.Save(filename, System.Drawing.Imaging.ImageFormat.Png);
+				myBitmap.Dispose();
+			}
+			catch
+			{
+			}
+		}
+		
+		//--------------------------------------------------------------------------
+		protected void ChartControlSeries_PrepareStyle(object sender, ChartPrepareStyleInfoEventArgs args)
+		{
+			// Styling is applied only when the event is raised by a ChartSeries; any other sender
+			// leaves the style untouched.
+			ChartSeries series = sender as ChartSeries;
+			if(series != null)
+			{
+				args.Style.TextColor = Color.Black;
+				args.Style.TextOrientation = ChartTextOrientation.Horizontal;
+				args.Style.DisplayShadow = false;
+				args.Style.Border.Color = Color.FromArgb(80, 80, 80);
+				args.Style.Border.DashStyle = DashStyle.Solid;
+			}
+		}
+		//--------------------------------------------------------------------------
+		private void ChartControlSeries_Chart1FormatAxisLabelEventHandler(object sender, Syncfusion.Windows.Forms.Chart.ChartFormatAxisLabelEventArgs args)
+		{
+			// Only the primary horizontal axis is relabelled. Other axes keep their default labels
+			// because Handled stays false for them.
+			if(args.IsAxisPrimary && args.AxisOrientation == System.Windows.Forms.Orientation.Horizontal)
+			{
+				// The value is truncated to an int key. For example, 2.0 shows Section2's name,
+				// while 4 or -1 show an empty label, so no stray category text appears.
+				if(args.Value >= 0 && args.Value < 4)
+				{
+					args.Label = (string)chartItems[(int)args.Value];
+				}
+				else 
+					args.Label = "";
+
+				args.Handled = true;
+			}
+		}
+		//--------------------------------------------------------------------------
+		protected void ChartControlSeries_PrepareStyle2(object sender, ChartPrepareStyleInfoEventArgs args)
+		{
+			// Applies the same styling as ChartControlSeries_PrepareStyle, here to the stacked
+			// maturity series.
+			ChartSeries series = sender as ChartSeries;
+			if(series != null)
+			{
+				args.Style.TextColor = Color.Black;
+				args.Style.TextOrientation = ChartTextOrientation.Horizontal;
+				args.Style.DisplayShadow = false;
+				args.Style.Border.Color = Color.FromArgb(80, 80, 80);
+				args.Style.Border.DashStyle = DashStyle.Solid;
+
+			}
+		}
+		//--------------------------------------------------------------------------
+		private void ChartControlSeries_Chart2FormatAxisLabelEventHandler(object sender, Syncfusion.Windows.Forms.Chart.ChartFormatAxisLabelEventArgs args)
+		{
+			// The axis is taken from the sender. If the sender is not a ChartAxis, axis is null,
+			// and the resulting failure is caught below, leaving the default label.
+			Syncfusion.Windows.Forms.Chart.ChartAxis axis = sender as Syncfusion.Windows.Forms.Chart.ChartAxis;
+
+			// Only Y values from 0 to 1 are relabelled, matching the one or two rows. A value of
+			// 0.5 would truncate to index 0.
+			if (args.IsAxisPrimary && 
+				args.AxisOrientation == System.Windows.Forms.Orientation.Vertical && 
+				args.Value >=0 && args.Value <=1)
+			{
+				try{
+				args.Label = axis.LabelsImpl.GetLabelAt((int)args.Value);
+				args.Handled = true;
+				}
+				catch{}
+			}
+		}
+		#endregion
+	}
+
+	//----------------------------------------------------------------------
+	#region IChartAxisLabelModel implementation
+	public class ChartAxisLabelModel : IChartAxisLabelModel
+	{
+		/// <summary>
+		/// Keeps a reference to the caller's array, so later changes to that array change the
+		/// labels.
+		/// </summary>
+		private string[] labels;
+
+		public ChartAxisLabelModel(string[] labels)
+		{
+			this.labels = labels;
+		}
+
+		public int Count
+		{ 
+			// Count is the array length, and a null array throws here.
+			get { return labels.GetLength(0); }
+		}
+
+		public string GetLabelAt(int index) 
+		{ 
+			// An index outside the array throws IndexOutOfRangeException, which the Y-axis label
+			// handler catches.
+			return labels[index]; 
+		}
+	}
+	#endregion
+												
+}
