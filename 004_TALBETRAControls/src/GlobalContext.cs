@@ -37,7 +37,7 @@ namespace TALBETRA.Controls
 			localUserAppDataPath = Application.LocalUserAppDataPath;
 			// Drops the last path segment of LocalUserAppDataPath, so the data folder is one level
 			// up.
-			localUserAppDataPath = localUserAppDataPath.Substring(0, localUserAppDataPath.LastIndexOf("\\"));
+			localUserAppDataPath = Path.GetDirectoryName(localUserAppDataPath);
 
 			RegistryKey rk = Application.UserAppDataRegistry;
             String subKeyName = rk.Name;
