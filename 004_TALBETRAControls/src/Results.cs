@@ -955,6 +955,21 @@ namespace TALBETRA.Controls
 		}
 
 		#endregion
+
+		#region RichTextPainter Layout method
+
+		/// <summary>
+		/// Formats the text for a box at (x, y) that is width wide and at most height high, and
+		/// returns the height the wrapped text takes there, 0 for empty text. Paint then draws at
+		/// that place with the same wrapping.
+		/// </summary>
+		public int Layout(Graphics graphics, Font font, int x, int y, int width, int height)
+		{
+			bounds = new Rectangle(x, y, width, height);
+			return FormatText(graphics, font, width, height);
+		}
+
+		#endregion
 	
 		#region RichTextPainter Paint method
 
