@@ -1,0 +1,120 @@
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using TALBETRA.Controls;
+using Xunit;
+
+namespace TALBETRAControls.Tests
+{
+	/// <summary>
+	/// Builds a survey with one drop-down, one multi-check and one multi-radio question, creates
+	/// the question controls through SurveyControl and answers through their input controls.
+	/// </summary>
+	public class QuestionControlTests
+	{
+		private const string APPLICATION_XML =
+			"<application><surveycontrol><layout><pad>8</pad></layout><question><font><en>Verdana, 8.25pt</en></font></question></surveycontrol></application>";
+		private const string RATES_XML =
+			"<exchangerates><rate><currency>USD</currency><symbol>$</symbol><FCtoUS>1</FCtoUS><UStoFC>1</UStoFC></rate>" +
+			"<rate><currency>EUR</currency><symbol>E</symbol><FCtoUS>1.1</FCtoUS><UStoFC>0.9</UStoFC></rate></exchangerates>";
+		private const string SURVEY_XML =
+			"<survey><identifier>T</identifier><section><name><en>S</en></name><items>" +
+			"<question><identifier>Q1</identifier><title><text><en>Currency</en></text></title><input><type>dropdownlist</type><width>100</width><setscurrency>true</setscurrency>" +
+			"<defaultitem><identifier>USD</identifier></defaultitem><items><item><identifier>USD</identifier><text><en>Dollar</en></text></item>" +
+			"<item><identifier>EUR</identifier><text><en>Euro</en></text></item></items></input></question>" +
+			"<question><identifier>Q2</identifier><title><text><en>Use</en></text></title><input><type>multicheck</type><items>" +
+			"<item><identifier>A21</identifier><title><text><en>Firewall</en></text></title></item>" +
+			"<item><identifier>A22</identifier><title><text><en>Antivirus</en></text></title><defaultvalue>true</defaultvalue></item></items></input></question>" +
+			"<question><identifier>Q3</identifier><title><text><en>Size</en></text></title><input><type>multiradio</type><defaultitem>A31</defaultitem><items>" +
+			"<item><identifier>A31</identifier><title><text><en>Small</en></text></title></item>" +
+			"<item><identifier>A32</identifier><title><text><en>Large</en></text></title></item></items></input></question>" +
+			"</items></section></survey>";
+
+		private class TestApplicationManager : ApplicationManager
+		{
+			public static string Folder;
+			protected override string ApplicationDefinitionFile { get { return Path.Combine(Folder, "application.xml"); } }
+			protected override string ExchangeRateFile { get { return Path.Combine(Folder, "rates.xml"); } }
+		}
+
+		private static Survey LoadSurvey()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "QuestionControlTests");
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "application.xml"), APPLICATION_XML);
+			File.WriteAllText(Path.Combine(folder, "rates.xml"), RATES_XML);
+			File.WriteAllText(Path.Combine(folder, "survey.xml"), SURVEY_XML);
+			File.Delete(Path.Combine(folder, "results.zrf"));
+			TestApplicationManager.Folder = folder;
+			GlobalContext.ApplicationManager = new TestApplicationManager();
+			return Survey.Load("USD", Path.Combine(folder, "survey.xml"), Path.Combine(folder, "results.zrf"));
+		}
+
+		private static T Find<T>(Control parent) where T : Control
+		{
+			foreach (Control child in parent.Controls)
+			{
+				T found = (child as T) ?? Find<T>(child);
+				if (found != null)
+				{
+					return found;
+				}
+			}
+			return null;
+		}
+
+		[Fact]
+		public void QuestionControlsWriteAnswersToResults()
+		{
+			Survey survey = LoadSurvey();
+			Results results = survey.SurveyResults;
+			using (SurveyControl surveyControl = new SurveyControl(survey, false))
+			{
+				// Defaults are stored as answers when the controls are built.
+				Assert.Equal("USD", results.GetText("Q1"));
+				Assert.Equal("A31", results.GetText("Q3"));
+				Assert.False(results.GetBoolean("A21"));
+				Assert.True(results.GetBoolean("A22"));
+
+				// Drop-down: the chosen identifier is the answer and, here, the survey currency.
+				Find<ComboBox>(Find<SurveyItemControlQuestionDropDownList>(surveyControl)).SelectedIndex = 1;
+				Assert.Equal("EUR", results.GetText("Q1"));
+				Assert.Equal("EUR", results.ResultsCurrency);
+
+				// Multi-check: each tick lands on its item's identifier.
+				Find<CheckBox>(Find<SurveyItemControlQuestionMultiCheck>(surveyControl)).Checked = true;
+				Assert.True(results.GetBoolean("A21"));
+
+				// Multi-radio: the checked item's identifier is the answer, and it follows a change back.
+				SurveyItemControlInputMultiRadio radios = Find<SurveyItemControlInputMultiRadio>(surveyControl);
+				((RadioButton)radios.Controls[1]).Checked = true;
+				Assert.Equal("A32", results.GetText("Q3"));
+				((RadioButton)radios.Controls[0]).Checked = true;
+				Assert.Equal("A31", results.GetText("Q3"));
+			}
+		}
+
+		[Fact]
+		public void RichTextPainterLayoutGrowsWithTextAndShrinksWithWidth()
+		{
+			using (Bitmap bitmap = new Bitmap(10, 10))
+			using (Graphics graphics = Graphics.FromImage(bitmap))
+			using (Font font = new Font(FontFamily.GenericSansSerif, 10f))
+			{
+				RichTextPainter painter = new RichTextPainter();
+				Assert.Equal(0, painter.Layout(graphics, font, 0, 0, 300, 1000));
+
+				painter.Text = "one line";
+				int oneLine = painter.Layout(graphics, font, 0, 0, 300, 1000);
+				Assert.True(oneLine > 0);
+
+				painter.Text = "a much longer text that has to wrap over several lines in a narrow box";
+				Assert.True(painter.Layout(graphics, font, 0, 0, 100, 1000) > 2 * oneLine);
+
+				// Markup is laid out word by word with the same result.
+				painter.Text = "a [b]much[/b] longer text that has to wrap over several lines in a narrow box";
+				Assert.True(painter.Layout(graphics, font, 0, 0, 100, 1000) > 2 * oneLine);
+			}
+		}
+	}
+}
