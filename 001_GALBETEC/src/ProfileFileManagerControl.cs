@@ -251,7 +251,7 @@ namespace GALBETEC {
 				this.buttonDelete.Click += new System.EventHandler(this.buttonDelete_Click);
 				Controls.Add(this.buttonDelete);
 
-				((ApplicationControl) this).LoadControl();
+				this.LoadControl();
 				// ManageButtons runs after filling the list, so while nothing is selected Load,
 				// Edit, Rename, Copy and Delete start disabled.
 				this.LoadProfiles();
