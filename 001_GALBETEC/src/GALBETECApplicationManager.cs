@@ -1121,6 +1121,12 @@ namespace GALBETEC
 		
 		private void UploadReport()
 		{
+			if (activePackage == null)
+			{
+				MessageBox.Show(ConsoleForm, (string)GetInternationalString("noassessmentopen"), (string)GetInternationalString("uploadcaption"), MessageBoxButtons.OK, MessageBoxIcon.Information);
+				return;
+			}
+
 			using (UploadForm uploadForm = new UploadForm(PartnerFilename, activeProfileResults, activeSurvey.SurveyResults))
 			{
 				uploadForm.ShowDialog(ConsoleForm);
