@@ -17,12 +17,22 @@ namespace GALBETEC
 	{
 		public const string URL_SETTING = "TelvotraWebserviceUrl";
 
+		/// <summary>
+		/// The setting, read before the first client is made: making a client sets up the web
+		/// configuration, after which Mono finds the program's settings only through an entry
+		/// assembly, which a test host's domain does not have.
+		/// </summary>
+		private static readonly string configuredUrl;
+
+		static TelvotraWebservice()
+		{
+			configuredUrl = ConfigurationManager.AppSettings[URL_SETTING];
+		}
+
 		public TelvotraWebservice()
 		{
-			string url = ConfigurationManager.AppSettings[URL_SETTING];
-
-			if (!StringUtility.IsEmpty(url))
-				this.Url = url;
+			if (!StringUtility.IsEmpty(configuredUrl))
+				this.Url = configuredUrl;
 		}
 	}
 }
