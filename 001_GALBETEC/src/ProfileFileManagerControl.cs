@@ -240,6 +240,7 @@ namespace GALBETEC {
 				this.buttonDownload.TabIndex = 2004;
 				this.buttonDownload.Width = this.GetButtonWidth(BUTTON_DOWNLOAD_PROFILE, this.buttonDownload.Width);
 				this.buttonDownload.Click += new System.EventHandler(this.buttonDownload_Click);
+				Controls.Add(this.buttonDownload);
 
 				//
 				// buttonDelete
