@@ -164,6 +164,12 @@ namespace GALBETEC
 			{
 				string category = arguments.Length==1 ? (arguments[0] as string) : null;
 
+				if (activeSurvey==null || activeSurvey.BestPracticesFilename==null)
+				{
+					MessageBox.Show(ConsoleForm, "There is no current assessment.", "Cannot Show Best Practices");
+					return false;
+				}
+
 				TALBETRA.Controls.BestPracticesForm.ShowBestPractice(activeSurvey.BestPracticesFilename, category);
 
 				return true;
