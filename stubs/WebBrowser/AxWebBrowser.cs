@@ -167,7 +167,7 @@ namespace AxSHDocVw
 		{
 			string text = Regex.Replace(html, @"<(head|title|script|style)\b.*?</\1\s*>|<!--.*?-->", "", RegexOptions.Singleline | RegexOptions.IgnoreCase);
 			text = Regex.Replace(text, @"\s+", " ");
-			text = Regex.Replace(text, @"<(br|hr|/?p|/div|/h\d|/li|/tr|/table)\b[^>]*>", "\r\n", RegexOptions.IgnoreCase);
+			text = Regex.Replace(text, @"<(br|hr|/?p|/div|/h\d|/li|/dt|/dd|/tr|/table)\b[^>]*>", "\r\n", RegexOptions.IgnoreCase);
 			text = Regex.Replace(text, @"</t[dh]\s*>", "\t", RegexOptions.IgnoreCase);
 			text = WebUtility.HtmlDecode(Regex.Replace(text, @"<[^>]*>", ""));
 			text = Regex.Replace(text, @"[ \t]*\r\n[ \t]*", "\r\n");
