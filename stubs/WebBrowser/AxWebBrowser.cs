@@ -152,7 +152,12 @@ namespace AxSHDocVw
 					e.HasMorePages = true;
 					return;
 				}
-				e.Graphics.DrawString(lines[printLine], textBox.Font, Brushes.Black, new RectangleF(bounds.Left, y, bounds.Width, height));
+				// Not clipped to its box: a printer's Graphics under Mono draws no string clipped to
+				// a box after the first on a page, and each line is measured to fit its box anyway.
+				using (StringFormat format = new StringFormat(StringFormatFlags.NoClip))
+				{
+					e.Graphics.DrawString(lines[printLine], textBox.Font, Brushes.Black, new RectangleF(bounds.Left, y, bounds.Width, height), format);
+				}
 				y += height;
 				printLine++;
 			}
