@@ -77,7 +77,7 @@ namespace TALBETRA.Controls
 			loadingSurveyForm.Size = new System.Drawing.Size(300, 80);
 			loadingSurveyForm.Location = new System.Drawing.Point(parentForm.Bounds.Left + LayoutUtility.CenterMinZero(loadingSurveyForm.Width, parentForm.Width), parentForm.Bounds.Top + LayoutUtility.CenterMinZero(loadingSurveyForm.Height, parentForm.Height));
 			ShowWindow(loadingSurveyForm.Handle, SW_SHOWNA);
-			loadingSurveyForm.Update();
+			Application.DoEvents();
 
 			return loadingSurveyForm;
 		}
@@ -160,8 +160,9 @@ namespace TALBETRA.Controls
 		public void SetStatusText(string statusText)
 		{
 			label.Text = statusText;
-			// Repaints right away instead of waiting for the next paint message.
-			Update();
+			// Repaints right away instead of waiting for the next paint message; a window just
+			// shown paints only once its expose message is read.
+			Application.DoEvents();
 		}
 	}
 }
