@@ -5,7 +5,9 @@
  * returns from QuestionInputControl to the right of, to the left of, or under the title, as
  * input/layout says. LayoutControl indents by the question level, sizes the title, the input and
  * the help button, and fits the height to them. UpdateControl follows the question's enabled flag
- * in the results, and focus given to the control is passed on to the input control.
+ * in the results, and focus given to the control is passed on to the input control. A question
+ * with bestpractices/visible shows a link after the help button that opens the best-practices
+ * page at its bestpractices/identifier.
  */
 using System;
 using System.Drawing;
@@ -41,6 +43,10 @@ namespace TALBETRA.Controls
 		/// Only created when help/visible is set.
 		/// </summary>
 		private BitmapButton helpBitmapButton;
+		/// <summary>
+		/// Only created when bestpractices/visible is set.
+		/// </summary>
+		private LinkLabel bestPracticesLinkLabel;
 
 		/// <summary> 
 		/// Required designer variable.
@@ -79,6 +85,14 @@ namespace TALBETRA.Controls
 					}
 					helpBitmapButton.ToolTipText = surveyItemQuestion.HelpText;
 					Controls.Add(helpBitmapButton);
+				}
+
+				if (surveyItemQuestion.BestPracticesVisible)
+				{
+					bestPracticesLinkLabel = new LinkLabel();
+					bestPracticesLinkLabel.AutoSize = true;
+					bestPracticesLinkLabel.LinkClicked += new LinkLabelLinkClickedEventHandler(bestPracticesLinkLabel_LinkClicked);
+					Controls.Add(bestPracticesLinkLabel);
 				}
 			}
 		}
@@ -194,6 +208,10 @@ namespace TALBETRA.Controls
 					titleButtonWidth = helpBitmapButton.Width + PAD;
 				}
 			}
+			if (bestPracticesLinkLabel != null)
+			{
+				titleButtonWidth += bestPracticesLinkLabel.Width + PAD;
+			}
 
 			// Survey item input controls (the check and radio lists) size themselves to a width:
 			// input/width when given, else the whole row under the title or half of it beside it.
@@ -248,6 +266,9 @@ namespace TALBETRA.Controls
 				bottom = Math.Max(bottom, inputControl.Bottom);
 			}
 
+			// The best-practices link follows the title column, after the help button when that
+			// sits there too.
+			int linkX = titleX + titleWidth + PAD;
 			if (helpBitmapButton != null)
 			{
 				if (inputButtonWidth > 0 && inputControl != null)
@@ -257,8 +278,15 @@ namespace TALBETRA.Controls
 				else
 				{
 					helpBitmapButton.Location = new Point(titleX + titleWidth + PAD, titleY + LayoutUtility.CenterMinZero(helpBitmapButton.Height, Font.Height));
+					linkX = helpBitmapButton.Right + PAD;
 				}
 				bottom = Math.Max(bottom, helpBitmapButton.Bottom);
+			}
+
+			if (bestPracticesLinkLabel != null)
+			{
+				bestPracticesLinkLabel.Location = new Point(linkX, titleY);
+				bottom = Math.Max(bottom, bestPracticesLinkLabel.Bottom);
 			}
 
 			Height = bottom + PAD;
@@ -286,6 +314,10 @@ namespace TALBETRA.Controls
 			string number = surveyItemQuestion.Number;
 			string title = surveyItemQuestion.Title;
 			richTextPainter.Text = StringUtility.IsEmpty(number) ? title : number + " " + title;
+			if (bestPracticesLinkLabel != null)
+			{
+				bestPracticesLinkLabel.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("bestpractices");
+			}
 
 			ResultBoolean enabled = surveyItemQuestion.GetEnabled();
 			bool questionEnabled = enabled == null || enabled.Value;
@@ -316,6 +348,14 @@ namespace TALBETRA.Controls
 			{
 				QuestionInputControl.Focus();
 			}
+		}
+
+		/// <summary>
+		/// Opens the best-practices page at the question's category.
+		/// </summary>
+		private void bestPracticesLinkLabel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+		{
+			GlobalContext.ApplicationManager.PerformCommand("BestPractices", surveyItemQuestion.BestPracticesIdentifier);
 		}
 
 		/// <summary>
