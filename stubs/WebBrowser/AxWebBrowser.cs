@@ -1,7 +1,8 @@
 /*
  * A stand-in for the Internet Explorer browser control. It opens local pages (a file path or a
  * file:// address) and about:blank, shows the page's text without its tags in a read-only text
- * view that fills the control, offers the page title through Document and raises
+ * view that fills the control, scrolls it to the anchor named by a #name ending the address,
+ * offers the page title through Document and raises
  * DocumentComplete once the page is in place. The print command prints that text on the
  * default printer.
  */
@@ -80,12 +81,16 @@ namespace AxSHDocVw
 
 		/// <summary>
 		/// Opens URL, a file path, a file:// address or about:blank, and raises DocumentComplete.
-		/// The other arguments are not used. A page that cannot be read shows the reason instead.
+		/// A #name at its end scrolls the page to that anchor. The other arguments are not used. A
+		/// page that cannot be read shows the reason instead.
 		/// </summary>
 		public void Navigate2(ref object URL, ref object Flags, ref object TargetFrameName, ref object PostData, ref object Headers)
 		{
 			string url = Convert.ToString(URL);
 			string html = "";
+			int hash = url.IndexOf('#');
+			string anchor = hash < 0 ? null : url.Substring(hash + 1);
+			url = hash < 0 ? url : url.Substring(0, hash);
 			Uri uri;
 			if (! Uri.TryCreate(url, UriKind.Absolute, out uri))
 			{
@@ -111,6 +116,10 @@ namespace AxSHDocVw
 			Match title = Regex.Match(html, @"<title\b[^>]*>(.*?)</title\s*>", RegexOptions.Singleline | RegexOptions.IgnoreCase);
 			document = new HtmlDocument(title.Success ? Regex.Replace(WebUtility.HtmlDecode(title.Groups[1].Value), @"\s+", " ").Trim() : "");
 			textBox.Text = HtmlToText(html);
+			if (anchor != null)
+			{
+				ScrollToAnchor(html, anchor);
+			}
 
 			if (DocumentComplete != null)
 				DocumentComplete(this, new DWebBrowserEvents2_DocumentCompleteEvent());
@@ -157,6 +166,26 @@ namespace AxSHDocVw
 				printLine++;
 			}
 			e.HasMorePages = false;
+		}
+
+		/// <summary>
+		/// Scrolls the text so that the text of the element named or identified by anchor starts
+		/// the view: to the end first, then back to it. An unknown anchor leaves the top in view.
+		/// </summary>
+		private void ScrollToAnchor(string html, string anchor)
+		{
+			Match match = Regex.Match(html, @"<[a-z][^>]*\b(name|id)\s*=\s*[""']?" + Regex.Escape(anchor) + @"[""'\s/>]", RegexOptions.IgnoreCase);
+			if (! match.Success)
+				return;
+
+			string text = textBox.Text;
+			int position = HtmlToText(html.Substring(0, match.Index)).Length;
+			while (position < text.Length && char.IsWhiteSpace(text[position]))
+				position++;
+			textBox.Select(text.Length, 0);
+			textBox.ScrollToCaret();
+			textBox.Select(position, 0);
+			textBox.ScrollToCaret();
 		}
 
 		/// <summary>
