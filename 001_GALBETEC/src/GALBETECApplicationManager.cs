@@ -164,7 +164,10 @@ namespace GALBETEC
 			{
 				string category = arguments.Length==1 ? (arguments[0] as string) : null;
 
-				TALBETRA.Controls.BestPracticesForm.ShowBestPractice(activeSurvey.BestPracticesFilename, category);
+				if (activeSurvey == null || activeSurvey.BestPracticesFilename == null)
+					MessageBox.Show(ConsoleForm, (string)GetInternationalString("noassessmentopen"));
+				else
+					TALBETRA.Controls.BestPracticesForm.ShowBestPractice(activeSurvey.BestPracticesFilename, category);
 
 				return true;
 			}
