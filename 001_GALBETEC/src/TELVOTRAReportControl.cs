@@ -687,7 +687,7 @@ namespace GALBETEC
 
 			// Store the location of the first button
 			int topButtonRight = ((Button)buttonList[0]).Right;
-			ResizeButtons(buttonList, Graphics.FromHwnd(this.Handle));
+			ResizeButtons(buttonList, Graphics.FromImage(new Bitmap(1, 1)));
 			foreach (Button button in buttonList)
 			{
 				button.Left = topButtonRight - button.Width;                            
