@@ -1252,7 +1252,7 @@ namespace GALBETEC
 			// Generate report
 			// All parameters collected so far, create a PWF with all of this data
 
-			return this.reportPackage.DoReportEx(
+			string reportFile = this.reportPackage.DoReportEx(
 				this.activeSurvey, 
 				partnerResults,
 				this.activeProfileResults,
@@ -1263,6 +1263,10 @@ namespace GALBETEC
 				templateFile,
 				System.IO.Path.Combine(TALBETRA.Controls.GlobalContext.PackagesDirectory, "Didi\\DiDi-reporttext-" + TALBETRA.Controls.GlobalContext.ApplicationManager.CurrentCulture + ".xml"),
 				reports);
+			// The report shown is kept as report\report.mht, which the SaveReport command copies.
+			if (reportFile.StartsWith(reports))
+				ReportSave.SaveMHT(reportFile, System.IO.Path.Combine(System.IO.Path.GetDirectoryName(reports), "report.mht"));
+			return reportFile;
 		}
 
 		private void surveyControl_Paint(object sender, PaintEventArgs e)
