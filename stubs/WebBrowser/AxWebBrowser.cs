@@ -140,7 +140,10 @@ namespace AxSHDocVw
 		private void printDocument_PrintPage(object sender, PrintPageEventArgs e)
 		{
 			string[]				lines			= textBox.Lines;
-			Rectangle				bounds			= e.MarginBounds;
+			// Mono's printer graphics lay text out in points whatever the page unit, so the page is
+			// drawn in points; the margins come in hundredths of an inch.
+			e.Graphics.PageUnit = GraphicsUnit.Point;
+			Rectangle				bounds			= Rectangle.Round(new RectangleF(e.MarginBounds.X * 0.72f, e.MarginBounds.Y * 0.72f, e.MarginBounds.Width * 0.72f, e.MarginBounds.Height * 0.72f));
 			float					y				= bounds.Top;
 
 			while (printLine < lines.Length)
