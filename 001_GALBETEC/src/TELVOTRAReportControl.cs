@@ -921,7 +921,7 @@ namespace GALBETEC
 		{
 
 			ComboBox box = sender as ComboBox;
-			DataRowView row = (DataRowView)box.SelectedItem;
+			DataRowView row = (DataRowView)(box.SelectedItem ?? ((DataView)box.DataSource)[0]);
 			bool showAssessment = ((string)row["id"] == "assessment");
 
 			cSizeComboBox.Visible = !showAssessment;
