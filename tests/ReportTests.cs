@@ -110,6 +110,13 @@ namespace GALBETEC.Tests
 			Assert.Contains("Move servers and network equipment into a room that can be locked.", complete);
 			// Area 8 scores 6 + 10 against the summed thresholds 30 and 10 of its subcategories.
 			Assert.Contains("<th>Information</th><th colspan=\"2\"><img src=\"images/YellowLight.gif\"", Regex.Replace(complete, ">\\s+<", "><"));
+
+			Results peers = new Results("", "", false);
+			peers.SetText("PeerGroup", "retail");
+			peers.SetText("PeerSize", "small");
+			string peer = Report("PeerComparisonReport", "DiDi-PeerComparisonReport-en.html", peers);
+			Assert.Contains("Acme Ltd <-> Retail and wholesale - Fewer than 50 employees", peer);
+			Assert.True(File.Exists(Path.Combine(folder, "PeerComparisonReport", "DefenseInDepthChange.png")));
 		}
 
 		[Fact]

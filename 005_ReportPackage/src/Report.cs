@@ -345,7 +345,7 @@ namespace ReportPackage
 
 				// The peer group and size lists are XML data sets read with their schema from the
 				// DiDi package folder.
-				string peerGroupFilename = System.IO.Path.Combine(packagesDirectory, "DiDi/DiDi-PeerGroup.xml");
+				string peerGroupFilename = System.IO.Path.Combine(packagesDirectory, "Didi/DiDi-PeerGroup.xml");
 				DataSet peerGroupDs = new DataSet();
 				peerGroupDs.ReadXml(peerGroupFilename, XmlReadMode.ReadSchema);
 				DataTable peerGroupDt = peerGroupDs.Tables[0];
@@ -356,7 +356,7 @@ namespace ReportPackage
 				DataRow peerGroupIdDr = peerGroupDt.Select(peerGroupIdStmt)[0];
 				string peerGroupText = peerGroupIdDr["DisplayText"].ToString();
 
-				string peerSizeFilename = System.IO.Path.Combine(packagesDirectory, "DiDi/DiDi-PeerSize.xml");
+				string peerSizeFilename = System.IO.Path.Combine(packagesDirectory, "Didi/DiDi-PeerSize.xml");
 				DataSet peerSizeDs = new DataSet();
 				peerSizeDs.ReadXml(peerSizeFilename, XmlReadMode.ReadSchema);
 				DataTable peerSizeDt = peerSizeDs.Tables[0];
