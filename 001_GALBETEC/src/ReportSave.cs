@@ -73,7 +73,12 @@ namespace GALBETEC
 				{
 					string file = ReferencedFile(htmlFile, e.Src);
 					if (file != null && File.Exists(file))
-						e.Callback(file);
+					{
+						// PDFsharp embeds no palette images, so each image goes in as a full-colour PNG.
+						MemoryStream png = new MemoryStream();
+						new System.Drawing.Bitmap(System.Drawing.Image.FromFile(file)).Save(png, System.Drawing.Imaging.ImageFormat.Png);
+						e.Callback(PdfSharp.Drawing.XImage.FromStream(png));
+					}
 				});
 			document.Save(outputFile);
 		}
