@@ -141,7 +141,13 @@ namespace GALBETEC.Tests
 			Assert.Equal("<p> FAILED TO FIND TEXT RESOURCE </p>", lines[5]);
 			Assert.Equal("plain line", lines[6]);
 		}
+	}
 
+	/// <summary>
+	/// The rules the complete report orders its subcategories and sections by.
+	/// </summary>
+	public class ReportRuleTests
+	{
 		[Fact]
 		public void RankEntriesBandAndSortRedLast()
 		{
