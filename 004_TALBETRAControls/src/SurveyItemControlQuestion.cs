@@ -5,7 +5,8 @@
  * returns from QuestionInputControl to the right of, to the left of, or under the title, as
  * input/layout says. LayoutControl indents by the question level, sizes the title, the input and
  * the help button, and fits the height to them. UpdateControl follows the question's enabled flag
- * in the results, and focus given to the control is passed on to the input control.
+ * in the results, and focus given to the control is passed on to the input control, unless that
+ * is a radio list.
  */
 using System;
 using System.Drawing;
@@ -307,12 +308,14 @@ namespace TALBETRA.Controls
 		}
 
 		/// <summary>
-		/// Focus given to the question goes on to its input control.
+		/// Focus given to the question goes on to its input control, except to a radio list: a radio
+		/// button that gets focus while none is ticked ticks itself, which would store an answer the
+		/// user never chose.
 		/// </summary>
 		protected override void OnGotFocus(EventArgs e)
 		{
 			base.OnGotFocus(e);
-			if (QuestionInputControl != null)
+			if (QuestionInputControl != null && !(QuestionInputControl is SurveyItemControlInputMultiRadio))
 			{
 				QuestionInputControl.Focus();
 			}
