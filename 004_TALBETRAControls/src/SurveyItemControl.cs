@@ -16,6 +16,8 @@ namespace TALBETRA.Controls
 {
 	public class SurveyItemControl : ApplicationControl
 	{
+		private const int WM_SETFOCUS = 0x0007;
+
 		/// <summary>
 		/// Required designer variable.
 		/// </summary>
@@ -59,6 +61,21 @@ namespace TALBETRA.Controls
 			this.Size = new System.Drawing.Size(560, 129);
 		}
 		#endregion
+
+		/// <summary>
+		/// A box that fails its validation while focus moves into this control stays this control's
+		/// active control under Mono although it is no child of it, and the next focus message would
+		/// then throw; focus goes back to that box instead.
+		/// </summary>
+		protected override void WndProc(ref Message m)
+		{
+			if (m.Msg == WM_SETFOCUS && ActiveControl != null && !Contains(ActiveControl))
+			{
+				ActiveControl.Focus();
+				return;
+			}
+			base.WndProc(ref m);
+		}
 
 		public virtual void LayoutControl(Graphics graphics, int width, int height)
 		{

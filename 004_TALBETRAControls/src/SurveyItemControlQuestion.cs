@@ -322,6 +322,21 @@ namespace TALBETRA.Controls
 		}
 
 		/// <summary>
+		/// Tabbing into the question makes it the survey's active control, which validates the box
+		/// being left; only when that succeeds does focus go on into the question's own controls.
+		/// Going on regardless would validate the box again for every control on the way down.
+		/// </summary>
+		protected override void Select(bool directed, bool forward)
+		{
+			base.Select(false, forward);
+			ContainerControl parent = Parent == null ? null : Parent.GetContainerControl() as ContainerControl;
+			if (directed && (parent == null || parent.ActiveControl == this))
+			{
+				SelectNextControl(null, forward, true, true, false);
+			}
+		}
+
+		/// <summary>
 		/// input/layout names a QuestionInputControlLayout value, in any case; blank means Right.
 		/// </summary>
 		private QuestionInputControlLayout InputControlLayout
