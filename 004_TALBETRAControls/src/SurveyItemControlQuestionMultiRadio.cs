@@ -49,6 +49,9 @@ namespace TALBETRA.Controls
 				// The list loads its buttons and selects the stored or default item itself.
 				surveyItemControlInputMultiRadio = new SurveyItemControlInputMultiRadio(surveyItemQuestionMultiRadio);
 				surveyItemControlInputMultiRadio.TabIndex = 0;
+				// Not a tab stop itself, so focus given to the question reaches only a ticked button;
+				// an unticked one would tick itself on focus.
+				surveyItemControlInputMultiRadio.TabStop = false;
 				Controls.Add(surveyItemControlInputMultiRadio);
 
 				surveyItemQuestionMultiRadio.ResultChanged += new EventHandler(surveyItemQuestionMultiRadio_ResultChanged);
