@@ -878,6 +878,7 @@ namespace TALBETRA.Controls
 				}
 			}
 
+			UpdateNavigationControls();
 			Invalidate(true);
 			// Update forces the repaint now instead of waiting for the message queue. SaveResults
 			// then runs on every adjustment, including the adjustments made by plain layouts.
