@@ -314,6 +314,7 @@ namespace GALBETEC
         {
             if (disposing)
             {
+                GlobalContext.ApplicationManager.CurrentCultureChanged -= new EventHandler(ApplicationManager_CurrentCultureChanged);
                 // Only the image list is registered with components; the list view and buttons are
                 // child controls, which the base Control disposal releases.
                 if (this.components != null)
