@@ -1005,7 +1005,9 @@ namespace TALBETRA.Controls
 				printRectangle = new Rectangle(marginBounds.X,marginBounds.Y,(int)(screenCaptureBitmap.Width * heightRatio),marginBounds.Height);
 			}
 
-			e.Graphics.DrawImage(screenCaptureBitmap,printRectangle,0,0,screenCaptureBitmap.Width,screenCaptureBitmap.Height,GraphicsUnit.Pixel);
+			// The whole bitmap into the rectangle; the overload with a pixel source rectangle is
+			// placed 100/72 too large by Mono's printing.
+			e.Graphics.DrawImage(screenCaptureBitmap,printRectangle);
 
 			// The whole snapshot fits on one page, so printing always ends after it.
 			e.HasMorePages = false;
