@@ -878,6 +878,7 @@ namespace TALBETRA.Controls
 				}
 			}
 
+			UpdateNavigationControls();
 			Invalidate(true);
 			// Update forces the repaint now instead of waiting for the message queue. SaveResults
 			// then runs on every adjustment, including the adjustments made by plain layouts.
@@ -1004,7 +1005,9 @@ namespace TALBETRA.Controls
 				printRectangle = new Rectangle(marginBounds.X,marginBounds.Y,(int)(screenCaptureBitmap.Width * heightRatio),marginBounds.Height);
 			}
 
-			e.Graphics.DrawImage(screenCaptureBitmap,printRectangle,0,0,screenCaptureBitmap.Width,screenCaptureBitmap.Height,GraphicsUnit.Pixel);
+			// The whole bitmap into the rectangle; the overload with a pixel source rectangle is
+			// placed 100/72 too large by Mono's printing.
+			e.Graphics.DrawImage(screenCaptureBitmap,printRectangle);
 
 			// The whole snapshot fits on one page, so printing always ends after it.
 			e.HasMorePages = false;

@@ -5,9 +5,9 @@
  * returns from QuestionInputControl to the right of, to the left of, or under the title, as
  * input/layout says. LayoutControl indents by the question level, sizes the title, the input and
  * the help button, and fits the height to them. UpdateControl follows the question's enabled flag
- * in the results, and focus given to the control is passed on to the input control. A question
- * with bestpractices/visible shows a link after the help button that opens the best-practices
- * page at its bestpractices/identifier.
+ * in the results, and focus given to the control is passed on to the input control, unless that
+ * is a radio list. A question with bestpractices/visible shows a link after the help button that
+ * opens the best-practices page at its bestpractices/identifier.
  */
 using System;
 using System.Drawing;
@@ -339,12 +339,14 @@ namespace TALBETRA.Controls
 		}
 
 		/// <summary>
-		/// Focus given to the question goes on to its input control.
+		/// Focus given to the question goes on to its input control, except to a radio list: a radio
+		/// button that gets focus while none is ticked ticks itself, which would store an answer the
+		/// user never chose.
 		/// </summary>
 		protected override void OnGotFocus(EventArgs e)
 		{
 			base.OnGotFocus(e);
-			if (QuestionInputControl != null)
+			if (QuestionInputControl != null && !(QuestionInputControl is SurveyItemControlInputMultiRadio))
 			{
 				QuestionInputControl.Focus();
 			}
@@ -356,6 +358,21 @@ namespace TALBETRA.Controls
 		private void bestPracticesLinkLabel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 		{
 			GlobalContext.ApplicationManager.PerformCommand("BestPractices", surveyItemQuestion.BestPracticesIdentifier);
+		}
+
+		/// <summary>
+		/// Tabbing into the question makes it the survey's active control, which validates the box
+		/// being left; only when that succeeds does focus go on into the question's own controls.
+		/// Going on regardless would validate the box again for every control on the way down.
+		/// </summary>
+		protected override void Select(bool directed, bool forward)
+		{
+			base.Select(false, forward);
+			ContainerControl parent = Parent == null ? null : Parent.GetContainerControl() as ContainerControl;
+			if (directed && (parent == null || parent.ActiveControl == this))
+			{
+				SelectNextControl(null, forward, true, true, false);
+			}
 		}
 
 		/// <summary>
