@@ -72,16 +72,6 @@ namespace GALBETEC.Tests
 			typeof(GALBETECApplicationManager).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(manager, arguments);
 		}
 
-		private static T Find<T>(Control parent) where T : Control
-		{
-			foreach (Control child in parent.Controls)
-			{
-				T found = (child as T) ?? Find<T>(child);
-				if (found != null)
-					return found;
-			}
-			return null;
-		}
 
 		/// <summary>
 		/// Answers the next dialog of type T: keeps the text of its first text box and combo box in
@@ -99,8 +89,8 @@ namespace GALBETEC.Tests
 				if (form == null)
 					return;
 				timer.Stop();
-				TextBox textBox = Find<TextBox>(form);
-				ComboBox comboBox = Find<ComboBox>(form);
+				TextBox textBox = ControlSearch.Find<TextBox>(form);
+				ComboBox comboBox = ControlSearch.Find<ComboBox>(form);
 				dialogText = (textBox != null ? textBox.Text : "") + (comboBox != null ? "|" + comboBox.Text : "");
 				if (name != null)
 					textBox.Text = name;
@@ -126,7 +116,7 @@ namespace GALBETEC.Tests
 		private ListView AssessmentList()
 		{
 			manager.PerformCommand("ManageAssessments");
-			return Find<ListView>((Control)Get("assessmentFileManagerControl"));
+			return ControlSearch.Find<ListView>((Control)Get("assessmentFileManagerControl"));
 		}
 
 		private Survey NewAssessment(string name)
@@ -238,7 +228,7 @@ namespace GALBETEC.Tests
 			AssessmentFileManagerControl list = (AssessmentFileManagerControl)Get("assessmentFileManagerControl");
 			Assert.Same(list, manager.ConsoleForm.MainControl);
 			Assert.Equal("First", list.SelectedAssessmentName);
-			Assert.Equal("Complete", Find<ListView>(list).Items[0].SubItems[2].Text);
+			Assert.Equal("Complete", ControlSearch.Find<ListView>(list).Items[0].SubItems[2].Text);
 		}
 
 		[Fact]
@@ -251,9 +241,9 @@ namespace GALBETEC.Tests
 			Form form = null;
 			foreach (Form open in Application.OpenForms)
 				form = (open as BestPracticesForm) ?? form;
-			TextBox page = Find<TextBox>(form);
+			TextBox page = ControlSearch.Find<TextBox>(form);
 			Assert.StartsWith("Security updates", page.Text.Substring(page.SelectionStart));
-			Assert.EndsWith("DiDi-BestPractices-en.html", Find<WebBrowserControl>(form).LocationUrl);
+			Assert.EndsWith("DiDi-BestPractices-en.html", ControlSearch.Find<WebBrowserControl>(form).LocationUrl);
 		}
 
 		[Fact]

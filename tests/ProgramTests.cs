@@ -57,18 +57,6 @@ namespace GALBETEC.Tests
 			}
 		}
 
-		private static T Find<T>(Control parent) where T : Control
-		{
-			foreach (Control child in parent.Controls)
-			{
-				T found = (child as T) ?? Find<T>(child);
-				if (found != null)
-				{
-					return found;
-				}
-			}
-			return null;
-		}
 
 		[Theory]
 		[InlineData("TermsOfUse", "Terms of Use")]
@@ -86,7 +74,7 @@ namespace GALBETEC.Tests
 			{
 				WhileShown<PopupBrowserForm>(() => Assert.True(manager.PerformCommand(command)), popup =>
 				{
-					shownText = Find<TextBox>(popup).Text;
+					shownText = ControlSearch.Find<TextBox>(popup).Text;
 					popup.Close();
 				});
 			}
@@ -150,8 +138,8 @@ namespace GALBETEC.Tests
 				manager.AutoCheckForUpdates = false;
 				WhileShown<PreferencesForm>(() => manager.PerformCommand("Preferences"), preferences =>
 				{
-					Find<TextBox>(preferences).Text = "PROMO42";
-					Find<CheckBox>(preferences).Checked = true;
+					ControlSearch.Find<TextBox>(preferences).Text = "PROMO42";
+					ControlSearch.Find<CheckBox>(preferences).Checked = true;
 					((Button)preferences.AcceptButton).PerformClick();
 				});
 
@@ -162,8 +150,8 @@ namespace GALBETEC.Tests
 				GlobalContext.ApplicationManager = next;
 				using (PreferencesForm preferences = new PreferencesForm())
 				{
-					Assert.Equal("PROMO42", Find<TextBox>(preferences).Text);
-					Assert.True(Find<CheckBox>(preferences).Checked);
+					Assert.Equal("PROMO42", ControlSearch.Find<TextBox>(preferences).Text);
+					Assert.True(ControlSearch.Find<CheckBox>(preferences).Checked);
 				}
 			}
 			finally

@@ -2,6 +2,7 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using TALBETRA.Controls;
+using GALBETEC.Tests;
 using Xunit;
 
 namespace TALBETRAControls.Tests
@@ -50,18 +51,6 @@ namespace TALBETRAControls.Tests
 			return Survey.Load("USD", Path.Combine(folder, "survey.xml"), Path.Combine(folder, "results.zrf"));
 		}
 
-		private static T Find<T>(Control parent) where T : Control
-		{
-			foreach (Control child in parent.Controls)
-			{
-				T found = (child as T) ?? Find<T>(child);
-				if (found != null)
-				{
-					return found;
-				}
-			}
-			return null;
-		}
 
 		[Fact]
 		public void QuestionControlsWriteAnswersToResults()
@@ -77,16 +66,16 @@ namespace TALBETRAControls.Tests
 				Assert.True(results.GetBoolean("A22"));
 
 				// Drop-down: the chosen identifier is the answer and, here, the survey currency.
-				Find<ComboBox>(Find<SurveyItemControlQuestionDropDownList>(surveyControl)).SelectedIndex = 1;
+				ControlSearch.Find<ComboBox>(ControlSearch.Find<SurveyItemControlQuestionDropDownList>(surveyControl)).SelectedIndex = 1;
 				Assert.Equal("EUR", results.GetText("Q1"));
 				Assert.Equal("EUR", results.ResultsCurrency);
 
 				// Multi-check: each tick lands on its item's identifier.
-				Find<CheckBox>(Find<SurveyItemControlQuestionMultiCheck>(surveyControl)).Checked = true;
+				ControlSearch.Find<CheckBox>(ControlSearch.Find<SurveyItemControlQuestionMultiCheck>(surveyControl)).Checked = true;
 				Assert.True(results.GetBoolean("A21"));
 
 				// Multi-radio: the checked item's identifier is the answer, and it follows a change back.
-				SurveyItemControlInputMultiRadio radios = Find<SurveyItemControlInputMultiRadio>(surveyControl);
+				SurveyItemControlInputMultiRadio radios = ControlSearch.Find<SurveyItemControlInputMultiRadio>(surveyControl);
 				((RadioButton)radios.Controls[1]).Checked = true;
 				Assert.Equal("A32", results.GetText("Q3"));
 				((RadioButton)radios.Controls[0]).Checked = true;
