@@ -5,6 +5,7 @@
  * style sheets and images relative to the page; its fonts come from the DejaVu TrueType files.
  */
 using System;
+using System.Collections;
 using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -41,10 +42,16 @@ namespace GALBETEC
 
 			AppendPart(mht, "text/html; charset=\"utf-8\"", "http://report/" + Path.GetFileName(htmlFile), Encoding.UTF8.GetBytes(html));
 
+			ArrayList references = new ArrayList();
 			foreach (Match match in referenceRegex.Matches(html))
 			{
 				string reference = match.Groups[1].Value;
 				string file = ReferencedFile(htmlFile, reference);
+
+				// A file referenced again is already in the archive under the same location.
+				if (references.Contains(reference))
+					continue;
+				references.Add(reference);
 
 				if (file != null && File.Exists(file))
 					AppendPart(mht, ContentType(file), "http://report/" + reference.Replace('\\', '/'), File.ReadAllBytes(file));
@@ -76,7 +83,9 @@ namespace GALBETEC
 					{
 						// PDFsharp embeds no palette images, so each image goes in as a full-colour PNG.
 						MemoryStream png = new MemoryStream();
-						new System.Drawing.Bitmap(System.Drawing.Image.FromFile(file)).Save(png, System.Drawing.Imaging.ImageFormat.Png);
+						using (System.Drawing.Image image = System.Drawing.Image.FromFile(file))
+						using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(image))
+							bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
 						e.Callback(PdfSharp.Drawing.XImage.FromStream(png));
 					}
 				});

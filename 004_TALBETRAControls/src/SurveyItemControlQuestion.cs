@@ -5,8 +5,8 @@
  * returns from QuestionInputControl to the right of, to the left of, or under the title, as
  * input/layout says. LayoutControl indents by the question level, sizes the title, the input and
  * the help button, and fits the height to them. UpdateControl follows the question's enabled flag
- * in the results, and focus given to the control is passed on to the input control, unless that
- * is a radio list. A question with bestpractices/visible shows a link after the help button that
+ * in the results, and focus given to the control is passed on to the input control when that is
+ * a tab stop. A question with bestpractices/visible shows a link after the help button that
  * opens the best-practices page at its bestpractices/identifier.
  */
 using System;
@@ -339,14 +339,14 @@ namespace TALBETRA.Controls
 		}
 
 		/// <summary>
-		/// Focus given to the question goes on to its input control, except to a radio list: a radio
-		/// button that gets focus while none is ticked ticks itself, which would store an answer the
-		/// user never chose.
+		/// Focus given to the question goes on to its input control when that is a tab stop; the
+		/// radio list is none, as a radio button that gets focus while none is ticked ticks itself,
+		/// which would store an answer the user never chose.
 		/// </summary>
 		protected override void OnGotFocus(EventArgs e)
 		{
 			base.OnGotFocus(e);
-			if (QuestionInputControl != null && !(QuestionInputControl is SurveyItemControlInputMultiRadio))
+			if (QuestionInputControl != null && QuestionInputControl.TabStop)
 			{
 				QuestionInputControl.Focus();
 			}

@@ -119,11 +119,6 @@ namespace TALBETRA.Controls
 		}
 		#endregion
 
-		public override void LayoutControl(Graphics graphics, int width, int height)
-		{
-			base.LayoutControl(graphics, width, height);
-		}
-
 		protected override Control QuestionInputControl
 		{
 			get
