@@ -158,6 +158,16 @@ namespace GALBETEC.Tests
 		}
 
 		[Fact]
+		public void ANameWithADotKeepsTheWholeNameForItsFile()
+		{
+			Program program = Start();
+			program.PerformCommand("ManageProfiles");
+			AnswerDialog<NewProfileForm>(dialog => Name(dialog, "J.Smith Ltd"));
+			Click(program.ConsoleForm.MainControl, "New...");
+			Assert.True(File.Exists(ProfileFile("J.Smith Ltd")));
+		}
+
+		[Fact]
 		public void CompanySurveyPagesSaveTheAnswersAndShowThemAgain()
 		{
 			string file = ProfileFile("Acme");

@@ -1350,7 +1350,7 @@ namespace GALBETEC
 			if (profileName == null)
 				return string.Empty;
 			else
-				return System.IO.Path.Combine(TALBETRA.Controls.GlobalContext.ProfilesDirectory, System.IO.Path.ChangeExtension(profileName, PROFILE_FILE_EXTENSION));
+				return System.IO.Path.Combine(TALBETRA.Controls.GlobalContext.ProfilesDirectory, profileName + PROFILE_FILE_EXTENSION);
 		}
 
 		private string ProfileAssessmentDirectory(string profileName)
@@ -1365,7 +1365,7 @@ namespace GALBETEC
 
 		private string AssessmentFilename(string assessmentName)
 		{
-			return System.IO.Path.Combine(ProfileAssessmentDirectory(activeProfileName), System.IO.Path.ChangeExtension(assessmentName, PROFILE_FILE_EXTENSION));
+			return System.IO.Path.Combine(ProfileAssessmentDirectory(activeProfileName), assessmentName + PROFILE_FILE_EXTENSION);
 		}
 		#endregion
 

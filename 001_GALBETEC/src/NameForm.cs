@@ -137,7 +137,7 @@ namespace GALBETEC
 		/// </summary>
 		protected static bool ProfileNameTaken(string name)
 		{
-			return File.Exists(Path.Combine(GlobalContext.ProfilesDirectory, Path.ChangeExtension(name, FILE_EXTENSION))) ||
+			return File.Exists(Path.Combine(GlobalContext.ProfilesDirectory, name + FILE_EXTENSION)) ||
 				Directory.Exists(Path.Combine(GlobalContext.AssessmentsDirectory, name));
 		}
 
@@ -146,7 +146,7 @@ namespace GALBETEC
 		/// </summary>
 		protected static bool AssessmentNameTaken(string profileName, string name)
 		{
-			return File.Exists(Path.Combine(Path.Combine(GlobalContext.AssessmentsDirectory, profileName), Path.ChangeExtension(name, FILE_EXTENSION)));
+			return File.Exists(Path.Combine(Path.Combine(GlobalContext.AssessmentsDirectory, profileName), name + FILE_EXTENSION));
 		}
 
 		/// <summary>
