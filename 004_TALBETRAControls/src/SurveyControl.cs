@@ -705,10 +705,13 @@ namespace TALBETRA.Controls
 		/// Pagination core, run from OnLayout and every navigation action. From the top index it
 		/// shows entries until the section changes or the height runs out, sets the bottom index to
 		/// the last entry taken, hides everything outside the top-to-bottom range, updates the
-		/// titles and navigator highlight, repaints at once and saves the results.
+		/// titles and navigator highlight and repaints at once. It saves the results first, on
+		/// every adjustment including plain layouts, so a page shown from them has the answers.
 		/// </summary>
 		private void AdjustCurrentPage()
 		{
+			this.Survey.SaveResults();
+
 			using (new LayoutSuspender(this, false))
 			{
 				// hide all items above the top
@@ -880,11 +883,8 @@ namespace TALBETRA.Controls
 
 			UpdateNavigationControls();
 			Invalidate(true);
-			// Update forces the repaint now instead of waiting for the message queue. SaveResults
-			// then runs on every adjustment, including the adjustments made by plain layouts.
+			// Update forces the repaint now instead of waiting for the message queue.
 			Update();
-
-			this.Survey.SaveResults();
 		}
 
 		/// <summary>
@@ -961,8 +961,8 @@ namespace TALBETRA.Controls
 		}
 
 		/// <summary>
-		/// Jumps to the first entry of the clicked section and re-paginates from there. Unlike
-		/// Next, it does not save first, but AdjustCurrentPage saves afterwards.
+		/// Jumps to the first entry of the clicked section and re-paginates from there.
+		/// AdjustCurrentPage saves before it shows the page.
 		/// </summary>
 		private void navigatorSectionEntry_Clicked(object sender, EventArgs e)
 		{
