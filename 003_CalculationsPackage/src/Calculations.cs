@@ -417,6 +417,7 @@ public class Calculations : ICalculations
 			double val = (double) scrItem.Value;
 			double multiplier = dt.VLookupDouble((string)scrItem.Key, "Section",
 				dt.LookupColumnIndex("Multiplier", "Section"));
+			results.SetDouble(prefix + "SR." + (string)scrItem.Key, val);
 			// A zero multiplier leaves the sum unchanged: 10 stays 10 with multiplier 0 and
 			// becomes 15 with 1.5.
 			if (multiplier != 0)
@@ -433,6 +434,7 @@ public class Calculations : ICalculations
 			// its own Section row.
 			double multiplier = dt.VLookupDouble((string)scrItem.Key, "Section",
 				dt.LookupColumnIndex("Multiplier", "Section"));
+			results.SetDouble(prefix + "AR." + (string)scrItem.Key, val);
 			if (multiplier != 0)
 				val *= multiplier;
 			results.SetDouble(prefix + "ARW." + (string)scrItem.Key,

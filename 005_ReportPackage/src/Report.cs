@@ -785,12 +785,12 @@ namespace ReportPackage
 					}
 					areaEntry.AddEntryBaseline(catEntry);
 					// The subcategories are added to the category first, and then Score is set
-					// from the weighted sum the calculations write, SRW. plus the section ID. The
-					// same holds for areas with ARW. plus the ID.
-					catEntry.Score = survey.GetDouble("SRW."+catList.SectionID.ToString());
+					// from the results key SR. plus the section ID. The same holds for areas with
+					// AR. plus the ID.
+					catEntry.Score = survey.GetDouble("SR."+catList.SectionID.ToString());
 					secArrayList.Add(catEntry.subcatID,catEntry);
 				}
-				areaEntry.Score = survey.GetDouble("ARW."+areaList.SectionID.ToString());
+				areaEntry.Score = survey.GetDouble("AR."+areaList.SectionID.ToString());
 				secArrayList.Add(areaEntry.subcatID,areaEntry);
 			}
 			// Reset rank arrays
