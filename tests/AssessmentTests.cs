@@ -38,7 +38,8 @@ namespace GALBETEC.Tests
 			if (Directory.Exists(directory))
 				Directory.Delete(directory, true);
 			Directory.CreateDirectory(directory);
-			profile = new Results(null, "USD", false);
+			File.WriteAllText(Path.Combine(GlobalContext.ProfilesDirectory, PROFILE + ".zrf"), "<results><complete>true</complete><items/></results>");
+			profile = new Results(Path.Combine(GlobalContext.ProfilesDirectory, PROFILE + ".zrf"), "USD", false);
 			for (int i = 0; i < PROFILE_ANSWERS.Length; i += 2)
 				profile.SetText(PROFILE_ANSWERS[i], PROFILE_ANSWERS[i + 1]);
 
@@ -54,6 +55,7 @@ namespace GALBETEC.Tests
 				form.Close();
 			manager.ConsoleForm.Dispose();
 			Directory.Delete(directory, true);
+			File.Delete(Path.Combine(GlobalContext.ProfilesDirectory, PROFILE + ".zrf"));
 			GlobalContext.ApplicationManager = previousManager;
 		}
 
@@ -229,6 +231,40 @@ namespace GALBETEC.Tests
 			Assert.Same(list, manager.ConsoleForm.MainControl);
 			Assert.Equal("First", list.SelectedAssessmentName);
 			Assert.Equal("Complete", ControlSearch.Find<ListView>(list).Items[0].SubItems[2].Text);
+		}
+
+		[Fact]
+		public void ReportPageReachedFromTheNavigatorShowsTheCurrentAnswers()
+		{
+			Results results = NewAssessment("First").SurveyResults;
+			for (int i = 0; i < ANSWERS.Length; i += 2)
+				results.SetText(ANSWERS[i], ANSWERS[i + 1]);
+			results.SetBoolean("A13011", true);
+			NavigatorSection navigator = manager.ConsoleForm.BottomNavigatorSection;
+			navigator.Entries[navigator.Entries.Count - 2].RaiseClicked(EventArgs.Empty);
+
+			string summary = File.ReadAllText(Directory.GetFiles(Path.Combine(directory, "report", "SummaryReport"), "*.htm*")[0]);
+			Assert.Contains("The defenses exceed the business risks in most areas.", summary);
+		}
+
+		[Fact]
+		public void ScoreCardLightsAnAreaOnTheScaleOfItsThresholds()
+		{
+			Survey survey = NewAssessment("First");
+			string[] answers = (string[])ANSWERS.Clone();
+			answers[7] = "A16022";
+			for (int i = 0; i < answers.Length; i += 2)
+				survey.SurveyResults.SetText(answers[i], answers[i + 1]);
+			survey.SaveResults();
+			Results region = new Results("", "", false);
+			region.SetText("Region", "Default");
+
+			string report = File.ReadAllText(manager.ReportGenerator(this, new ReportGenerateEventArgs("CompleteReport", region)));
+			// Maintenance scores 5 + 0 and is red, so Operations, its only category, is red too:
+			// AR.9 = 5 against the summed thresholds 14 and 6, where ARW.9 = 25 would be green.
+			report = Regex.Replace(report, ">\\s+<", "><");
+			Assert.Contains("<th>Operations</th><th colspan=\"2\"><img src=\"images/RedLight.gif\"", report);
+			Assert.Contains("<td>Maintenance</td><td colspan=\"2\"><img src=\"images/RedLight.gif\"", report);
 		}
 
 		[Fact]
