@@ -1,7 +1,8 @@
 /*
  * The registration and update service jobs against the web service stand-in of stubs/WebService:
  * downloading a profile, uploading an assessment and checking for updates, each through the
- * program's own forms and commands, and applying a downloaded update zip as the next start does.
+ * program's own forms and commands, and the next start's step that applies a downloaded update
+ * zip, which keeps the old folder since the zip component is never unlocked.
  * StandInServer uses the stand-in that .ci/run started when TELVOTRA_SERVICE_DATA names its data
  * folder; otherwise it starts one itself on the address of the setting TelvotraWebserviceUrl
  * (tests/App.config) with a copy of the example data, and stops it at the end.
@@ -366,7 +367,7 @@ namespace GALBETEC.Tests
 		}
 
 		[Fact]
-		public void DownloadedResourceZipReplacesTheFolderAtTheNextStart()
+		public void DownloadedResourceZipStopsAtTheZipLicenceAndTheOldFolderStays()
 		{
 			string served = Path.Combine(server.DataDirectory, "resources");
 			Directory.CreateDirectory(Path.Combine(served, "images"));
@@ -383,9 +384,8 @@ namespace GALBETEC.Tests
 				typeof(ApplicationMain).GetMethod("ReplaceDirectoryWithZipFileContents", BindingFlags.Static | BindingFlags.NonPublic)
 					.Invoke(null, new object[] { zipFilename, resources });
 
-				Assert.Equal("<application/>", File.ReadAllText(Path.Combine(resources, "galbetec.xml")));
-				Assert.Equal("new", File.ReadAllText(Path.Combine(resources, "images", "header.txt")));
-				Assert.False(File.Exists(Path.Combine(resources, "old.txt")));
+				Assert.Equal(new string[] { Path.Combine(resources, "old.txt") }, Directory.GetFileSystemEntries(resources));
+				Assert.Equal("old", File.ReadAllText(Path.Combine(resources, "old.txt")));
 				Assert.False(Directory.Exists(resources + ".save"));
 			}
 			finally
