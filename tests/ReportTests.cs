@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Text.RegularExpressions;
 using GALBETEC.Report;
 using ReportPackage;
 using TALBETRA.Controls;
@@ -107,6 +108,9 @@ namespace GALBETEC.Tests
 			Assert.True(0 < red && red < yellow1 && yellow1 < yellow2 && yellow2 < green);
 			Assert.Contains("Backup guide for small businesses", complete);
 			Assert.Contains("Move servers and network equipment into a room that can be locked.", complete);
+			// Area 8 scores AR.8 = 6 + 10 = 16 against the summed thresholds 30 and 10 of its
+			// subcategories.
+			Assert.Contains("<th>Information</th><th colspan=\"2\"><img src=\"images/YellowLight.gif\"", Regex.Replace(complete, ">\\s+<", "><"));
 
 			Results peers = new Results("", "", false);
 			peers.SetText("PeerGroup", "retail");
