@@ -24,6 +24,7 @@ namespace GALBETEC.Tests
 		private ApplicationManager previousManager;
 		private GALBETECApplicationManager manager;
 		private string directory;
+		private string profileFilename;
 		private Results profile;
 		private string dialogText;
 
@@ -38,8 +39,9 @@ namespace GALBETEC.Tests
 			if (Directory.Exists(directory))
 				Directory.Delete(directory, true);
 			Directory.CreateDirectory(directory);
-			File.WriteAllText(Path.Combine(GlobalContext.ProfilesDirectory, PROFILE + ".zrf"), "<results><complete>true</complete><items/></results>");
-			profile = new Results(Path.Combine(GlobalContext.ProfilesDirectory, PROFILE + ".zrf"), "USD", false);
+			profileFilename = Path.Combine(GlobalContext.ProfilesDirectory, PROFILE + ".zrf");
+			File.WriteAllText(profileFilename, "<results><complete>true</complete><items/></results>");
+			profile = new Results(profileFilename, "USD", false);
 			for (int i = 0; i < PROFILE_ANSWERS.Length; i += 2)
 				profile.SetText(PROFILE_ANSWERS[i], PROFILE_ANSWERS[i + 1]);
 
@@ -55,7 +57,7 @@ namespace GALBETEC.Tests
 				form.Close();
 			manager.ConsoleForm.Dispose();
 			Directory.Delete(directory, true);
-			File.Delete(Path.Combine(GlobalContext.ProfilesDirectory, PROFILE + ".zrf"));
+			File.Delete(profileFilename);
 			GlobalContext.ApplicationManager = previousManager;
 		}
 
