@@ -20,7 +20,6 @@ using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
@@ -245,38 +244,47 @@ namespace GALBETEC.Tests
 		[Fact]
 		public void DownloadProfileSavesEachUnderAFreeNameWithItsAssessmentsFolderAndListsIt()
 		{
+			// A company whose served file name has a dot, added to the stand-in's data for this test.
+			string companies = Path.Combine(server.DataDirectory, "companies.xml");
+			string companiesText = File.ReadAllText(companies);
+			string served = Path.Combine(Path.Combine(server.DataDirectory, "companies"), "J.Smith Ltd.zrf");
+			File.Copy(Path.Combine(Path.GetDirectoryName(served), "Example Company.zrf"), served);
+			File.WriteAllText(companies, companiesText.Replace("</companies>",
+				"<company><key>DOT-1</key><zipcode>12345</zipcode><filename>J.Smith Ltd.zrf</filename></company></companies>"));
 			string[] before = Directory.GetFiles(GlobalContext.ProfilesDirectory);
-			string[] added = new string[0];
 			try
 			{
 				using (ProfileFileManagerControl profiles = new ProfileFileManagerControl(GlobalContext.ProfilesDirectory))
 				using (DownloadProfileForm form = new DownloadProfileForm(profiles))
 				using (MessageBoxAnswerer answerer = new MessageBoxAnswerer())
 				{
-					Submit(form, CUSTOMER_KEY, CUSTOMER_ZIP_CODE);
-					Submit(form, CUSTOMER_KEY.ToLower(), " " + CUSTOMER_ZIP_CODE + " ");
-					added = Array.FindAll(Directory.GetFiles(GlobalContext.ProfilesDirectory), file => Array.IndexOf(before, file) < 0);
-
-					Assert.Equal(new string[] { GetString("downloadsuccessmessage"), GetString("downloadsuccessmessage") }, answerer.Texts);
-					Assert.Equal(2, added.Length);
 					ListView list = (ListView)GetField(profiles, "listViewSurveys");
-					foreach (string file in added)
+					string[] names = { "J.Smith Ltd", "J.Smith Ltd-1", "J.Smith Ltd-2" };
+					for (int i = 0; i < names.Length; i++)
 					{
-						string name = Path.GetFileNameWithoutExtension(file);
-						Assert.Matches(new Regex("^Example Company(-[0-9]+)?$"), name);
+						// The key and postal code are matched without regard to case or surrounding spaces.
+						Submit(form, i == 1 ? "dot-1" : "DOT-1", i == 1 ? " 12345 " : "12345");
+						string name = names[i];
+						string file = Path.Combine(GlobalContext.ProfilesDirectory, name + ".zrf");
+						Assert.True(File.Exists(file), file);
 						Assert.True(Directory.Exists(Path.Combine(GlobalContext.AssessmentsDirectory, name)));
 						Assert.Contains(list.Items.Cast<ListViewItem>(), item => item.Text == name);
 						Assert.Equal("manufacturing", new Results(file, "USD", true).GetText("PeerGroup"));
 					}
+
+					Assert.Equal(Enumerable.Repeat(GetString("downloadsuccessmessage"), 3), answerer.Texts);
+					Assert.Equal(3, Directory.GetFiles(GlobalContext.ProfilesDirectory).Length - before.Length);
 				}
 			}
 			finally
 			{
-				foreach (string file in added)
+				foreach (string file in Array.FindAll(Directory.GetFiles(GlobalContext.ProfilesDirectory), path => Array.IndexOf(before, path) < 0))
 				{
 					File.Delete(file);
 					Directory.Delete(Path.Combine(GlobalContext.AssessmentsDirectory, Path.GetFileNameWithoutExtension(file)), true);
 				}
+				File.WriteAllText(companies, companiesText);
+				File.Delete(served);
 			}
 		}
 

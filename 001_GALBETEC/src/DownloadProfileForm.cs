@@ -296,7 +296,7 @@ namespace GALBETEC
 					// it tries "Acme-1.zrf", then "Acme-2.zrf".
 					while (File.Exists(Path.Combine(GlobalContext.ProfilesDirectory, testFileName)))
 					{
-						testFileName = Path.ChangeExtension(string.Format("{0}-{1}",newFileName,++index),extension);
+						testFileName = string.Format("{0}-{1}{2}",newFileName,++index,extension);
 					};
 
 
