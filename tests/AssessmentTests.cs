@@ -250,6 +250,33 @@ namespace GALBETEC.Tests
 		}
 
 		[Fact]
+		public void CompleteReportTabShowsItsRegionListAgainWhenTheReportPageIsShownAgain()
+		{
+			NewAssessment("First");
+			NavigatorSection navigator = manager.ConsoleForm.BottomNavigatorSection;
+			NavigatorSectionEntry reportEntry = navigator.Entries[navigator.Entries.Count - 2];
+			reportEntry.RaiseClicked(EventArgs.Empty);
+			TELVOTRAReportControl report = ControlSearch.Find<TELVOTRAReportControl>(manager.ConsoleForm);
+			// The control keeps the manager of its first use in a static field; the program has only one.
+			typeof(TELVOTRAReportControl).GetField("ApplicationManager", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, manager);
+			Func<string, object> field = name => typeof(TELVOTRAReportControl).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(report);
+			TALBETRA.UI.Controls.TabControl tabs = (TALBETRA.UI.Controls.TabControl)field("reportTabControl");
+			TALBETRA.UI.Controls.TabPage completeTab = (TALBETRA.UI.Controls.TabPage)field("completeReportTabPage");
+			ListBox regions = (ListBox)field("cRegionListBox");
+
+			tabs.SelectedTab = completeTab;
+			regions.SelectedItem = "Default";
+			((Button)field("cCompleteReportButton")).PerformClick();
+			Assert.NotNull(ControlSearch.Find<WebBrowserControl>(completeTab));
+			navigator.Entries[2].RaiseClicked(EventArgs.Empty);
+			reportEntry.RaiseClicked(EventArgs.Empty);
+			tabs.SelectedTab = completeTab;
+
+			Assert.Null(ControlSearch.Find<WebBrowserControl>(completeTab));
+			Assert.True(regions.Visible);
+		}
+
+		[Fact]
 		public void ScoreCardLightsAnAreaOnTheScaleOfItsThresholds()
 		{
 			Survey survey = NewAssessment("First");

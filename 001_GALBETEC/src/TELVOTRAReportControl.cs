@@ -884,7 +884,8 @@ namespace GALBETEC
 		/// <summary>
 		/// Showing the control creates a fresh browser, subscribes the handlers and loads the
 		/// summary report through the selection handler. Hiding it unsubscribes those handlers and
-		/// drops the browser reference.
+		/// disposes the browser, which takes it off the tab page it stands on, before the reference is
+		/// dropped.
 		/// </summary>
 		private void ReportControl_VisibleChanged(object sender, EventArgs e)
 		{
@@ -908,6 +909,7 @@ namespace GALBETEC
 			{
 				reportTabControl.SelectionChanged -= new TALBETRA.UI.Controls.SelectTabHandler(reportTabControl_SelectionChanged);
 				webBrowserControl.OpenComplete -= new EventHandler(webBrowserControl_OpenComplete);
+				webBrowserControl.Dispose();
 				webBrowserControl = null;
 				TALBETRA.Controls.GlobalContext.ApplicationManager.CurrentCultureChanged -= new System.EventHandler(this.ApplicationManager_CurrentCultureChanged);
 			}
