@@ -335,6 +335,10 @@ namespace GALBETEC.Tests
 			Assert.Equal(new double[] { 40, 75, 50, 50, 215 }, Array.ConvertAll(new string[] { "ARW.8", "ARW.9", "ARW.10", "ARW.11", "TSW.Score" }, results.GetDouble));
 			Assert.Equal(new double[] { 10, 25, 75, 50, 0, 50 }, Array.ConvertAll(new string[] { "SM.12", "SM.13", "SM.16", "SM.19", "SM.20", "SM.23" }, results.GetDouble));
 			Assert.Equal(new double[] { 35, 75, 50, 50, 210 }, Array.ConvertAll(new string[] { "AM.8", "AM.9", "AM.10", "AM.11", "TM.Score" }, results.GetDouble));
+			bool changed = false;
+			results.ResultChanged += delegate { changed = true; };
+			results.SetText("Q1201", "A12013");
+			Assert.True(changed);
 		}
 
 		[Fact]

@@ -472,6 +472,7 @@ public class Calculations : ICalculations
 		}
 		// ** TM **
 		results.SetDouble(prefix + "TM.Score", totalMaturity);
+		results.EndUpdate();
 	}
 
 	// The BRP scoring scales the section scores 3 to 6 by the value of section 7
