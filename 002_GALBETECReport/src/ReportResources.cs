@@ -54,8 +54,8 @@ namespace GALBETEC.Report
 					continue;
 				}
 
-				// A repeated id makes Hashtable.Add throw.
-				instance.Add(xn.Attributes["id"].Value, strAccessor.GetInternationalString(xn.Name + "[@id='" + xn.Attributes["id"].Value + "']"));
+				// A repeated id sets the same entry again.
+				instance[xn.Attributes["id"].Value] = strAccessor.GetInternationalString(xn.Name + "[@id='" + xn.Attributes["id"].Value + "']");
 			}
 
 			return instance;
@@ -75,8 +75,7 @@ namespace GALBETEC.Report
 			
 			set
 			{
-				// This uses Add, not assignment, so setting an existing key throws.
-				base.Add(key, value);
+				base[key] = value;
 			}
 		}
 	}
