@@ -373,12 +373,14 @@ namespace ReportPackage
 				// The bitmap matches the control's size. A new bitmap starts transparent, so it is
 				// filled white before the chart draws on it; otherwise, areas the chart leaves
 				// uncovered would stay transparent in the PNG.
-				Image myBitmap = new Bitmap(chart.Width, chart.Height);
-				Graphics g = Graphics.FromImage(myBitmap);
-				g.FillRectangle(new SolidBrush(Color.White),0,0, chart.Width, chart.Height);
-				chart.Draw(myBitmap);
-				myBitmap.Save(filename, System.Drawing.Imaging.ImageFormat.Png);
-				myBitmap.Dispose();
+				using (Image myBitmap = new Bitmap(chart.Width, chart.Height))
+				using (Graphics g = Graphics.FromImage(myBitmap))
+				using (SolidBrush white = new SolidBrush(Color.White))
+				{
+					g.FillRectangle(white,0,0, chart.Width, chart.Height);
+					chart.Draw(myBitmap);
+					myBitmap.Save(filename, System.Drawing.Imaging.ImageFormat.Png);
+				}
 			}
 			catch
 			{

@@ -213,7 +213,7 @@ namespace ReportPackage
 		}
 
 		/// <summary>
-		/// Sections sort by ParentID, then SectionID; any other object compares as smaller.
+		/// Sections sort by ParentID, then SectionID, and before any other object.
 		/// </summary>
 		public int CompareTo(object obj)
 		{
@@ -453,7 +453,7 @@ namespace ReportPackage
 		{
 			if (obj is SubcategoryList)
 				return this.nID.CompareTo((obj as SubcategoryList).nID);
-			return -1;
+			return 1;
 		}
 	}
 
