@@ -1338,6 +1338,11 @@ namespace TALBETRA.Controls
 					}
 				}
 
+				foreach (Font f in fontHashtable.Values)
+				{
+					f.Dispose();
+				}
+
 				// Height used is the top of the last line plus one line height.
 				return currentY + lineHeight;
 				
