@@ -60,6 +60,9 @@ namespace TALBETRA.Controls {
 		}
 
 		protected override void Dispose(bool disposing) {
+			if (disposing) {
+				GlobalContext.ApplicationManager.CurrentCultureChanged -= new EventHandler(ApplicationManager_CurrentCultureChanged);
+			}
 			if (disposing && components != null) {
 				components.Dispose();
 			}

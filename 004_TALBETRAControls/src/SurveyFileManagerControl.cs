@@ -170,6 +170,10 @@ namespace TALBETRA.Controls
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                GlobalContext.ApplicationManager.CurrentCultureChanged -= new EventHandler(this.ApplicationManager_CurrentCultureChanged);
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
