@@ -60,6 +60,8 @@ namespace TALBETRA.Controls
 		{
 			if( disposing )
 			{
+				if (surveyItemQuestionCompound != null)
+					surveyItemQuestionCompound.ResultChanged -= new EventHandler(surveyItemQuestionCompound_ResultChanged);
 				if (components != null) 
 				{
 					components.Dispose();

@@ -81,6 +81,8 @@ namespace TALBETRA.Controls
 		{
 			if( disposing )
 			{
+				if (surveyItemQuestionDropDownList != null)
+					surveyItemQuestionDropDownList.ResultChanged -= new EventHandler(surveyItemQuestionDropDownList_ResultChanged);
 				if (components != null) 
 				{
 					components.Dispose();

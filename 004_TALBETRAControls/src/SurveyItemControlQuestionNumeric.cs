@@ -161,6 +161,12 @@ namespace TALBETRA.Controls
 		{
 			if( disposing )
 			{
+				if (surveyItemQuestionNumeric != null)
+				{
+					surveyItemQuestionNumeric.ResultChanged -= new EventHandler(surveyItemQuestionNumeric_ResultChanged);
+					if (surveyItemQuestionNumeric is SurveyItemQuestionCurrency)
+						((SurveyItemQuestionCurrency)surveyItemQuestionNumeric).Survey.SurveyResults.CurrencyChanged -= new EventHandler(SurveyResults_CurrencyChanged);
+				}
 				if (components != null) 
 				{
 					components.Dispose();
