@@ -32,7 +32,10 @@ namespace TALBETRA.Controls
 			SetButtonText();
 
 			// resize buttons to fit the contents of the button text
-			ResizeButtons(buttons, System.Drawing.Graphics.FromHwnd(this.Handle));
+			using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromHwnd(this.Handle))
+			{
+				ResizeButtons(buttons, graphics);
+			}
 
 			// force a layout so other controls don't overlap what we have changed.
 			PerformLayout();

@@ -267,10 +267,11 @@ namespace TALBETRA.Controls
 			buttonNext.Text = nextText;
 
 			using(new LayoutSuspender(this, false))
+			using(Graphics graphics = Graphics.FromHwnd(Handle))
 			{
 				// Graphics.FromHwnd uses Handle, so the window handle is created here if it does
 				// not exist yet.
-				FileManagerControl.ResizeButtons(buttons, Graphics.FromHwnd(Handle));
+				FileManagerControl.ResizeButtons(buttons, graphics);
 			}
 
 			PerformLayout();
@@ -624,22 +625,27 @@ namespace TALBETRA.Controls
 		{
 			// screen stuff
             Screen s = Screen.FromControl(this);
-			Graphics gc = CreateGraphics();
+			if (this.screenCaptureBitmap != null)
+				this.screenCaptureBitmap.Dispose();
+			using (Graphics gc = CreateGraphics())
+			{
+				// create a bitmap
+				this.screenCaptureBitmap = new Bitmap(Width, Height, gc);
+				using (Graphics bmpGr = Graphics.FromImage(screenCaptureBitmap))
+				{
+					IntPtr bmpDC = gc.GetHdc();
+					IntPtr ptrDc = bmpGr.GetHdc();
+					BitBlt(ptrDc, 0, 0, Width, Height, bmpDC, 0, 0, SRCCOPY);
+					gc.ReleaseHdc(bmpDC);
+					bmpGr.ReleaseHdc(ptrDc);
+				}
+			}
 
-			// create a bitmap
-			this.screenCaptureBitmap = new Bitmap(Width, Height, gc);
-			Graphics bmpGr = Graphics.FromImage(screenCaptureBitmap);
-			IntPtr bmpDC = gc.GetHdc();
-			IntPtr ptrDc = bmpGr.GetHdc();
-			BitBlt(ptrDc, 0, 0, Width, Height, bmpDC, 0, 0, SRCCOPY);
-			gc.ReleaseHdc(bmpDC);
-			bmpGr.ReleaseHdc(ptrDc);
-			bmpGr.Dispose();
-			gc.Dispose();
-
-			PrintDocument printDocument = new PrintDocument();
-			printDocument.PrintPage += new PrintPageEventHandler(printDocument_PrintPage);
-			printDocument.Print();
+			using (PrintDocument printDocument = new PrintDocument())
+			{
+				printDocument.PrintPage += new PrintPageEventHandler(printDocument_PrintPage);
+				printDocument.Print();
+			}
 		}
 
 		/// <summary>

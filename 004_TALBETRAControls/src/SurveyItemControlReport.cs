@@ -301,7 +301,10 @@ namespace TALBETRA.Controls
 		{
 			// Reading Handle creates the window handle if it does not exist yet, so a Graphics
 			// object can be measured.
-			FileManagerControl.ResizeButtons(buttons, Graphics.FromHwnd(Handle));
+			using (Graphics graphics = Graphics.FromHwnd(Handle))
+			{
+				FileManagerControl.ResizeButtons(buttons, graphics);
+			}
 		}
 		
 		public override void UpdateControl()
