@@ -38,7 +38,7 @@ namespace TALBETRA.Controls
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode ();
+			return resultValue.GetHashCode();
 		}
 
 		protected override void LoadResult(XmlAccessor xmlAccesor)
