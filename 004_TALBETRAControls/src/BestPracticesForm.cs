@@ -12,7 +12,7 @@ namespace TALBETRA.Controls
 		private System.ComponentModel.Container components = null;
 		private TALBETRA.Controls.WebBrowserControl webBrowserControl;
 
-		public PopupBrowserForm()
+		private PopupBrowserForm()
 		{
 			using (new TALBETRA.Utility.LayoutSuspender(this, true))
 			{
