@@ -50,6 +50,10 @@ namespace TALBETRA.Controls {
 			if (disposing && components != null) {
 				components.Dispose();
 			}
+			// Detaches the section and its entries, which may outlive this body.
+			if (disposing) {
+				NavigatorSection = null;
+			}
 			base.Dispose(disposing);
 		}
 
@@ -140,8 +144,10 @@ namespace TALBETRA.Controls {
 		}
 
 		private void UnloadBodyEntries() {
-			// Each control is disposed as well as removed, because a rebuild never reuses it.
+			// Each control is disposed as well as removed, because a rebuild never reuses it, and
+			// each wrapper stops listening to its model entry, which a rebuild wraps anew.
 			foreach (BodyEntry bodyEntry in this.bodyEntries) {
+				bodyEntry.Detach();
 				this.Controls.Remove(bodyEntry.NavigatorSectionBodyEntryControl);
 				bodyEntry.NavigatorSectionBodyEntryControl.Dispose();
 			}
@@ -206,6 +212,15 @@ namespace TALBETRA.Controls {
 
 			public NavigatorSectionEntry NavigatorSectionEntry {
 				get { return this.navigatorSectionEntry; }
+			}
+
+			/// <summary>
+			/// Unhooks the handlers the constructor added to the model entry.
+			/// </summary>
+			public void Detach() {
+				this.navigatorSectionEntry.EnabledChanged -= new EventHandler(navigatorSectionEntry_EnabledChanged);
+				this.navigatorSectionEntry.HighlightedChanged -= new EventHandler(navigatorSectionEntry_HighlightedChanged);
+				this.navigatorSectionEntry.TextChanged -= new EventHandler(navigatorSectionEntry_TextChanged);
 			}
 
 			public NavigatorSectionBodyEntryControl NavigatorSectionBodyEntryControl {

@@ -1,0 +1,59 @@
+using System.IO;
+using TALBETRA.Controls;
+using GALBETEC.Tests;
+using Xunit;
+
+namespace TALBETRAControls.Tests
+{
+	/// <summary>
+	/// Builds navigator and file manager controls directly from a small application definition.
+	/// </summary>
+	public class ApplicationControlTests
+	{
+		private class TestApplicationManager : ApplicationManager
+		{
+			public static string Folder;
+			protected override string ApplicationDefinitionFile { get { return Path.Combine(Folder, "application.xml"); } }
+			protected override string ExchangeRateFile { get { return Path.Combine(Folder, "rates.xml"); } }
+		}
+
+		private static void LoadApplication(string applicationXml)
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "ApplicationControlTests");
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "application.xml"), applicationXml);
+			File.WriteAllText(Path.Combine(folder, "rates.xml"), "<exchangerates/>");
+			TestApplicationManager.Folder = folder;
+			GlobalContext.ApplicationManager = new TestApplicationManager();
+		}
+
+		private static NavigatorSectionEntry Entry(NavigatorSection section, string text)
+		{
+			NavigatorSectionEntry entry = new NavigatorSectionEntry();
+			entry.Text = new InternationalString(text);
+			section.Entries.Add(entry);
+			return entry;
+		}
+
+		[Fact]
+		public void NavigatorBodyKeepsTheHighlightAfterItsSectionIsShownAgain()
+		{
+			LoadApplication("<application/>");
+			NavigatorSection section = new NavigatorSection();
+			NavigatorSectionEntry first = Entry(section, "Company");
+			NavigatorSectionEntry second = Entry(section, "Staff");
+			using (NavigatorSectionBodyControl body = new NavigatorSectionBodyControl())
+			{
+				body.NavigatorSection = section;
+				body.NavigatorSection = null;
+				body.NavigatorSection = section;
+
+				first.Highlighted = true;
+				second.Highlighted = true;
+				Assert.False(first.Highlighted);
+				Assert.True(second.Highlighted);
+				Assert.True(((NavigatorSectionBodyEntryControl)body.Controls[1]).Highlight);
+			}
+		}
+	}
+}
