@@ -238,11 +238,12 @@ namespace TALBETRA.Controls
 					try
 					{
 						// Text such as "Verdana, 8.25pt" goes through FontConverter; an entry that
-						// throws FormatException is reported and skipped, and the other entries
-						// still load.
+						// it cannot read is reported and skipped, and the other entries still load.
+						// An unreadable size comes as the FormatException wrapped in another
+						// exception, and an unknown unit as an ArgumentException.
 						internationalFont[localizedFontNode.Name] = (Font)FontConverter.ConvertFromString(text);
 					}
-					catch(System.FormatException)
+					catch(System.Exception)
 					{				
 						ReportInvalidValue(path);
 					}
@@ -253,7 +254,8 @@ namespace TALBETRA.Controls
 
 		/// <summary>
 		/// Accepts ColorTranslator.FromHtml notation such as "#FF0000" or "Red"; empty text gives
-		/// White, and text that throws FormatException is reported and also gives White.
+		/// White, and text it cannot read is reported and also gives White. An unknown name comes
+		/// as the FormatException wrapped in another exception.
 		/// </summary>
 		public Color GetColor(string path)
 		{
@@ -267,7 +269,7 @@ namespace TALBETRA.Controls
 			{
 				return ColorTranslator.FromHtml(colorText);
 			}
-			catch(System.FormatException)
+			catch(System.Exception)
 			{				
 				ReportInvalidValue(path);
 			}

@@ -55,5 +55,20 @@ namespace TALBETRAControls.Tests
 				Assert.True(((NavigatorSectionBodyEntryControl)body.Controls[1]).Highlight);
 			}
 		}
+
+		[Fact]
+		public void UnreadableColourAndFontAreReportedAndTheRestLoads()
+		{
+			LoadApplication("<application><navigatorsectioncontrol><body><font><en>Verdana, 9pt</en><de>Verdana, abcpt</de></font>" +
+				"<linkcolor>Bluish</linkcolor></body></navigatorsectioncontrol></application>");
+			using (MessageBoxAnswerer answerer = new MessageBoxAnswerer())
+			using (NavigatorSectionBodyControl body = new NavigatorSectionBodyControl())
+			{
+				Assert.Equal(2, answerer.Texts.Count);
+				Assert.Contains("/font", answerer.Texts[0]);
+				Assert.Contains("/linkcolor", answerer.Texts[1]);
+				Assert.Equal(9f, body.Font.SizeInPoints);
+			}
+		}
 	}
 }
