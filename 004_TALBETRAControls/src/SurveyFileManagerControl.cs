@@ -289,12 +289,13 @@ namespace TALBETRA.Controls
 		/// <summary>
 		/// Draws the title in a strip one title-font line high, inset by layoutPad on the left, top
 		/// and right; for example, with layoutPad 8 on a 520-pixel-wide control, the strip starts
-		/// at (8, 8) and is 504 wide. Nothing is drawn in design mode.
+		/// at (8, 8) and is 504 wide. Nothing is drawn in design mode, nor by a control from the
+		/// parameterless constructor, which reads no settings.
 		/// </summary>
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			base.OnPaint (e);
-			if (DesignMode)
+			if (DesignMode || titleFont == null)
 			{
 				return;
 			}
@@ -308,11 +309,16 @@ namespace TALBETRA.Controls
 		/// The list starts one pad below the title strip and is 178 pixels tall. Its width leaves
 		/// room for one button column plus three pads, using buttonEdit's width for all buttons.
 		/// For example, width 520, pad 8 and a 75-pixel button give a list 421 wide that ends at x
-		/// 429, so the buttons start at x 437.
+		/// 429, so the buttons start at x 437. A control from the parameterless constructor has no
+		/// buttons and no settings, so its list stays where the designer put it.
 		/// </summary>
 		protected override void OnLayout(LayoutEventArgs levent)
 		{
 			base.OnLayout (levent);
+			if (buttonEdit == null)
+			{
+				return;
+			}
 			
 			this.listViewSurveys.Bounds = new Rectangle(layoutPad, layoutPad + titleFont.Font.Height + layoutPad, Width - buttonEdit.Width - layoutPad * 3, 178);
 			int x = listViewSurveys.Bounds.Right + layoutPad;
@@ -341,7 +347,7 @@ namespace TALBETRA.Controls
 
         /// <summary>
         /// Adds one row per file in directory. Each row's text is the file name without extension,
-        /// its Tag holds the path from Path.Combine, its icon is the first image in imageList, and
+        /// its Tag holds the path Directory.GetFiles gives, its icon is the first image in imageList, and
         /// its status column always reads Complete. Directory.GetFiles throws if the folder does
         /// not exist, and subfolders are not listed. Rows are appended, so a second call without
         /// clearing the list would add each file again.
@@ -355,7 +361,7 @@ namespace TALBETRA.Controls
 
                 item = new ListViewItem();
                 item.Text = Path.GetFileNameWithoutExtension(dir[ii]);
-                item.Tag = Path.Combine(directory, dir[ii]);
+                item.Tag = dir[ii];
                 item.ImageIndex = 0;
                 item.SubItems.Add("Complete");
                 listViewSurveys.Items.Add(item);

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Windows.Forms;
 using TALBETRA.Controls;
 using GALBETEC.Tests;
 using Xunit;
@@ -68,6 +69,20 @@ namespace TALBETRAControls.Tests
 				Assert.Contains("/font", answerer.Texts[0]);
 				Assert.Contains("/linkcolor", answerer.Texts[1]);
 				Assert.Equal(9f, body.Font.SizeInPoints);
+			}
+		}
+
+		[Fact]
+		public void FileManagerFromTheDesignerConstructorShows()
+		{
+			using (Form form = new Form())
+			{
+				form.ShowInTaskbar = false;
+				SurveyFileManagerControl fileManager = new SurveyFileManagerControl();
+				form.Controls.Add(fileManager);
+				form.Show();
+				form.Refresh();
+				Assert.True(fileManager.Visible);
 			}
 		}
 	}
