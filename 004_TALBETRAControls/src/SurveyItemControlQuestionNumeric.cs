@@ -279,7 +279,7 @@ namespace TALBETRA.Controls
 				textBoxControlOverride.Bounds = new Rectangle(textBoxControlInput.Right + 10, 0, panelInputControl.Width - textBoxControlInput.Right - 10, textBoxControlOverride.Height);
 			}
 			else
-				textBoxControlInput.Bounds = panelInputControl.ClientRectangle;
+				textBoxControlInput.Bounds = new Rectangle(left, 0, panelInputControl.ClientRectangle.Width - left, panelInputControl.ClientRectangle.Height);
 		}
 
 		private void checkBoxApplies_Click(object sender, EventArgs e)

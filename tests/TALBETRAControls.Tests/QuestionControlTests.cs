@@ -29,6 +29,7 @@ namespace TALBETRAControls.Tests
 			"<question><identifier>Q3</identifier><title><text><en>Size</en></text></title><input><type>multiradio</type><defaultitem>A31</defaultitem><items>" +
 			"<item><identifier>A31</identifier><title><text><en>Small</en></text></title></item>" +
 			"<item><identifier>A32</identifier><title><text><en>Large</en></text></title></item></items></input></question>" +
+			"<question><identifier>Q4</identifier><title><text><en>Staff</en></text></title><input><type>integer</type><width>100</width></input></question>" +
 			"</items></section></survey>";
 
 		private class TestApplicationManager : ApplicationManager
@@ -80,6 +81,20 @@ namespace TALBETRAControls.Tests
 				Assert.Equal("A32", results.GetText("Q3"));
 				((RadioButton)radios.Controls[0]).Checked = true;
 				Assert.Equal("A31", results.GetText("Q3"));
+			}
+		}
+
+		[Fact]
+		public void NumericBoxStartsAfterTheAppliesCheckbox()
+		{
+			using (SurveyControl surveyControl = new SurveyControl(LoadSurvey(), false))
+			{
+				SurveyItemControlQuestionNumeric numeric = ControlSearch.Find<SurveyItemControlQuestionNumeric>(surveyControl);
+				CheckBox applies = ControlSearch.Find<CheckBox>(numeric);
+				TextBoxControl box = ControlSearch.Find<TextBoxControl>(numeric);
+				applies.Parent.PerformLayout();
+				Assert.True(box.Left > applies.Right);
+				Assert.Equal(applies.Parent.ClientSize.Width, box.Right);
 			}
 		}
 
