@@ -1098,6 +1098,8 @@ namespace TALBETRA.Controls
 				Region[] textRegion = graphics.MeasureCharacterRanges(text, font, layoutRectangle, stringFormat);
 
 				Rectangle textBounds = Rectangle.Ceiling(textRegion[0].GetBounds(graphics));
+				textRegion[0].Dispose();
+				stringFormat.Dispose();
 				
 				textRectangle = layoutRectangle;
 				textRectangle.Height = textBounds.Height;
@@ -1227,7 +1229,10 @@ namespace TALBETRA.Controls
 							// This is a markup start character. Assume next character is markup command.
 							markupCounter = !markupCounter;
 							markupStringBuilder.Append(currentChar);
-							continue;
+							// A word right before the tag ends here and is placed below, before
+							// the tag can move to the next line.
+							if (stringBuilder.Length == 0)
+								continue;
 						}
 						else
 						{
@@ -1238,9 +1243,8 @@ namespace TALBETRA.Controls
 						}
 					}
 
-					// In "a[b]c", "a" is placed when ']' completes "[b]", because the style change
-					// is still pending and the regular font applies; "c" is placed as a bold run
-					// because it is the last character.
+					// In "a[b]c", "a" is placed at the '[' that starts "[b]", in the regular font;
+					// "c" is placed as a bold run because it is the last character.
 					if (stringBuilder.Length != 0)
 					{
 						if (i == text.Length - 1)
@@ -1386,6 +1390,8 @@ namespace TALBETRA.Controls
 			textRegion = graphics.MeasureCharacterRanges(value, font, layoutRectangleF, stringFormat);
 
 			layoutRectangleF = textRegion[0].GetBounds(graphics);
+			textRegion[0].Dispose();
+			stringFormat.Dispose();
 			return (int)layoutRectangleF.Right;
 		}
 		#endregion

@@ -120,5 +120,23 @@ namespace TALBETRAControls.Tests
 				Assert.True(painter.Layout(graphics, font, 0, 0, 100, 1000) > 2 * oneLine);
 			}
 		}
+
+		[Fact]
+		public void RichTextPainterBreaksTheLineAtTheBreakTag()
+		{
+			using (Bitmap bitmap = new Bitmap(10, 10))
+			using (Graphics graphics = Graphics.FromImage(bitmap))
+			using (Font font = new Font(FontFamily.GenericSansSerif, 10f))
+			{
+				// Each word fits on a line of its own, but the two do not fit side by side.
+				int width = (int)(graphics.MeasureString("word", font).Width * 1.5f);
+				RichTextPainter painter = new RichTextPainter();
+				painter.Text = "word [br]word";
+				int twoLines = painter.Layout(graphics, font, 0, 0, width, 1000);
+
+				painter.Text = "word[br]word";
+				Assert.Equal(twoLines, painter.Layout(graphics, font, 0, 0, width, 1000));
+			}
+		}
 	}
 }
