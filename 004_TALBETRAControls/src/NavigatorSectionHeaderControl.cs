@@ -65,6 +65,8 @@ namespace TALBETRA.Controls
 				{
 					components.Dispose();
 				}
+				// Unhooks the section, which may outlive this header.
+				NavigatorSection = null;
 			}
 			base.Dispose(disposing);
 		}
@@ -109,6 +111,8 @@ namespace TALBETRA.Controls
 						navigatorSection.TitleChanged += new System.EventHandler(navigatorSection_TitleChanged);
 						navigatorSection.NameChanged += new System.EventHandler(navigatorSection_NameChanged);
 					}
+					// The new section's title and name are painted at once.
+					Invalidate();
 				}
 			}
 		}
