@@ -28,7 +28,8 @@ namespace TALBETRA.Controls
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode ();
+			// Follows Equals: equal values give equal hash codes.
+			return resultValue.GetHashCode();
 		}
 
 		public bool Value

@@ -50,7 +50,8 @@ namespace TALBETRA.Controls
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode ();
+			// Follows Equals: equal amounts in the same currency give equal hash codes.
+			return resultValue.GetHashCode() ^ (currency == null ? 0 : currency.GetHashCode());
 		}
 
 		protected override void LoadResult(XmlAccessor xmlAccesor)

@@ -38,6 +38,7 @@ namespace TALBETRA.Controls
 
 		public override int GetHashCode()
 		{
+			// Follows Equals: equal values give equal hash codes.
 			return resultValue.GetHashCode();
 		}
 

@@ -57,9 +57,9 @@ namespace TALBETRA.Controls
 			double newResultValue;
 			if (!ValidateResultString(form, resultString, out newResultValue)) return false;
 
-			// The check compares with the result stored under Identifier, while the new value is
-			// written under CurrencyIdentifier in the results currency.
-			ResultCurrency currentResultCurrency = Survey.SurveyResults.GetResult(Identifier) as ResultCurrency;
+			// The check compares with the result stored under CurrencyIdentifier, where the new
+			// value is written in the results currency.
+			ResultCurrency currentResultCurrency = Survey.SurveyResults.GetResult(CurrencyIdentifier) as ResultCurrency;
 			if ((currentResultCurrency != null) && (currentResultCurrency.Currency == Survey.SurveyResults.ResultsCurrency) && (currentResultCurrency.Value == newResultValue)) return true;
 			Survey.SurveyResults.SetResult(new ResultCurrency(CurrencyIdentifier, Survey.SurveyResults.ResultsCurrency, newResultValue));
 			return true;
