@@ -57,6 +57,7 @@ namespace TALBETRA.Controls
 		{
 			if( disposing )
 			{
+				GlobalContext.ApplicationManager.CurrentCultureChanged -= new EventHandler(ApplicationManager_CurrentCultureChanged);
 				if (components != null) 
 				{
 					components.Dispose();

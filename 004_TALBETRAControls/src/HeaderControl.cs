@@ -48,6 +48,7 @@ namespace TALBETRA.Controls
 		{
 			if (disposing)
 			{
+				GlobalContext.ApplicationManager.CurrentCultureChanged -= new EventHandler(ApplicationManager_CurrentCultureChanged);
 				if (components != null)
 				{
 					components.Dispose();
@@ -118,7 +119,13 @@ namespace TALBETRA.Controls
 			if (File.Exists(resourceFileName))
 			{
 				Bitmap backGroundBitmap = new Bitmap(resourceFileName);
+				// The replaced bitmap is released, so its file is no longer locked.
+				Image previousImage = pictureBox.Image;
 				pictureBox.Image = backGroundBitmap;
+				if (previousImage != null)
+				{
+					previousImage.Dispose();
+				}
 				pictureBox.Height = backGroundBitmap.Height;
 				// The control's height follows the bitmap and is set only when it differs.
 				if (Height != pictureBox.Height)

@@ -72,6 +72,11 @@ namespace TALBETRA.Controls
 		{
 			if( disposing )
 			{
+				// The question outlives this control; the designer constructor sets none.
+				if (surveyItemQuestionText != null)
+				{
+					surveyItemQuestionText.ResultChanged -= new EventHandler(surveyItemQuestionText_ResultChanged);
+				}
 				if (components != null) 
 				{
 					components.Dispose();
