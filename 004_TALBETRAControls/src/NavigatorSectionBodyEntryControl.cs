@@ -133,6 +133,8 @@ namespace TALBETRA.Controls {
 			stringFormat.SetMeasurableCharacterRanges(characterRanges);
 			Region[] regions = graphics.MeasureCharacterRanges(this.title, this.normalFont, layoutRect, stringFormat);
 			Rectangle bounds = Rectangle.Ceiling(regions[0].GetBounds(graphics));
+			regions[0].Dispose();
+			stringFormat.Dispose();
 			// Height is the measured title bounds rounded up; width is whatever the caller passed.
 			this.Size = new Size(width, bounds.Height);
 		}

@@ -149,6 +149,8 @@ namespace TALBETRA.Controls
 				// Bounds of the whole text as laid out in the box; the next size adds 3 pixels on
 				// each side, e.g. a right edge of 120.4 becomes 121 + 6 = 127 pixels wide.
 				rect1						= regions[0].GetBounds(g);
+				regions[0].Dispose();
+				stringFormat.Dispose();
 			}
 
 			// calculate minimum tool tip size

@@ -26,6 +26,7 @@ namespace TALBETRA.Controls
 			// Owned by the application's console form, so the dialog centres on it and blocks it
 			// until closed.
 			form.ShowDialog((IWin32Window) GlobalContext.ApplicationManager.ConsoleForm);
+			form.Dispose();
 		}
 
 		private UnderConstructionForm()
