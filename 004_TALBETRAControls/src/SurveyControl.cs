@@ -901,7 +901,10 @@ namespace TALBETRA.Controls
 		{
 			buttonBack.Enabled = topSurveyItemControlEntryIndex != 0;
 			buttonNext.Text = (showFinishButton && LastPage) ? finishText : nextText;
-			FileManagerControl.ResizeButtons(buttons,Graphics.FromHwnd(Handle));
+			using (Graphics graphics = Graphics.FromHwnd(Handle))
+			{
+				FileManagerControl.ResizeButtons(buttons,graphics);
+			}
 		}
 
 		/// <summary>
