@@ -152,6 +152,7 @@ namespace GALBETEC.Tests
 		{
 			string filename = WriteAssessment("Known", "DiDi", true);
 			WriteAssessment("Stranger", "NoSuchPackage", true);
+			File.WriteAllText(Path.Combine(directory, "notes.txt"), "Call Acme on Monday.");
 
 			ListView list = AssessmentList();
 
@@ -160,6 +161,41 @@ namespace GALBETEC.Tests
 			Assert.Equal(File.GetLastWriteTime(filename).ToString("dd-MMM-yy ", CultureInfo.CreateSpecificCulture("en")), item.SubItems[1].Text.Substring(0, 10));
 			Assert.Equal("Complete", item.SubItems[2].Text);
 			Assert.Equal("Defense in Depth Assessment", item.SubItems[3].Text);
+		}
+
+		[Fact]
+		public void AssessmentListReadsAFolderGivenByARelativePath()
+		{
+			WriteAssessment("Known", "DiDi", true);
+			PackageManager packages = new PackageManager();
+			string current = Environment.CurrentDirectory;
+			Environment.CurrentDirectory = GlobalContext.ApplicationDataDirectory;
+			try
+			{
+				using (AssessmentFileManagerControl list = new AssessmentFileManagerControl(packages, Path.GetFileName(GlobalContext.AssessmentsDirectory), PROFILE))
+				{
+					ListViewItem item = (ListViewItem)Assert.Single(ControlSearch.Find<ListView>(list).Items);
+					Assert.Equal("Known", item.Text);
+				}
+			}
+			finally
+			{
+				Environment.CurrentDirectory = current;
+			}
+		}
+
+		[Fact]
+		public void ListsMadeWithoutAFolderLayOutAndDraw()
+		{
+			foreach (Control list in new Control[] { new AssessmentFileManagerControl(), new ProfileFileManagerControl() })
+			{
+				using (list)
+				using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(list.Width, list.Height))
+				{
+					list.PerformLayout();
+					list.DrawToBitmap(bitmap, list.ClientRectangle);
+				}
+			}
 		}
 
 		[Fact]

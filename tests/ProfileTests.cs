@@ -158,6 +158,26 @@ namespace GALBETEC.Tests
 		}
 
 		[Fact]
+		public void ProfileListReadsAFolderGivenByARelativePathAndLeavesOutOtherFiles()
+		{
+			WriteProfile("Acme", true);
+			File.WriteAllText(Path.Combine(GlobalContext.ProfilesDirectory, "notes.txt"), "Call Acme on Monday.");
+			string current = Environment.CurrentDirectory;
+			Environment.CurrentDirectory = GlobalContext.ApplicationDataDirectory;
+			try
+			{
+				using (ProfileFileManagerControl list = new ProfileFileManagerControl(Path.GetFileName(GlobalContext.ProfilesDirectory)))
+				{
+					Assert.Equal(new[] { "Acme Complete" }, Rows(list));
+				}
+			}
+			finally
+			{
+				Environment.CurrentDirectory = current;
+			}
+		}
+
+		[Fact]
 		public void ANameWithADotKeepsTheWholeNameForItsFile()
 		{
 			Program program = Start();

@@ -286,7 +286,7 @@ namespace GALBETEC
                 // setup delete button
                 this.buttonDelete = new System.Windows.Forms.Button();
                 this.buttonDelete.FlatStyle = FlatStyle.System;
-                this.buttonDelete.TabIndex = 2003;
+                this.buttonDelete.TabIndex = 2004;
                 this.buttonDelete.Width = GetButtonWidth(BUTTON_DELETE_ASSESSMENT, this.buttonDelete.Width);
                 this.buttonDelete.Click += new EventHandler(buttonDelete_Click);
                 this.Controls.Add(this.buttonDelete);
@@ -698,9 +698,10 @@ namespace GALBETEC
             // class handle the painting - in design mode we
             // don't have our special graphics.
 
-            if (this.DesignMode)
+            if (this.DesignMode || this.titleFont == null)
             {
-                // In design mode only the base painting is shown.
+                // In design mode, or without the configuration the parameterised constructor
+                // loads, only the base painting is shown.
                 return;
             }
 
@@ -726,6 +727,14 @@ namespace GALBETEC
             // Let the base class do its work.
 
             base.OnLayout(levent);
+
+            // The parameterless constructor makes no buttons and loads no title font, so there is
+            // nothing to lay out.
+
+            if (this.titleFont == null)
+            {
+                return;
+            }
 
             // Layout the survey list.
 
@@ -781,17 +790,23 @@ namespace GALBETEC
 
             // Directory.GetFiles returns every file directly in the profile folder, with no filter
             // and no subfolders, and throws if the folder is missing. Each file is then parsed as
-            // XML, so a file that does not load stops the scan with an exception. BeginUpdate
-            // holds off redrawing while the rows go in.
+            // XML, and a file that is not XML is left out of the list. BeginUpdate holds off
+            // redrawing while the rows go in.
             this.listViewSurveys.BeginUpdate();
 
             // Insert entries for each of the items in the list.
 
             foreach (string assessmentFilename in assessmentFilenames)
             {
-                // GetFiles already returns paths that include the folder, and Path.Combine returns
-                // its second argument unchanged when that argument is rooted.
-                AddAssessmentListViewItem(Path.Combine(this.directory, assessmentFilename));
+                // GetFiles already returns paths that include the folder.
+                try
+                {
+                    AddAssessmentListViewItem(assessmentFilename);
+                }
+                catch (XmlException)
+                {
+                    // Not an assessment file
+                }
             }
 
             this.listViewSurveys.EndUpdate();

@@ -491,8 +491,9 @@ namespace GALBETEC {
 		protected override void OnPaint(PaintEventArgs e) {
 			base.OnPaint(e);
 
-			// In the designer the title is not drawn.
-			if ( this.DesignMode ) {
+			// In the designer, or without the configuration the directory constructor loads, the
+			// title is not drawn.
+			if ( this.DesignMode || this.titleFont == null ) {
 				return;
 			}
 				
@@ -507,6 +508,12 @@ namespace GALBETEC {
 
 		protected override void OnLayout(LayoutEventArgs levent) {
 			base.OnLayout(levent);
+
+			// The parameterless constructor makes no buttons and loads no title font, so there is
+			// nothing to lay out.
+			if ( this.titleFont == null ) {
+				return;
+			}
 
 			// The list view sits one pad below the title and is 220 high; its width leaves room
 			// for the left pad, the gap and the right pad plus the Edit button's width. With width
@@ -547,14 +554,20 @@ namespace GALBETEC {
 			this.listViewSurveys.Items.Clear();
 
 			// Every file in the folder is listed whatever its extension, and each one is parsed as
-			// XML; a missing folder makes GetFiles throw.
+			// XML; a file that is not XML is left out, and a missing folder makes GetFiles throw.
 			string[] fileNames = Directory.GetFiles(this.directory);
 
 			// BeginUpdate/EndUpdate hold back repainting until every item has been added.
 			this.listViewSurveys.BeginUpdate();
 
+			// GetFiles already returns paths that include the folder.
 			foreach ( string fileName in fileNames ) {
-				this.AddProfileListViewItem(Path.Combine(this.directory, fileName));
+				try {
+					this.AddProfileListViewItem(fileName);
+				}
+				catch ( XmlException ) {
+					// Not a profile file
+				}
 			}
 
 			this.listViewSurveys.EndUpdate();
