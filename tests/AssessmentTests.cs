@@ -313,6 +313,61 @@ namespace GALBETEC.Tests
 		}
 
 		[Fact]
+		public void ComparisonTabKeepsItsNotUploadedPageWhenTheCultureChanges()
+		{
+			NewAssessment("First");
+			NavigatorSection navigator = manager.ConsoleForm.BottomNavigatorSection;
+			navigator.Entries[navigator.Entries.Count - 2].RaiseClicked(EventArgs.Empty);
+			TELVOTRAReportControl report = ControlSearch.Find<TELVOTRAReportControl>(manager.ConsoleForm);
+			// The control keeps the manager of its first use in a static field; the program has only one.
+			typeof(TELVOTRAReportControl).GetField("ApplicationManager", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, manager);
+			Func<string, object> field = name => typeof(TELVOTRAReportControl).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(report);
+			TALBETRA.UI.Controls.TabPage compareTab = (TALBETRA.UI.Controls.TabPage)field("compareAssessmentsTabPage");
+
+			((TALBETRA.UI.Controls.TabControl)field("reportTabControl")).SelectedTab = compareTab;
+			Assert.EndsWith("error-nc-compareupload-en.html", ControlSearch.Find<WebBrowserControl>(compareTab).LocationUrl);
+			try
+			{
+				manager.CurrentCulture = "de";
+
+				WebBrowserControl browser = ControlSearch.Find<WebBrowserControl>(compareTab);
+				Assert.NotNull(browser);
+				Assert.EndsWith("error-nc-compareupload-de.html", browser.LocationUrl);
+				Assert.False(Directory.Exists(Path.Combine(directory, "report", "PeerComparisonReport")));
+			}
+			finally
+			{
+				manager.CurrentCulture = "en";
+			}
+		}
+
+		[Fact]
+		public void LeavingTheAssessmentWithTheRegionListShownDisposesTheReportBrowser()
+		{
+			NewAssessment("First");
+			NavigatorSection navigator = manager.ConsoleForm.BottomNavigatorSection;
+			navigator.Entries[navigator.Entries.Count - 2].RaiseClicked(EventArgs.Empty);
+			TELVOTRAReportControl report = ControlSearch.Find<TELVOTRAReportControl>(manager.ConsoleForm);
+			// The control keeps the manager of its first use in a static field; the program has only one.
+			typeof(TELVOTRAReportControl).GetField("ApplicationManager", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, manager);
+			Func<string, object> field = name => typeof(TELVOTRAReportControl).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(report);
+			TALBETRA.UI.Controls.TabPage completeTab = (TALBETRA.UI.Controls.TabPage)field("completeReportTabPage");
+			((TALBETRA.UI.Controls.TabControl)field("reportTabControl")).SelectedTab = completeTab;
+			((ListBox)field("cRegionListBox")).SelectedItem = "Default";
+			((Button)field("cCompleteReportButton")).PerformClick();
+			WebBrowserControl browser = (WebBrowserControl)field("webBrowserControl");
+			// A culture change shows the region list again, which takes the browser off the tab.
+			manager.CurrentCulture = "de";
+			manager.CurrentCulture = "en";
+			Assert.Null(browser.Parent);
+
+			manager.PerformCommand("ManageAssessments");
+
+			Assert.True(report.IsDisposed);
+			Assert.True(browser.IsDisposed);
+		}
+
+		[Fact]
 		public void ScoreCardLightsAnAreaOnTheScaleOfItsThresholds()
 		{
 			Survey survey = NewAssessment("First");

@@ -108,7 +108,9 @@ namespace GALBETEC
 			// Try to fix unwanted calls to Application_CurrentCultureChanged
 			if (!this.Disposing && this.Parent != null)
 			{
-				if (this.reportTabControl.SelectedTab == this.compareAssessmentsTabPage)
+				// The comparison tab without uploaded results shows the not-uploaded page, which
+				// the selection handler below loads again.
+				if ((this.reportTabControl.SelectedTab == this.compareAssessmentsTabPage)&&(surveyItemReport.Survey.SurveyResults.ResultsUploaded))
 				{
 					// The four combo values are read before CompareAssessments replaces their data
 					// sources and would otherwise reset them.
@@ -120,7 +122,8 @@ namespace GALBETEC
 					peerSize = this.cSizeComboBox.SelectedValue;
 					reportType = this.cReportTypeComboBox.SelectedValue;
 					peerAssessment = this.cAssessmentComboBox.SelectedValue;
-					browserVisible = this.webBrowserControl.Visible;
+					// A browser taken off the tab keeps Visible true, so only one on the tab counts.
+					browserVisible = this.webBrowserControl.Parent == this.compareAssessmentsTabPage;
 
 					UpdateText();
 					// Rebuilds the assessment, peer and size lists and the report-type list, so
@@ -324,8 +327,9 @@ namespace GALBETEC
 		}
 
 		/// <summary>
-		/// Detaches from the tab control and the application-wide culture event before the base
-		/// disposal.
+		/// Detaches from the tab control and the application-wide culture event, and disposes the
+		/// browser, which a region list or comparison form on screen has taken off its tab, before
+		/// the base disposal.
 		/// </summary>
 		protected override void Dispose( bool disposing )
 		{	
@@ -333,6 +337,10 @@ namespace GALBETEC
 			{
 				this.reportTabControl.SelectionChanged -= new TALBETRA.UI.Controls.SelectTabHandler(this.reportTabControl_SelectionChanged);
 				TALBETRA.Controls.GlobalContext.ApplicationManager.CurrentCultureChanged -= new System.EventHandler(this.ApplicationManager_CurrentCultureChanged);
+				if (webBrowserControl != null)
+				{
+					webBrowserControl.Dispose();
+				}
 				if (components != null) 
 				{
 					components.Dispose();
@@ -764,6 +772,7 @@ namespace GALBETEC
 			this.compareAssessmentsTabPage.Controls.Remove(this.webBrowserControl);
 			// Hooking DataSourceChanged makes the picker visibility update as soon as
 			// FillReportTypeComboBox binds a new source, before the user changes the selection.
+			cReportTypeComboBox.DataSourceChanged -= new EventHandler(cReportTypeComboBox_SelectedIndexChanged);
 			cReportTypeComboBox.DataSourceChanged += new EventHandler(cReportTypeComboBox_SelectedIndexChanged);
 			FillAssessmentComboBox();
 			FillPeerComboBox();
@@ -837,6 +846,7 @@ namespace GALBETEC
 				{
 					// While the comparison tab is active, a click on the tab control removes the
 					// report so the selection form shows again.
+					this.reportTabControl.Click -= new EventHandler(reportTabControl_Click);
 					this.reportTabControl.Click += new EventHandler(reportTabControl_Click);
 					CompareAssessments();
 					return;
@@ -883,7 +893,8 @@ namespace GALBETEC
 
 		/// <summary>
 		/// Showing the control creates a fresh browser, subscribes the handlers and loads the
-		/// summary report through the selection handler. Hiding it unsubscribes those handlers and
+		/// summary report through the selection handler; a show that follows no hide keeps the
+		/// browser and handlers it has. Hiding it unsubscribes those handlers and
 		/// disposes the browser, which takes it off the tab page it stands on, before the reference is
 		/// dropped.
 		/// </summary>
@@ -891,6 +902,10 @@ namespace GALBETEC
 		{
 			if (this.Visible)
 			{
+				if (webBrowserControl != null)
+				{
+					return;
+				}
 				UpdateText();
 				webBrowserControl = new WebBrowserControl();
 				this.webBrowserControl.BackColor = System.Drawing.Color.White;
