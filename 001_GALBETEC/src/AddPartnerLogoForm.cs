@@ -37,7 +37,8 @@ namespace GALBETEC
 
 				try
 				{
-					LogoPictureBox.Image = new Bitmap(PartnerLogoFilename);
+					// Read from memory, so the file stays free for Save to overwrite.
+					LogoPictureBox.Image = new Bitmap(new MemoryStream(File.ReadAllBytes(PartnerLogoFilename)));
 				}
 				catch // No partner logo
 				{}
@@ -188,17 +189,22 @@ namespace GALBETEC
 		{
 			try
 			{
-				OpenFileDialog dialog = new OpenFileDialog();
-
-				dialog.CheckFileExists = true;
-				dialog.CheckFileExists = true;
-				dialog.DefaultExt = "gif";
-				dialog.Filter = "GIF Image files (*.gif)|*.gif";
-
-				if (dialog.ShowDialog() == DialogResult.OK && File.Exists(dialog.FileName))
+				using (OpenFileDialog dialog = new OpenFileDialog())
 				{
-					NewFilename = dialog.FileName;
-					LogoPictureBox.Image = new Bitmap(NewFilename);
+					dialog.CheckFileExists = true;
+					dialog.CheckFileExists = true;
+					dialog.DefaultExt = "gif";
+					dialog.Filter = "GIF Image files (*.gif)|*.gif";
+
+					if (dialog.ShowDialog() == DialogResult.OK && File.Exists(dialog.FileName))
+					{
+						// Only an image that opens is taken for Save.
+						Image oldImage = LogoPictureBox.Image;
+						LogoPictureBox.Image = new Bitmap(dialog.FileName);
+						NewFilename = dialog.FileName;
+						if (oldImage != null)
+							oldImage.Dispose();
+					}
 				}
 			}
 			catch
