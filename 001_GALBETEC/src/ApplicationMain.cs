@@ -68,7 +68,10 @@ namespace GALBETEC
 			try
 			{
 				Chilkat.Zip zip = new Zip();
-				zip.UnlockComponent("YOUR-CHILKAT-UNLOCK-CODE");
+				// The component reports a failed unlock by its return value; the catch below
+				// then puts the old directory back.
+				if (!zip.UnlockComponent("YOUR-CHILKAT-UNLOCK-CODE"))
+					throw new InvalidOperationException("The zip component is not unlocked.");
 				zip.OpenZip(zipFilename);
 				zip.Extract(directory);		
 				zip.CloseZip();
