@@ -302,15 +302,16 @@ namespace GALBETEC
 
 					// Writes the received node as a UTF-8 document with an XML declaration and tab
 					// indentation.
-					XmlTextWriter xw = new XmlTextWriter(Path.Combine(GlobalContext.ProfilesDirectory, testFileName), Encoding.UTF8);
-					xw.Formatting = Formatting.Indented;
-					xw.Indentation = 1;
-					xw.IndentChar = '\t';
-					xw.WriteStartDocument();
-					node.WriteTo(xw);
-					xw.WriteEndDocument();
-					xw.Flush();
-					xw.Close();
+					using (XmlTextWriter xw = new XmlTextWriter(Path.Combine(GlobalContext.ProfilesDirectory, testFileName), Encoding.UTF8))
+					{
+						xw.Formatting = Formatting.Indented;
+						xw.Indentation = 1;
+						xw.IndentChar = '\t';
+						xw.WriteStartDocument();
+						node.WriteTo(xw);
+						xw.WriteEndDocument();
+						xw.Flush();
+					}
 
 					profileFileManagerControl.AddProfile(Path.Combine(GlobalContext.ProfilesDirectory, testFileName));
 					// The assessments folder takes the saved file's base name, e.g. "Acme-1".
@@ -321,6 +322,7 @@ namespace GALBETEC
 					textBoxCustomerKey.Text = null;
 					textBoxCustomerZipCode.Text = null;
                     
+					progressForm.Hide();
 					MessageBox.Show(this, (string)GetInternationalString("downloadsuccessmessage"), (string)GetInternationalString("downloadsuccesscaption"),
 						MessageBoxButtons.OK, MessageBoxIcon.Information);
 					}
