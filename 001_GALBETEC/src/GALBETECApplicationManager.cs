@@ -344,7 +344,7 @@ namespace GALBETEC
 
 					TALBETRA.Controls.UnderConstructionForm.DoModal();
 
-					return base.PerformCommand(commandIdentifier);
+					return base.PerformCommand(commandIdentifier, arguments);
 			}
 
 			return true;
@@ -992,9 +992,10 @@ namespace GALBETEC
 			{ 
 				EndSurvey(); 
 			} 
-			catch (Exception) 
+			catch (Exception ex) 
 			{ 
-				// don't be concerned if EndSurvey fails 
+				// The screen still changes, but the user learns that the answers were not saved.
+				MessageBox.Show(ConsoleForm, ex.Message, "Cannot Save Answers");
 			}
 
 			ConsoleForm.MainControl = mainControl;
@@ -1458,18 +1459,20 @@ namespace GALBETEC
 							if (currentResourcesZipVersion>this.ResourcesVersion)
 							{
 								byte[] newResourcesZip = ws.GetCurrentResourceZip(this.ApplicationVersion, IsIntl);
-								System.IO.FileStream fs = new System.IO.FileStream(System.IO.Path.Combine(TALBETRA.Controls.GlobalContext.ApplicationDirectory, "new-resources.zip"), System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None);
-								fs.Write(newResourcesZip, 0, newResourcesZip.Length);
-								fs.Flush();
-								fs.Close();
+								using (System.IO.FileStream fs = new System.IO.FileStream(System.IO.Path.Combine(TALBETRA.Controls.GlobalContext.ApplicationDirectory, "new-resources.zip"), System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None))
+								{
+									fs.Write(newResourcesZip, 0, newResourcesZip.Length);
+									fs.Flush();
+								}
 							}
 							if (currentPackageZipVersion>this.packageManager.Version)
 							{
 								byte[] zipFile = ws.GetCurrentPackageZip(this.ApplicationVersion, IsIntl);
-								System.IO.FileStream fs = new System.IO.FileStream(System.IO.Path.Combine(TALBETRA.Controls.GlobalContext.ApplicationDirectory, "new-packages.zip"), System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None);
-								fs.Write(zipFile, 0, zipFile.Length);
-								fs.Flush();
-								fs.Close();
+								using (System.IO.FileStream fs = new System.IO.FileStream(System.IO.Path.Combine(TALBETRA.Controls.GlobalContext.ApplicationDirectory, "new-packages.zip"), System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None))
+								{
+									fs.Write(zipFile, 0, zipFile.Length);
+									fs.Flush();
+								}
 							}
 							PendingUpdates = true;
 							pf.Hide();
