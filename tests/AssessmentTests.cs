@@ -342,6 +342,27 @@ namespace GALBETEC.Tests
 		}
 
 		[Fact]
+		public void ComparisonTabOffersTheCompletePastAssessmentsOnly()
+		{
+			WriteAssessment("Known", "DiDi", true);
+			WriteAssessment("Past", "DiDi", true);
+			WriteAssessment("Unfinished", "DiDi", false);
+			File.WriteAllText(Path.Combine(directory, "notes.txt"), "Call Acme on Monday.");
+			Call("ActionEditAssessment", new PackageManager().FindPackage("DiDi"), "Known");
+			NavigatorSection navigator = manager.ConsoleForm.BottomNavigatorSection;
+			navigator.Entries[navigator.Entries.Count - 2].RaiseClicked(EventArgs.Empty);
+			TELVOTRAReportControl report = ControlSearch.Find<TELVOTRAReportControl>(manager.ConsoleForm);
+			// The control keeps the manager of its first use in a static field; the program has only one.
+			typeof(TELVOTRAReportControl).GetField("ApplicationManager", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, manager);
+			Func<string, object> field = name => typeof(TELVOTRAReportControl).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(report);
+
+			((TALBETRA.UI.Controls.TabControl)field("reportTabControl")).SelectedTab = (TALBETRA.UI.Controls.TabPage)field("compareAssessmentsTabPage");
+
+			ComboBox assessments = (ComboBox)field("cAssessmentComboBox");
+			Assert.Equal("Past", assessments.GetItemText(Assert.Single(assessments.Items)));
+		}
+
+		[Fact]
 		public void LeavingTheAssessmentWithTheRegionListShownDisposesTheReportBrowser()
 		{
 			NewAssessment("First");

@@ -232,12 +232,19 @@ namespace GALBETEC
 
 		/// <summary>
 		/// Loads the file as a Results object with the default currency and returns its
-		/// ResultsComplete flag.
+		/// ResultsComplete flag; a file that is not XML is not complete.
 		/// </summary>
 		private bool isComplete(string path)
 		{
-			Results r = new Results(path, GlobalContext.ApplicationManager.CurrencyManager.DefaultCurrency, true);
-			return r.ResultsComplete;
+			try
+			{
+				Results r = new Results(path, GlobalContext.ApplicationManager.CurrencyManager.DefaultCurrency, true);
+				return r.ResultsComplete;
+			}
+			catch (XmlException)
+			{
+				return false;
+			}
 		}
 
 
