@@ -131,6 +131,21 @@ namespace GALBETEC.Tests
 			return (Survey)Get("activeSurvey");
 		}
 
+		private TELVOTRAReportControl ShowReportPage()
+		{
+			NavigatorSection navigator = manager.ConsoleForm.BottomNavigatorSection;
+			navigator.Entries[navigator.Entries.Count - 2].RaiseClicked(EventArgs.Empty);
+			TELVOTRAReportControl report = ControlSearch.Find<TELVOTRAReportControl>(manager.ConsoleForm);
+			// The control keeps the manager of its first use in a static field; the program has only one.
+			typeof(TELVOTRAReportControl).GetField("ApplicationManager", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, manager);
+			return report;
+		}
+
+		private static object ReportField(TELVOTRAReportControl report, string name)
+		{
+			return typeof(TELVOTRAReportControl).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(report);
+		}
+
 		private static Survey LoadSurvey(string resultsFilename)
 		{
 			string didi = Path.Combine(GlobalContext.PackagesDirectory, "Didi");
@@ -291,11 +306,8 @@ namespace GALBETEC.Tests
 			NewAssessment("First");
 			NavigatorSection navigator = manager.ConsoleForm.BottomNavigatorSection;
 			NavigatorSectionEntry reportEntry = navigator.Entries[navigator.Entries.Count - 2];
-			reportEntry.RaiseClicked(EventArgs.Empty);
-			TELVOTRAReportControl report = ControlSearch.Find<TELVOTRAReportControl>(manager.ConsoleForm);
-			// The control keeps the manager of its first use in a static field; the program has only one.
-			typeof(TELVOTRAReportControl).GetField("ApplicationManager", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, manager);
-			Func<string, object> field = name => typeof(TELVOTRAReportControl).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(report);
+			TELVOTRAReportControl report = ShowReportPage();
+			Func<string, object> field = name => ReportField(report, name);
 			TALBETRA.UI.Controls.TabControl tabs = (TALBETRA.UI.Controls.TabControl)field("reportTabControl");
 			TALBETRA.UI.Controls.TabPage completeTab = (TALBETRA.UI.Controls.TabPage)field("completeReportTabPage");
 			ListBox regions = (ListBox)field("cRegionListBox");
@@ -316,12 +328,8 @@ namespace GALBETEC.Tests
 		public void ComparisonTabKeepsItsNotUploadedPageWhenTheCultureChanges()
 		{
 			NewAssessment("First");
-			NavigatorSection navigator = manager.ConsoleForm.BottomNavigatorSection;
-			navigator.Entries[navigator.Entries.Count - 2].RaiseClicked(EventArgs.Empty);
-			TELVOTRAReportControl report = ControlSearch.Find<TELVOTRAReportControl>(manager.ConsoleForm);
-			// The control keeps the manager of its first use in a static field; the program has only one.
-			typeof(TELVOTRAReportControl).GetField("ApplicationManager", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, manager);
-			Func<string, object> field = name => typeof(TELVOTRAReportControl).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(report);
+			TELVOTRAReportControl report = ShowReportPage();
+			Func<string, object> field = name => ReportField(report, name);
 			TALBETRA.UI.Controls.TabPage compareTab = (TALBETRA.UI.Controls.TabPage)field("compareAssessmentsTabPage");
 
 			((TALBETRA.UI.Controls.TabControl)field("reportTabControl")).SelectedTab = compareTab;
@@ -349,12 +357,8 @@ namespace GALBETEC.Tests
 			WriteAssessment("Unfinished", "DiDi", false);
 			File.WriteAllText(Path.Combine(directory, "notes.txt"), "Call Acme on Monday.");
 			Call("ActionEditAssessment", new PackageManager().FindPackage("DiDi"), "Known");
-			NavigatorSection navigator = manager.ConsoleForm.BottomNavigatorSection;
-			navigator.Entries[navigator.Entries.Count - 2].RaiseClicked(EventArgs.Empty);
-			TELVOTRAReportControl report = ControlSearch.Find<TELVOTRAReportControl>(manager.ConsoleForm);
-			// The control keeps the manager of its first use in a static field; the program has only one.
-			typeof(TELVOTRAReportControl).GetField("ApplicationManager", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, manager);
-			Func<string, object> field = name => typeof(TELVOTRAReportControl).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(report);
+			TELVOTRAReportControl report = ShowReportPage();
+			Func<string, object> field = name => ReportField(report, name);
 
 			((TALBETRA.UI.Controls.TabControl)field("reportTabControl")).SelectedTab = (TALBETRA.UI.Controls.TabPage)field("compareAssessmentsTabPage");
 
@@ -366,12 +370,8 @@ namespace GALBETEC.Tests
 		public void LeavingTheAssessmentWithTheRegionListShownDisposesTheReportBrowser()
 		{
 			NewAssessment("First");
-			NavigatorSection navigator = manager.ConsoleForm.BottomNavigatorSection;
-			navigator.Entries[navigator.Entries.Count - 2].RaiseClicked(EventArgs.Empty);
-			TELVOTRAReportControl report = ControlSearch.Find<TELVOTRAReportControl>(manager.ConsoleForm);
-			// The control keeps the manager of its first use in a static field; the program has only one.
-			typeof(TELVOTRAReportControl).GetField("ApplicationManager", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, manager);
-			Func<string, object> field = name => typeof(TELVOTRAReportControl).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(report);
+			TELVOTRAReportControl report = ShowReportPage();
+			Func<string, object> field = name => ReportField(report, name);
 			TALBETRA.UI.Controls.TabPage completeTab = (TALBETRA.UI.Controls.TabPage)field("completeReportTabPage");
 			((TALBETRA.UI.Controls.TabControl)field("reportTabControl")).SelectedTab = completeTab;
 			((ListBox)field("cRegionListBox")).SelectedItem = "Default";
