@@ -1,6 +1,6 @@
 /*
  * Holds one Font per culture name. Converting to Font picks the current culture's font, then the
- * default culture's, then one shared 8.25-point Verdana, so the result is never null.
+ * default culture's, then a new 8.25-point Verdana, so the result is never null.
  */
 using System;
 using System.Drawing;
@@ -14,7 +14,6 @@ namespace TALBETRA.Controls
 	public class InternationalFont
 	{
 		Hashtable valueTable = new Hashtable();
-		static Font defaultFont = new Font("Verdana", 8.25f);
 
 		public InternationalFont()
 		{
@@ -52,7 +51,7 @@ namespace TALBETRA.Controls
 			{
 				value = internationalFont[GlobalContext.ApplicationManager.DefaultCulture];
 				if (value == null)
-					value = defaultFont;
+					value = new Font("Verdana", 8.25f);
 			}
 			
 			return value;
