@@ -11,21 +11,14 @@ namespace TALBETRAControls.Tests
 	/// </summary>
 	public class ApplicationControlTests
 	{
-		private class TestApplicationManager : ApplicationManager
-		{
-			public static string Folder;
-			protected override string ApplicationDefinitionFile { get { return Path.Combine(Folder, "application.xml"); } }
-			protected override string ExchangeRateFile { get { return Path.Combine(Folder, "rates.xml"); } }
-		}
-
 		private static void LoadApplication(string applicationXml)
 		{
 			string folder = Path.Combine(Path.GetTempPath(), "ApplicationControlTests");
 			Directory.CreateDirectory(folder);
 			File.WriteAllText(Path.Combine(folder, "application.xml"), applicationXml);
 			File.WriteAllText(Path.Combine(folder, "rates.xml"), "<exchangerates/>");
-			TestApplicationManager.Folder = folder;
-			GlobalContext.ApplicationManager = new TestApplicationManager();
+			QuestionControlTests.TestApplicationManager.Folder = folder;
+			GlobalContext.ApplicationManager = new QuestionControlTests.TestApplicationManager();
 		}
 
 		private static NavigatorSectionEntry Entry(NavigatorSection section, string text)

@@ -32,7 +32,7 @@ namespace TALBETRAControls.Tests
 			"<question><identifier>Q4</identifier><title><text><en>Staff</en></text></title><input><type>integer</type><width>100</width></input></question>" +
 			"</items></section></survey>";
 
-		private class TestApplicationManager : ApplicationManager
+		internal class TestApplicationManager : ApplicationManager
 		{
 			public static string Folder;
 			protected override string ApplicationDefinitionFile { get { return Path.Combine(Folder, "application.xml"); } }
