@@ -34,7 +34,7 @@ namespace TALBETRA.Controls
 		System.ComponentModel.IContainer components;
 
         /// <summary>
-        /// Folder whose files foo lists; read once, in the constructor.
+        /// Folder whose files LoadSurveyFiles lists; read once, in the constructor.
         /// </summary>
         string directory;
         InternationalString title;
@@ -157,7 +157,7 @@ namespace TALBETRA.Controls
 
                 // Fills the list after both columns exist, so each item's added sub item lands in
                 // the status column.
-                foo();
+                LoadSurveyFiles();
 
                 // Subscribed last, after the texts are loaded, so a culture change only re-applies
                 // them through UpdateControl.
@@ -352,16 +352,16 @@ namespace TALBETRA.Controls
         /// not exist, and subfolders are not listed. Rows are appended, so a second call without
         /// clearing the list would add each file again.
         /// </summary>
-        private void foo() {
+        private void LoadSurveyFiles() {
 
-            string[] dir = Directory.GetFiles(directory);
+            string[] files = Directory.GetFiles(directory);
 
             ListViewItem item;
-            for (int ii = 0; ii < dir.Length; ii++) {
+            for (int fileIndex = 0; fileIndex < files.Length; fileIndex++) {
 
                 item = new ListViewItem();
-                item.Text = Path.GetFileNameWithoutExtension(dir[ii]);
-                item.Tag = dir[ii];
+                item.Text = Path.GetFileNameWithoutExtension(files[fileIndex]);
+                item.Tag = files[fileIndex];
                 item.ImageIndex = 0;
                 item.SubItems.Add("Complete");
                 listViewSurveys.Items.Add(item);
