@@ -627,17 +627,17 @@ namespace TALBETRA.Controls
             Screen s = Screen.FromControl(this);
 			if (this.screenCaptureBitmap != null)
 				this.screenCaptureBitmap.Dispose();
-			using (Graphics gc = CreateGraphics())
+			using (Graphics controlGraphics = CreateGraphics())
 			{
 				// create a bitmap
-				this.screenCaptureBitmap = new Bitmap(Width, Height, gc);
-				using (Graphics bmpGr = Graphics.FromImage(screenCaptureBitmap))
+				this.screenCaptureBitmap = new Bitmap(Width, Height, controlGraphics);
+				using (Graphics bitmapGraphics = Graphics.FromImage(screenCaptureBitmap))
 				{
-					IntPtr bmpDC = gc.GetHdc();
-					IntPtr ptrDc = bmpGr.GetHdc();
-					BitBlt(ptrDc, 0, 0, Width, Height, bmpDC, 0, 0, SRCCOPY);
-					gc.ReleaseHdc(bmpDC);
-					bmpGr.ReleaseHdc(ptrDc);
+					IntPtr controlDc = controlGraphics.GetHdc();
+					IntPtr bitmapDc = bitmapGraphics.GetHdc();
+					BitBlt(bitmapDc, 0, 0, Width, Height, controlDc, 0, 0, SRCCOPY);
+					controlGraphics.ReleaseHdc(controlDc);
+					bitmapGraphics.ReleaseHdc(bitmapDc);
 				}
 			}
 
