@@ -395,7 +395,7 @@ namespace TALBETRA.Controls
 
 		#region Private helpers
 
-		private int SurveyItemControlEntries
+		private int SurveyItemControlEntryCount
 		{
 			get
 			{
@@ -445,7 +445,7 @@ namespace TALBETRA.Controls
 		{
 			get
 			{
-				return bottomSurveyItemControlEntryIndex == SurveyItemControlEntries - 1;
+				return bottomSurveyItemControlEntryIndex == SurveyItemControlEntryCount - 1;
 			}
 		}
 
@@ -689,7 +689,7 @@ namespace TALBETRA.Controls
 		/// </summary>
 		private void ActionNextPage()
 		{
-			if (bottomSurveyItemControlEntryIndex < SurveyItemControlEntries - 1)
+			if (bottomSurveyItemControlEntryIndex < SurveyItemControlEntryCount - 1)
 			{
 				survey.SaveResults();
                 topSurveyItemControlEntryIndex = bottomSurveyItemControlEntryIndex + 1;
@@ -741,7 +741,7 @@ namespace TALBETRA.Controls
 
 				SurveyItemSection topSection = CurrentSurveyItemSection;
 
-				for (int itemIndex = topSurveyItemControlEntryIndex; itemIndex < SurveyItemControlEntries; itemIndex++)
+				for (int itemIndex = topSurveyItemControlEntryIndex; itemIndex < SurveyItemControlEntryCount; itemIndex++)
 				{
 					SurveyItemControlEntry entry = GetSurveyItemControlEntry(itemIndex);
 					SurveyItemControlQuestion surveyItemControlQuestion = entry.SurveyItemControl as SurveyItemControlQuestion;
@@ -758,7 +758,7 @@ namespace TALBETRA.Controls
 
 						if (!surveyItemControlQuestion.IsSubQuestion)
 						{
-							for (int subItemIndex = itemIndex + 1 ; subItemIndex < SurveyItemControlEntries ; subItemIndex++)
+							for (int subItemIndex = itemIndex + 1 ; subItemIndex < SurveyItemControlEntryCount ; subItemIndex++)
 							{
 								SurveyItemControlQuestion subSurveyItemControlQuestion = GetSurveyItemControlEntry(subItemIndex).SurveyItemControl as SurveyItemControlQuestion;
 								if (subSurveyItemControlQuestion == null || !subSurveyItemControlQuestion.IsSubQuestion)
@@ -795,7 +795,7 @@ namespace TALBETRA.Controls
 						{
 							// Reserve space for the first visible subquestion
 
-							for (int subItemIndex = itemIndex + 1; subItemIndex < SurveyItemControlEntries;subItemIndex++)
+							for (int subItemIndex = itemIndex + 1; subItemIndex < SurveyItemControlEntryCount;subItemIndex++)
 							{
 								SurveyItemControlQuestion subSurveyItemControlQuestion = GetSurveyItemControlEntry(subItemIndex).SurveyItemControl as SurveyItemControlQuestion;
 
@@ -856,7 +856,7 @@ namespace TALBETRA.Controls
 
 				// hide all items below the bottom
                 
-				for (int itemIndex = bottomSurveyItemControlEntryIndex + 1; itemIndex < SurveyItemControlEntries; itemIndex++)
+				for (int itemIndex = bottomSurveyItemControlEntryIndex + 1; itemIndex < SurveyItemControlEntryCount; itemIndex++)
 				{
 					SurveyItemControlEntry entry = GetSurveyItemControlEntry(itemIndex);
 
