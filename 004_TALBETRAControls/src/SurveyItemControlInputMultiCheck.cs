@@ -74,9 +74,9 @@ namespace TALBETRA.Controls
             // laid-out label height plus 12, with the label measured 30 pixels narrower than the
             // control. For example, a label 26 pixels high gives a 38-pixel box, and the control's
             // final height is the sum of all child heights.
-            for (int ii=0; ii<Controls.Count; ii++) {
+            for (int index=0; index<Controls.Count; index++) {
 
-                Control control = Controls[ii];
+                Control control = Controls[index];
                 control.Visible = true;
                 control.Width = width;
                 control.Location = new Point(0, y);

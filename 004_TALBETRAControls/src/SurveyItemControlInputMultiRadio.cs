@@ -75,16 +75,16 @@ namespace TALBETRA.Controls
             // Stacks the buttons top to bottom at full width. Each label is measured 25 pixels
             // narrower than the control, and a button's height is that label height plus 12; for
             // example, a 20-pixel label gives a 32-pixel button.
-            for (int ii = 0; ii < Controls.Count; ii++)
+            for (int index = 0; index < Controls.Count; index++)
             {
-                Control control = Controls[ii];
+                Control control = Controls[index];
                 control.Width = width;
                 control.Location = new Point(0, y);
  
                 if (control is RadioButton)
                 {
-                    RadioButton checkBox = control as RadioButton;
-                    richTextPainter.Text = checkBox.Text;
+                    RadioButton radioButton = control as RadioButton;
+                    richTextPainter.Text = radioButton.Text;
                     int labelHeight = richTextPainter.Layout(graphics, Font, 0, 0, width - 25, height);
                     control.Height = labelHeight + 12;
                 }
