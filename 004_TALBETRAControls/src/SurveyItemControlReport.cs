@@ -161,7 +161,7 @@ namespace TALBETRA.Controls
 			this.linkCompleteReport.TabIndex = 3;
 			this.linkCompleteReport.TabStop = true;
 			this.linkCompleteReport.Text = GlobalContext.ApplicationManager.GetInternationalString("viewcompletereport");
-			this.linkCompleteReport.LinkClicked += new LinkLabelLinkClickedEventHandler(linkLabel1_LinkClicked);
+			this.linkCompleteReport.LinkClicked += new LinkLabelLinkClickedEventHandler(linkCompleteReport_LinkClicked);
 			// 
 			// pictureBox1
 			// 
@@ -375,7 +375,7 @@ namespace TALBETRA.Controls
 			}
 		}
 
-		private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+		private void linkCompleteReport_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 		{
 		
 		}
