@@ -1000,8 +1000,8 @@ namespace TALBETRA.Controls
 
 			// stretch the image to print margins
 			
-			double widthRatio = (double)marginBounds.Width / (double)screenCaptureBitmap.Width;
-			double heightRatio = (double)marginBounds.Height / (double)screenCaptureBitmap.Height;
+			double widthRatio = (double)marginBounds.Width / screenCaptureBitmap.Width;
+			double heightRatio = (double)marginBounds.Height / screenCaptureBitmap.Height;
 
 			Rectangle printRectangle;
 

@@ -105,7 +105,7 @@ namespace TALBETRA.Controls
                 columnHeaderStatus = new ColumnHeader();
                 // The status header text is read once here; UpdateControl does not refresh it on a
                 // culture change.
-                columnHeaderStatus.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("surveystatus");
+                columnHeaderStatus.Text = GlobalContext.ApplicationManager.GetInternationalString("surveystatus");
                 columnHeaderStatus.Width = 68;
                 this.listViewSurveys.Columns.Add(columnHeaderStatus);
 
@@ -231,25 +231,25 @@ namespace TALBETRA.Controls
         /// Copies the localised texts cached by LoadControl into the name header and the buttons,
         /// then forces a layout pass and a full repaint, because the new texts can change how the
         /// buttons and title look. On a culture change it is called again without reloading the
-        /// fields, so the displayed texts come from casting the cached InternationalString values
+        /// fields, so the displayed texts come from converting the cached InternationalString values
         /// to string.
         /// </summary>
         public override void UpdateControl()
         {
             base.UpdateControl();
 
-            columnHeaderName.Text = (string)colName;
+            columnHeaderName.Text = colName;
             
 
             if (this.provideLoadCommand)
             {
-                this.buttonLoad.Text = (string)buttonTextLoad;
+                this.buttonLoad.Text = buttonTextLoad;
             }
- 			this.buttonNew.Text = (string)buttonTextNew;
-            this.buttonEdit.Text = (string)buttonTextEdit;
-            this.buttonRename.Text = (string)buttonTextRename;
-            this.buttonCopy.Text = (string)buttonTextCopy;
-            this.buttonDelete.Text = (string)buttonTextDelete;
+ 			this.buttonNew.Text = buttonTextNew;
+            this.buttonEdit.Text = buttonTextEdit;
+            this.buttonRename.Text = buttonTextRename;
+            this.buttonCopy.Text = buttonTextCopy;
+            this.buttonDelete.Text = buttonTextDelete;
 
 
             PerformLayout();

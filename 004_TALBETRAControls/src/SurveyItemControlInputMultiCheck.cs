@@ -114,7 +114,7 @@ namespace TALBETRA.Controls
 			foreach (CheckBox checkBox in Controls)
 			{
 				MultiCheckItem multiCheckItem = (MultiCheckItem) checkBox.Tag;
-				ResultBoolean resultBoolean = (ResultBoolean) multiCheckItem.GetResult();
+				ResultBoolean resultBoolean = multiCheckItem.GetResult();
                 checkBox.Checked = resultBoolean.Value;
 			}
 		}
@@ -142,7 +142,7 @@ namespace TALBETRA.Controls
 					checkBox.FlatStyle = System.Windows.Forms.FlatStyle.System;
 					checkBox.Text = multiCheckItem.Title;
 					checkBox.TextAlign = ContentAlignment.TopLeft;
-					checkBox.Checked = ((ResultBoolean) multiCheckItem.GetResult()).Value;
+					checkBox.Checked = multiCheckItem.GetResult().Value;
 					checkBox.Tag = multiCheckItem;
 					checkBox.CheckedChanged += new System.EventHandler(this.checkBox_CheckedChanged);
 					Controls.Add(checkBox);

@@ -112,7 +112,7 @@ namespace TALBETRA.Controls
 			// A stored result decides every button. Only when there is none is the default item
 			// used, and it is then saved with SetResult, so the default counts as an answer. If no
 			// identifier matches, no button is checked.
-			ResultText resultText = (ResultText) surveyItemQuestionMultiRadio.GetResult();
+			ResultText resultText = surveyItemQuestionMultiRadio.GetResult();
 			string defaultItem = surveyItemQuestionMultiRadio.DefaultItem;
 			foreach (RadioButton radioButton in Controls)
 			{

@@ -316,7 +316,7 @@ namespace TALBETRA.Controls
 			richTextPainter.Text = StringUtility.IsEmpty(number) ? title : number + " " + title;
 			if (bestPracticesLinkLabel != null)
 			{
-				bestPracticesLinkLabel.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("bestpractices");
+				bestPracticesLinkLabel.Text = GlobalContext.ApplicationManager.GetInternationalString("bestpractices");
 			}
 
 			ResultBoolean enabled = surveyItemQuestion.GetEnabled();

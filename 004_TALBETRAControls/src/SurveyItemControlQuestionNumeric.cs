@@ -165,7 +165,7 @@ namespace TALBETRA.Controls
 				{
 					surveyItemQuestionNumeric.ResultChanged -= new EventHandler(surveyItemQuestionNumeric_ResultChanged);
 					if (surveyItemQuestionNumeric is SurveyItemQuestionCurrency)
-						((SurveyItemQuestionCurrency)surveyItemQuestionNumeric).Survey.SurveyResults.CurrencyChanged -= new EventHandler(SurveyResults_CurrencyChanged);
+						surveyItemQuestionNumeric.Survey.SurveyResults.CurrencyChanged -= new EventHandler(SurveyResults_CurrencyChanged);
 				}
 				if (components != null) 
 				{
