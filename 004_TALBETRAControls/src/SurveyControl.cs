@@ -623,8 +623,6 @@ namespace TALBETRA.Controls
 		/// </summary>
 		private void ActionPrintPage()
 		{
-			// screen stuff
-            Screen s = Screen.FromControl(this);
 			if (this.screenCaptureBitmap != null)
 				this.screenCaptureBitmap.Dispose();
 			using (Graphics controlGraphics = CreateGraphics())

@@ -93,7 +93,6 @@ namespace TALBETRA.Controls
                 InitializeComponent();
 
                 this.directory = directory;
-                this.title = title;
                 this.provideLoadCommand = provideLoadCommand;
 
                 // The name header starts with a fixed text, which UpdateControl later replaces
