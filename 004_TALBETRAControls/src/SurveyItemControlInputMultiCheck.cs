@@ -114,8 +114,7 @@ namespace TALBETRA.Controls
 			foreach (CheckBox checkBox in Controls)
 			{
 				MultiCheckItem multiCheckItem = (MultiCheckItem) checkBox.Tag;
-				ResultBoolean resultBoolean = multiCheckItem.GetResult();
-                checkBox.Checked = resultBoolean.Value;
+                checkBox.Checked = multiCheckItem.GetResult().Value;
 			}
 		}
 		protected override void OnGotFocus(EventArgs e)

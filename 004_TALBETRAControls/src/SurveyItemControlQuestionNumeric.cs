@@ -140,10 +140,9 @@ namespace TALBETRA.Controls
 				surveyItemQuestionNumeric.ResultChanged += new EventHandler(surveyItemQuestionNumeric_ResultChanged);
 				if (surveyItemQuestionNumeric is SurveyItemQuestionCurrency)
 				{
-					SurveyItemQuestionCurrency currency = (SurveyItemQuestionCurrency)surveyItemQuestionNumeric;
 					// Currency questions also redraw their values whenever the survey's currency
 					// changes.
-					currency.Survey.SurveyResults.CurrencyChanged += new EventHandler(SurveyResults_CurrencyChanged);
+					surveyItemQuestionNumeric.Survey.SurveyResults.CurrencyChanged += new EventHandler(SurveyResults_CurrencyChanged);
 				}
 				panelInputControl.Layout += new LayoutEventHandler(panelInputControl_Layout);
 					
