@@ -32,7 +32,7 @@ namespace GALBETEC
 		private System.Windows.Forms.Button buttonUpload;
 
 		private TALBETRA.UI.Controls.TabControl reportTabControl;
-		private TALBETRA.Controls.LoadingSurveyForm lsf;
+		private TALBETRA.Controls.LoadingSurveyForm loadingSurveyForm;
 		private System.Windows.Forms.Label cReportTypeLabel;
 		private System.Windows.Forms.ComboBox cReportTypeComboBox;
 		private System.Windows.Forms.Label cAssessementLabel;
@@ -56,7 +56,7 @@ namespace GALBETEC
 		private System.Windows.Forms.Button cCompleteReportButton;
 		private System.Windows.Forms.ListBox cRegionListBox;
 		private System.Windows.Forms.Label cCompleteReportRegionLabel;
-		private SaveFileDialog saveFileDialog1;
+		private SaveFileDialog saveFileDialog;
 
 		/// <summary>
 		/// Holds Print, Save and Upload in that order; UpdateControl aligns every button to the
@@ -83,11 +83,11 @@ namespace GALBETEC
 
 			// Only the fixed options are set here; the filter text is culture-dependent and is
 			// assigned in UpdateText.
-			saveFileDialog1 = new SaveFileDialog();
-			saveFileDialog1.FilterIndex = 1;
-			saveFileDialog1.OverwritePrompt = true;
-			saveFileDialog1.AddExtension = true;
-			saveFileDialog1.ValidateNames = true;
+			saveFileDialog = new SaveFileDialog();
+			saveFileDialog.FilterIndex = 1;
+			saveFileDialog.OverwritePrompt = true;
+			saveFileDialog.AddExtension = true;
+			saveFileDialog.ValidateNames = true;
 
 			buttonList = new ArrayList();
 			buttonList.Add(buttonPrint);
@@ -159,7 +159,7 @@ namespace GALBETEC
 		/// </summary>
 		private void UpdateText()
 		{
-			saveFileDialog1.Filter = (string)GlobalContext.ApplicationManager.GetInternationalString("creportsavedialogfilter");
+			saveFileDialog.Filter = (string)GlobalContext.ApplicationManager.GetInternationalString("creportsavedialogfilter");
 
 			this.summaryReportTabPage.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("creporttabsummary");
 			this.summaryReportTabPage.Title = this.summaryReportTabPage.Text;
@@ -212,9 +212,9 @@ namespace GALBETEC
 				string fileName = Path.GetFileNameWithoutExtension(path);
 				string fullPath = Path.GetFullPath(path);
 
-				// isComplete loads each candidate file in full, so the time taken grows with the
+				// IsComplete loads each candidate file in full, so the time taken grows with the
 				// number of files in the folder.
-				if ((!fileName.Equals(ApplicationManager.ActiveSurveyResultsName))&&(this.isComplete(fullPath)))
+				if ((!fileName.Equals(ApplicationManager.ActiveSurveyResultsName))&&(this.IsComplete(fullPath)))
                 {
 					row = table.NewRow();
 					row["display"] = fileName;
@@ -234,7 +234,7 @@ namespace GALBETEC
 		/// Loads the file as a Results object with the default currency and returns its
 		/// ResultsComplete flag; a file that is not XML is not complete.
 		/// </summary>
-		private bool isComplete(string path)
+		private bool IsComplete(string path)
 		{
 			try
 			{
@@ -255,9 +255,9 @@ namespace GALBETEC
 		/// </summary>
 		private void FillPeerComboBox()
 		{
-			string PeerGroupPath = Path.Combine(ApplicationManager.ActivePackageDirectory, "DiDi-PeerGroup.xml");
+			string peerGroupPath = Path.Combine(ApplicationManager.ActivePackageDirectory, "DiDi-PeerGroup.xml");
 			DataSet data = new DataSet();
-			data.ReadXml(PeerGroupPath, XmlReadMode.InferSchema);
+			data.ReadXml(peerGroupPath, XmlReadMode.InferSchema);
 			// Only the first table inferred from the XML is used.
 			DataTable peerGroupTable = data.Tables[0];
 			peerGroupTable.DefaultView.RowFilter = "CultureString = '" + ApplicationManager.CurrentCulture + "'";
@@ -273,16 +273,16 @@ namespace GALBETEC
 		/// </summary>
 		private void FillRegionListControl()
 		{
-			string RegionListPath = Path.Combine(ApplicationManager.ActivePackageDirectory, "DiDi-reporttext-" + ApplicationManager.CurrentCulture + ".xml");
-			XmlDocument RegionDocument = new XmlDocument();
-			RegionDocument.Load(RegionListPath);
-			XmlAccessor RegionAccessor = new XmlAccessor(RegionDocument.DocumentElement);
-			XmlNodeList RegionList = RegionAccessor.GetXmlNodeList("/root/Region");
+			string regionListPath = Path.Combine(ApplicationManager.ActivePackageDirectory, "DiDi-reporttext-" + ApplicationManager.CurrentCulture + ".xml");
+			XmlDocument regionDocument = new XmlDocument();
+			regionDocument.Load(regionListPath);
+			XmlAccessor regionAccessor = new XmlAccessor(regionDocument.DocumentElement);
+			XmlNodeList regionNodes = regionAccessor.GetXmlNodeList("/root/Region");
 
 			// Removes the designer's placeholder entry and any regions from an earlier culture.
 			this.cRegionListBox.Items.Clear();
 
-			foreach (XmlNode node in RegionList)
+			foreach (XmlNode node in regionNodes)
 			{
 				this.cRegionListBox.Items.Add(node.Attributes.GetNamedItem("key").Value.ToString());
 			}
@@ -729,12 +729,12 @@ namespace GALBETEC
 		/// </summary>
 		private void buttonSave_Click(object sender, EventArgs e)
 		{
-			saveFileDialog1.Title = "Save Report";
-			saveFileDialog1.FileName = (string)reportTabControl.SelectedTab.Tag + ".mht";
-			saveFileDialog1.FilterIndex = 1;
-			DialogResult dialogResult = saveFileDialog1.ShowDialog();
+			saveFileDialog.Title = "Save Report";
+			saveFileDialog.FileName = (string)reportTabControl.SelectedTab.Tag + ".mht";
+			saveFileDialog.FilterIndex = 1;
+			DialogResult dialogResult = saveFileDialog.ShowDialog();
 
-			string outputFile = saveFileDialog1.FileName;
+			string outputFile = saveFileDialog.FileName;
 
 			// A cancelled dialog or an empty name writes nothing.
 			if (dialogResult == DialogResult.OK && outputFile != "")
@@ -742,7 +742,7 @@ namespace GALBETEC
 				// The saved content is taken from the URL the browser currently shows, not from
 				// the on-screen page.
 				string url = this.webBrowserControl.LocationUrl;
-				if (saveFileDialog1.FilterIndex == 1)
+				if (saveFileDialog.FilterIndex == 1)
 				{
 					this.SaveMHT(url, outputFile);
 
@@ -895,7 +895,7 @@ namespace GALBETEC
 				buttonSave.Enabled = true;
 				buttonUpload.Enabled = true;
 			}
-			if (lsf != null) lsf.Close();
+			if (loadingSurveyForm != null) loadingSurveyForm.Close();
 		}
 
 		/// <summary>
@@ -1016,14 +1016,14 @@ namespace GALBETEC
                 // The benchmark data comes from comparison.xml in the application data directory,
                 // from its ComparisonData table.
                 data.ReadXml(Path.Combine(GlobalContext.ApplicationDataDirectory, "comparison.xml"), XmlReadMode.InferSchema);
-                DataTable compTable = data.Tables["ComparisonData"];
+                DataTable comparisonTable = data.Tables["ComparisonData"];
                 string filter = string.Format("SizeGroup = '{0}' AND PeerGroup = '{1}'", peerSize, selectedPeerGroup);
-                DataRow select;
+                DataRow comparisonRow;
                 try
                 {
                     // When no row matches, indexing the empty result throws, and the catch shows
                     // the no-peer-group page; if several rows match, the first is used.
-                    select = compTable.Select(filter)[0];
+                    comparisonRow = comparisonTable.Select(filter)[0];
                 }
                 catch
                 {
@@ -1037,15 +1037,15 @@ namespace GALBETEC
                 Results results = new Results("", "", false);
                 // Each benchmark column is stored under a fixed key that GenerateReport reads; the
                 // key names and column names must stay paired as written.
-                results.SetDouble("BRP.SRW.3", Convert.ToDouble(select["BRPInformation"]));
-                results.SetDouble("BRP.SRW.4", Convert.ToDouble(select["BRPOperations"]));
-                results.SetDouble("BRP.SRW.5", Convert.ToDouble(select["BRPEnvironment"]));
-                results.SetDouble("BRP.SRW.6", Convert.ToDouble(select["BRPPeople"]));
-                results.SetDouble("BRP.SRW.7", Convert.ToDouble(select["BRPModifier"]));
-                results.SetDouble("ARW.8", Convert.ToDouble(select["DidiInformation"]));
-                results.SetDouble("ARW.9", Convert.ToDouble(select["DidiOperations"]));
-                results.SetDouble("ARW.10", Convert.ToDouble(select["DidiEnvironment"]));
-                results.SetDouble("ARW.11", Convert.ToDouble(select["DidiPeople"]));
+                results.SetDouble("BRP.SRW.3", Convert.ToDouble(comparisonRow["BRPInformation"]));
+                results.SetDouble("BRP.SRW.4", Convert.ToDouble(comparisonRow["BRPOperations"]));
+                results.SetDouble("BRP.SRW.5", Convert.ToDouble(comparisonRow["BRPEnvironment"]));
+                results.SetDouble("BRP.SRW.6", Convert.ToDouble(comparisonRow["BRPPeople"]));
+                results.SetDouble("BRP.SRW.7", Convert.ToDouble(comparisonRow["BRPModifier"]));
+                results.SetDouble("ARW.8", Convert.ToDouble(comparisonRow["DidiInformation"]));
+                results.SetDouble("ARW.9", Convert.ToDouble(comparisonRow["DidiOperations"]));
+                results.SetDouble("ARW.10", Convert.ToDouble(comparisonRow["DidiEnvironment"]));
+                results.SetDouble("ARW.11", Convert.ToDouble(comparisonRow["DidiPeople"]));
 
                 results.SetText("PeerGroup", selectedPeerGroup);
 				results.SetText("PeerSize", peerSize);
@@ -1085,7 +1085,7 @@ namespace GALBETEC
 		/// </summary>
 		private void cCompleteReportButton_Click(object sender, System.EventArgs e)
 		{
-			lsf = LoadingSurveyForm.ShowLoadingSurveyForm(GlobalContext.ApplicationManager.ConsoleForm, (string)GlobalContext.ApplicationManager.GetInternationalString("generatingreport"));
+			loadingSurveyForm = LoadingSurveyForm.ShowLoadingSurveyForm(GlobalContext.ApplicationManager.ConsoleForm, (string)GlobalContext.ApplicationManager.GetInternationalString("generatingreport"));
 			Results results = new Results("", "", false);
 			results.SetText("Region", this.cRegionListBox.SelectedItem.ToString());
 			string path = surveyItemReport.Survey.GenerateReport("CompleteReport", results);
