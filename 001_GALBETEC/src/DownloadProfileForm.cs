@@ -69,32 +69,32 @@ namespace GALBETEC
 
 			// Calculate size of explanation label
 
-			int h = labelExplanation.Height;
+			int oldExplanationHeight = labelExplanation.Height;
 
 			// Measures the wrapped text at the label's current width, allowing up to 500 pixels of
 			// height, so longer translations get enough lines.
 			string text = this.labelExplanation.Text;
 			Font font = this.labelExplanation.Font;
-			SizeF sz = new SizeF(labelExplanation.Width, 500);
+			SizeF size = new SizeF(labelExplanation.Width, 500);
 			// Reading Handle creates the label's window handle if needed; the Graphics is disposed
 			// right after measuring.
-			Graphics g = Graphics.FromHwnd(labelExplanation.Handle);	
-			SizeF extents = g.MeasureString(text, font, sz);
-			g.Dispose();
+			Graphics graphics = Graphics.FromHwnd(labelExplanation.Handle);	
+			SizeF extents = graphics.MeasureString(text, font, size);
+			graphics.Dispose();
 
 			this.labelExplanation.Height = Convert.ToInt32(extents.Height)+10; // 10 so more free space
 			// For example, a designer height of 71 and a measured height of 90 give a new height
-			// of 100, so dh is 29. The form grows by 29 and each control below shifts down by 29,
+			// of 100, so extra is 29. The form grows by 29 and each control below shifts down by 29,
 			// with text boxes kept level with their labels.
-			int dh = labelExplanation.Height - h;
+			int extra = labelExplanation.Height - oldExplanationHeight;
 			// Resize form and move controls below up by the difference
-			Height += dh;
-			labelCustomerKey.Top += dh;
+			Height += extra;
+			labelCustomerKey.Top += extra;
 			textBoxCustomerKey.Top = labelCustomerKey.Top;
-			labelCustomerZipCode.Top += dh;
+			labelCustomerZipCode.Top += extra;
 			textBoxCustomerZipCode.Top = labelCustomerZipCode.Top;
-			buttonSubmitInformation.Top += dh;
-			buttonCancel.Top += dh;
+			buttonSubmitInformation.Top += extra;
+			buttonCancel.Top += extra;
 
 			}
 		}
@@ -288,7 +288,7 @@ namespace GALBETEC
 					}
 
 					int index = 0;
-					string newFileName = Path.GetFileNameWithoutExtension(fileName);
+					string baseName = Path.GetFileNameWithoutExtension(fileName);
 					string extension = Path.GetExtension(fileName);
 
 					string testFileName = fileName;
@@ -296,7 +296,7 @@ namespace GALBETEC
 					// it tries "Acme-1.zrf", then "Acme-2.zrf".
 					while (File.Exists(Path.Combine(GlobalContext.ProfilesDirectory, testFileName)))
 					{
-						testFileName = string.Format("{0}-{1}{2}",newFileName,++index,extension);
+						testFileName = string.Format("{0}-{1}{2}",baseName,++index,extension);
 					};
 
 
