@@ -521,15 +521,15 @@ namespace GALBETEC
         }
 
         /// <summary>
-        /// Update the list control to remove the assessment files with the given profile file name.
+        /// Update the list control to remove the assessment files with the given file name.
         /// </summary>
-        /// <param name="profileFilename">Short file name of profile to remove.</param>
-		public void RemoveAssessment(string profileFilename)
+        /// <param name="assessmentFilename">File name of the assessment to remove.</param>
+		public void RemoveAssessment(string assessmentFilename)
 		{
             // Both sides are lower-cased with the current culture, so paths differing only in case
             // match; the value must be formed like the path given to AddAssessmentListViewItem,
             // since that is what the Tag stores. A null argument throws here.
-            string lowerProfileFilename = profileFilename.ToLower();
+            string lowerAssessmentFilename = assessmentFilename.ToLower();
 
             // Consider all items in the list of assessment files.
 
@@ -540,7 +540,7 @@ namespace GALBETEC
                 // Compare file names and remove the item if they match.
 
                 if (   (assessmentEntry != null)
-                    && (assessmentEntry.AssessmentFilename.ToLower() == lowerProfileFilename) )
+                    && (assessmentEntry.AssessmentFilename.ToLower() == lowerAssessmentFilename) )
                 {
                     // Remove the item from the list.
                     (this.listViewSurveys.Items).Remove(item);
@@ -820,11 +820,11 @@ namespace GALBETEC
         {
             string identifier;
             bool complete;
-            DateTime dt;
+            DateTime lastWriteTime;
 
             // The identifier and completion flag come from the file's XML and the date from the
             // file system; any failure there passes up to the caller.
-            LoadAssessmentInformation(assessmentFilename, out identifier, out complete, out dt);
+            LoadAssessmentInformation(assessmentFilename, out identifier, out complete, out lastWriteTime);
 
             // The identifier decides both whether the row appears and what fills the type column.
             Package package = this.packageManager.FindPackage(identifier);
@@ -846,7 +846,7 @@ namespace GALBETEC
             item.Tag = new AssessmentEntry(assessmentFilename, package);
             item.ImageIndex = 0;
 
-            // Convert DT to the local date string
+            // Convert the write time to the local date string
             CultureInfo cultureInfo = CultureInfo.InvariantCulture;
             try
             {
@@ -863,16 +863,16 @@ namespace GALBETEC
             // Day, abbreviated month and two-digit year use the chosen culture, but the short time
             // pattern "t" uses the thread's current culture, which can differ; the trailing space
             // in the first format separates the two parts.
-            string dateString = dt.ToString("dd-MMM-yy ", cultureInfo) + dt.ToString("t");
+            string dateString = lastWriteTime.ToString("dd-MMM-yy ", cultureInfo) + lastWriteTime.ToString("t");
 
             item.SubItems.Add(dateString);
 
             // Both strings are looked up for every row, and the flag picks which one fills the
             // status column.
-            string complete_result = (string) GlobalContext.ApplicationManager.GetInternationalString("surveycomplete");
-            string incomplete_result = (string) GlobalContext.ApplicationManager.GetInternationalString("surveyincomplete");
+            string completeText = (string) GlobalContext.ApplicationManager.GetInternationalString("surveycomplete");
+            string incompleteText = (string) GlobalContext.ApplicationManager.GetInternationalString("surveyincomplete");
 
-            item.SubItems.Add(complete ? complete_result : incomplete_result);
+            item.SubItems.Add(complete ? completeText : incompleteText);
             // The type column shows the package name, not the identifier read from the file.
             item.SubItems.Add((string) package.Name);
 
@@ -888,12 +888,12 @@ namespace GALBETEC
         private void ManageButtons()
         {
             // New is never disabled here; the other four need a selected row.
-            bool packageSelected = (this.listViewSurveys.SelectedItems.Count != 0);
+            bool assessmentSelected = (this.listViewSurveys.SelectedItems.Count != 0);
 
-            this.buttonEdit.Enabled = packageSelected;
-            this.buttonRename.Enabled = packageSelected;
-            this.buttonCopy.Enabled = packageSelected;
-            this.buttonDelete.Enabled = packageSelected;
+            this.buttonEdit.Enabled = assessmentSelected;
+            this.buttonRename.Enabled = assessmentSelected;
+            this.buttonCopy.Enabled = assessmentSelected;
+            this.buttonDelete.Enabled = assessmentSelected;
         }
 
         /// <summary>
@@ -904,8 +904,8 @@ namespace GALBETEC
         /// <param name="complete">
         /// True if the assessment is complete, false if <code>uncomplete</code>.
         /// </param>
-        /// <param name="dt">Timestamp the assessment file.</param>
-        private void LoadAssessmentInformation(string assessmentFilename, out string identifier, out bool complete, out DateTime dt)
+        /// <param name="lastWriteTime">Timestamp the assessment file.</param>
+        private void LoadAssessmentInformation(string assessmentFilename, out string identifier, out bool complete, out DateTime lastWriteTime)
         {
             // Load the file into an XML document.
 
@@ -928,7 +928,7 @@ namespace GALBETEC
             FileInfo fileInfo = new FileInfo(assessmentFilename);
             // The date column therefore shows the file's last write time in local time, not a date
             // stored in the XML, and saving over the file changes it.
-            dt = fileInfo.LastWriteTime;
+            lastWriteTime = fileInfo.LastWriteTime;
         }
 
         #endregion Assessment selection
