@@ -499,10 +499,10 @@ namespace GALBETEC {
 				
 			// For example, with a pad of 10, a width of 520 and a font height of 13, the title is
 			// drawn into the rectangle (10, 10, 500, 13).
-			Rectangle controlBounds = new Rectangle(this.layoutPad, this.layoutPad, this.Width - (this.layoutPad * 2), this.titleFont.Font.Height);
+			Rectangle titlePosition = new Rectangle(this.layoutPad, this.layoutPad, this.Width - (this.layoutPad * 2), this.titleFont.Font.Height);
 
-			using ( SolidBrush controlBrush = new SolidBrush(this.titleTextColor) ) {
-				e.Graphics.DrawString((string) this.title, (Font) this.titleFont, controlBrush, controlBounds, titleStringFormat);
+			using ( SolidBrush titleTextBrush = new SolidBrush(this.titleTextColor) ) {
+				e.Graphics.DrawString((string) this.title, (Font) this.titleFont, titleTextBrush, titlePosition, titleStringFormat);
 			}
 		}
 
@@ -582,11 +582,11 @@ namespace GALBETEC {
 			item.ImageIndex = 0;
 
 			string surveyComplete = (string) GlobalContext.ApplicationManager.GetInternationalString("surveycomplete");
-			string surveyInComplete = (string) GlobalContext.ApplicationManager.GetInternationalString("surveyincomplete");
+			string surveyIncomplete = (string) GlobalContext.ApplicationManager.GetInternationalString("surveyincomplete");
 
 			// The status text goes into the second column; a file that is not well-formed XML
 			// makes the load throw, and the exception leaves this method.
-			item.SubItems.Add(this.LoadProfileComplete(profileFilename) ? surveyComplete : surveyInComplete);
+			item.SubItems.Add(this.LoadProfileComplete(profileFilename) ? surveyComplete : surveyIncomplete);
 
 			this.listViewSurveys.Items.Add(item);
 		}
@@ -604,11 +604,11 @@ namespace GALBETEC {
 		}
 
 		private bool LoadProfileComplete(string profileFilename) {
-			XmlDocument profileLiberationDocument = new XmlDocument();
+			XmlDocument profileDocument = new XmlDocument();
 			// With no resolver, the document load does not fetch external DTDs or entities.
-			profileLiberationDocument.XmlResolver = null;
-			profileLiberationDocument.Load(profileFilename);
-			XmlAccessor profileXmlAccessor = new XmlAccessor(profileLiberationDocument.DocumentElement);
+			profileDocument.XmlResolver = null;
+			profileDocument.Load(profileFilename);
+			XmlAccessor profileXmlAccessor = new XmlAccessor(profileDocument.DocumentElement);
 
 			// The complete flag is read through XmlAccessor at /results/complete; the result picks
 			// between the surveycomplete and surveyincomplete strings.
