@@ -1225,7 +1225,7 @@ namespace GALBETEC
 			TALBETRA.Controls.Results profileResults = new TALBETRA.Controls.Results(ProfileFilename(activeProfileName), TALBETRA.Controls.GlobalContext.ApplicationManager.CurrencyManager.DefaultCurrency, true);
 			TALBETRA.Controls.Results assessmentResults = new TALBETRA.Controls.Results(this.activeSurvey.ResultsFilename, profileResults.ResultsCurrency, true);
 			TALBETRA.Controls.Results comparisonResults = null;
-			GALBETEC.Report.ReportResources rr = GALBETEC.Report.ReportResources.Load(System.IO.Path.Combine(TALBETRA.Controls.GlobalContext.PackagesDirectory, this.activePackage.ReportResourcesFilename));
+			GALBETEC.Report.ReportResources reportResources = GALBETEC.Report.ReportResources.Load(System.IO.Path.Combine(TALBETRA.Controls.GlobalContext.PackagesDirectory, this.activePackage.ReportResourcesFilename));
 
 			string templateFile = "";
 			if (e.reportType == "CompleteReport")
@@ -1268,7 +1268,7 @@ namespace GALBETEC
 				this.activeProfileResults,
 				assessmentResults,
 				comparisonResults,
-				rr,
+				reportResources,
 				e.reportType,
 				templateFile,
 				System.IO.Path.Combine(TALBETRA.Controls.GlobalContext.PackagesDirectory, "Didi\\DiDi-reporttext-" + TALBETRA.Controls.GlobalContext.ApplicationManager.CurrentCulture + ".xml"),
@@ -1384,8 +1384,8 @@ namespace GALBETEC
 		{
 			get
 			{
-				int i;
-				return InternetGetConnectedState(out i, 0);
+				int connectionFlags;
+				return InternetGetConnectedState(out connectionFlags, 0);
 			}
 		}
 		#endregion
@@ -1467,10 +1467,10 @@ namespace GALBETEC
 							}
 							if (currentPackageZipVersion>this.packageManager.Version)
 							{
-								byte[] zipFile = ws.GetCurrentPackageZip(this.ApplicationVersion, IsIntl);
+								byte[] newPackagesZip = ws.GetCurrentPackageZip(this.ApplicationVersion, IsIntl);
 								using (System.IO.FileStream fs = new System.IO.FileStream(System.IO.Path.Combine(TALBETRA.Controls.GlobalContext.ApplicationDirectory, "new-packages.zip"), System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None))
 								{
-									fs.Write(zipFile, 0, zipFile.Length);
+									fs.Write(newPackagesZip, 0, newPackagesZip.Length);
 									fs.Flush();
 								}
 							}
