@@ -543,7 +543,7 @@ namespace GALBETEC
                     && (assessmentEntry.AssessmentFilename.ToLower() == lowerAssessmentFilename) )
                 {
                     // Remove the item from the list.
-                    (this.listViewSurveys.Items).Remove(item);
+                    this.listViewSurveys.Items.Remove(item);
                     // Removing the selected row leaves nothing selected, so the button states are
                     // refreshed at once.
                     ManageButtons();
@@ -749,7 +749,7 @@ namespace GALBETEC
             // 520, pad 8, font height 16, Edit width 100 gives a list at (8, 32), 520 − 100 − 24 =
             // 396 wide, so panelRight is 8 + 396 + 8 = 412 and a 100-wide button ends at 512, one
             // pad from the edge. A button wider than Edit reaches further right.
-            int panelRight = this.listViewSurveys.Bounds.Right + (int) this.layoutPad;
+            int panelRight = this.listViewSurveys.Bounds.Right + this.layoutPad;
             int panelTop = this.listViewSurveys.Bounds.Top;
 
             // Layout the buttons.

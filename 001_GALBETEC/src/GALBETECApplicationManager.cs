@@ -626,8 +626,7 @@ namespace GALBETEC
 
 		private void ActionWelcome()
 		{
-			TALBETRA.Controls.WelcomeControl wc = new TALBETRA.Controls.WelcomeControl();
-			SetMainControl(wc);
+			SetMainControl(new TALBETRA.Controls.WelcomeControl());
 		}
 
 		private void ActionAddPartnerLogo()
@@ -1070,8 +1069,7 @@ namespace GALBETEC
 				try
 				{
 					System.Runtime.Remoting.ObjectHandle objectHandle = System.Activator.CreateInstanceFrom(System.IO.Path.Combine(TALBETRA.Controls.GlobalContext.PackagesDirectory, package.CalculationsFilename), package.CalculationsClass);
-					object newInstance = objectHandle.Unwrap();
-					calculationsPackage = newInstance as GALBETEC.Calculations.ICalculations;
+					calculationsPackage = objectHandle.Unwrap() as GALBETEC.Calculations.ICalculations;
 				}
 				catch (Exception ex)
 				{
@@ -1085,8 +1083,7 @@ namespace GALBETEC
 				try
 				{
 					System.Runtime.Remoting.ObjectHandle objectHandle = System.Activator.CreateInstanceFrom(System.IO.Path.Combine(TALBETRA.Controls.GlobalContext.PackagesDirectory, package.ReportFilename), package.ReportClass);
-					object newInstance = objectHandle.Unwrap();
-					reportPackage = newInstance as GALBETEC.Report.IReport;
+					reportPackage = objectHandle.Unwrap() as GALBETEC.Report.IReport;
 				}
 				catch (Exception ex)
 				{
@@ -1187,8 +1184,7 @@ namespace GALBETEC
 
 		public TALBETRA.Controls.ReportControl ReportControlCreator(object sender, TALBETRA.Controls.ReportControlCreationEventArgs e)
 		{
-			TELVOTRAReportControl reportControl = new TELVOTRAReportControl(e.surveyItemReport);
-			return reportControl;
+			return new TELVOTRAReportControl(e.surveyItemReport);
 		}
 
 		// This method is called when the user clicks the Show Report button.
