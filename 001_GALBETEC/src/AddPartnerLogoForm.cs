@@ -192,7 +192,6 @@ namespace GALBETEC
 				using (OpenFileDialog dialog = new OpenFileDialog())
 				{
 					dialog.CheckFileExists = true;
-					dialog.CheckFileExists = true;
 					dialog.DefaultExt = "gif";
 					dialog.Filter = "GIF Image files (*.gif)|*.gif";
 
