@@ -109,7 +109,7 @@ namespace GALBETEC {
 		private void InitializeComponent() {
 			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(ProgressForm));
 			this.pictureBox = new System.Windows.Forms.PictureBox();
-			this.label = new System.Windows.Forms.Label();
+			this.labelStatus = new System.Windows.Forms.Label();
 			this.SuspendLayout();
 			// 
 			// pictureBox
@@ -121,14 +121,14 @@ namespace GALBETEC {
 			this.pictureBox.TabIndex = 0;
 			this.pictureBox.TabStop = false;
 			// 
-			// label
+			// labelStatus
 			// 
-			this.label.Font = new System.Drawing.Font("Verdana", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte) (0)));
-			this.label.Location = new System.Drawing.Point(73, 13);
-			this.label.Name = "label";
-			this.label.Size = new System.Drawing.Size(208, 46);
-			this.label.TabIndex = 1;
-			this.label.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			this.labelStatus.Font = new System.Drawing.Font("Verdana", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte) (0)));
+			this.labelStatus.Location = new System.Drawing.Point(73, 13);
+			this.labelStatus.Name = "label";
+			this.labelStatus.Size = new System.Drawing.Size(208, 46);
+			this.labelStatus.TabIndex = 1;
+			this.labelStatus.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			// 
 			// ProgressForm
 			// 
@@ -136,7 +136,7 @@ namespace GALBETEC {
 			this.BackColor = System.Drawing.Color.White;
 			this.ClientSize = new System.Drawing.Size(292, 72);
 			this.ControlBox = false;
-			this.Controls.Add(this.label);
+			this.Controls.Add(this.labelStatus);
 			this.Controls.Add(this.pictureBox);
 			this.Icon = ((System.Drawing.Icon) (resources.GetObject("$this.Icon")));
 			this.MaximizeBox = false;
@@ -150,7 +150,7 @@ namespace GALBETEC {
 
 		private System.Windows.Forms.PictureBox pictureBox;
 
-		private System.Windows.Forms.Label label;
+		private System.Windows.Forms.Label labelStatus;
 
 		#region Methods
 		/// <summary>
@@ -160,7 +160,7 @@ namespace GALBETEC {
 		public void SetStatusText(String statusText) {
 			// Update repaints at once, so a new message shows even while the caller keeps the UI
 			// thread busy.
-			this.label.Text = statusText;
+			this.labelStatus.Text = statusText;
 			this.Update();
 		}
 		#endregion
