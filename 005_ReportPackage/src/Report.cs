@@ -1620,15 +1620,15 @@ namespace ReportPackage
 				string key							= o.Key.ToString();
 				FilenamePair filenamePair			= o.Value as FilenamePair;
 
-				string xmlFilename					= Path.ChangeExtension(filenamePair.path1, ".xml");
-				string transformFilename			= Path.ChangeExtension(filenamePair.path2, ".xslt");
+				string xmlFilename					= Path.ChangeExtension(filenamePair.fragmentPath, ".xml");
+				string transformFilename			= Path.ChangeExtension(filenamePair.transformPath, ".xslt");
 
 				// The dominant xslt file may not be in the same directory
 				transformFilename					= Path.Combine(resourceDirectory, Path.GetFileName(transformFilename));
 				
 				// The HTML goes beside the XML under the same base name, which is where the
 				// ##TABLE: handler reads it.
-				string outputContent				= Path.ChangeExtension(filenamePair.path1, ".html");
+				string outputContent				= Path.ChangeExtension(filenamePair.fragmentPath, ".html");
 
 				// Transform from xml to HTML and merge into final output report document 
 				XmlUrlResolver xur				= new XmlUrlResolver();
@@ -1697,7 +1697,7 @@ namespace ReportPackage
 							else
 							{
 								// Reads the .html that the transform loop wrote for this fragment.
-								using (StreamReader sr2 = File.OpenText(Path.ChangeExtension(fp.path1, ".html")))
+								using (StreamReader sr2 = File.OpenText(Path.ChangeExtension(fp.fragmentPath, ".html")))
 								{
 									sw.WriteLine("<p>");
 									while ((s = sr2.ReadLine()) != null)

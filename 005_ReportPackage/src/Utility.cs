@@ -19,17 +19,17 @@ namespace ReportPackage
 		/// Both fields start null and are overwritten by the constructor, so a pair built through
 		/// it holds exactly what the caller passed, null included.
 		/// </summary>
-		public string path1 = null;
-		public string path2 = null;
+		public string fragmentPath = null;
+		public string transformPath = null;
 
 		/// <summary>
-		/// The argument order decides the result: p1 always lands in path1 and p2 in path2, with no
-		/// check on either value.
+		/// The argument order decides the result: the first path lands in fragmentPath and the
+		/// second in transformPath, with no check on either value.
 		/// </summary>
-		public FilenamePair(string p1, string p2)
+		public FilenamePair(string fragment, string transform)
 		{
-			path1 = p1;
-			path2 = p2;
+			fragmentPath = fragment;
+			transformPath = transform;
 		}
 	}
 
