@@ -272,7 +272,7 @@ namespace ReportPackage
 
 			ReportCharts reportCharts = new ReportCharts();
 			
-			Hashtable reportFilenames			= new Hashtable();
+			Hashtable chartFilenames			= new Hashtable();
 			Hashtable substitutionStrings	= new Hashtable();
 			// Reads the scores stored above and the reportText table, so it must follow both.
 			CreateSubstitutionStrings(substitutionStrings);
@@ -293,8 +293,8 @@ namespace ReportPackage
 			if (reportType == "SummaryReport")
 			{
 				reportCharts.RiskDefenseDistribution(reportRiskDefensePath, resultsValuesTable);
-				reportFilenames["RISKDEFENSE"] = reportRiskDefensePath;
-				MergeResultsDocument(new Hashtable(), reportFilenames, substitutionStrings, reportTemplateFilename, summaryReportPath, resourcesDirectory);
+				chartFilenames["RISKDEFENSE"] = reportRiskDefensePath;
+				MergeResultsDocument(new Hashtable(), chartFilenames, substitutionStrings, reportTemplateFilename, summaryReportPath, resourcesDirectory);
 				return summaryReportPath;
 			}
 			else if (reportType == "ComparisonReport")
@@ -315,8 +315,8 @@ namespace ReportPackage
 				Hashtable[] comparitiveResultsTables = {resultsValuesTable, comparisionDidiResultsTable};
 				reportCharts.SecurityMaturity(reportSecurityMaturityPath, comparitiveResultsTables);
 
-				reportFilenames["RISKDEFENSE"] = reportDiDiChangePath;
-				reportFilenames["SECURITYMATURITY"] = reportSecurityMaturityPath;
+				chartFilenames["RISKDEFENSE"] = reportDiDiChangePath;
+				chartFilenames["SECURITYMATURITY"] = reportSecurityMaturityPath;
 				substitutionStrings["COMPARISONTITLE"] = reportText.GetString("string", 200);
 
 				// The comparison title joins both names with " vs. ". For example, "Q1" and "Q2"
@@ -328,7 +328,7 @@ namespace ReportPackage
 				substitutionStrings["ASSESSMENT2DATE"] = (string)resultsValuesTable["ComparitiveCompletionDateTime"];
 				substitutionStrings["VERSUS"] = reportText.GetString("string", 29);
 					
-				MergeResultsDocument(new Hashtable(), reportFilenames, substitutionStrings, reportTemplateFilename, comparisonReportPath, resourcesDirectory);
+				MergeResultsDocument(new Hashtable(), chartFilenames, substitutionStrings, reportTemplateFilename, comparisonReportPath, resourcesDirectory);
 				return comparisonReportPath;
 			}
 			else if (reportType == "PeerComparisonReport")
@@ -340,7 +340,7 @@ namespace ReportPackage
 				resultsValuesTable["DidiCompName"] = reportText.GetString("string", 197);
 
 				reportCharts.DefenseInDepthChange(reportDiDiChangePath, resultsValuesTable);
-				reportFilenames["RISKDEFENSE"] = reportDiDiChangePath;
+				chartFilenames["RISKDEFENSE"] = reportDiDiChangePath;
 				substitutionStrings["COMPARISONTITLE"] = reportText.GetString("string", 199);
 
 				// The peer group and size lists are XML data sets read with their schema from the
@@ -368,7 +368,7 @@ namespace ReportPackage
 				// "Acme <-> Retail - Small".
 				substitutionStrings["COMPARISONREPORTS"] = brpResults.GetText("Q144") +" <-> " + peerGroupText + " - " + peerSizeText;
 					
-				MergeResultsDocument(new Hashtable(), reportFilenames, substitutionStrings, reportTemplateFilename, comparisonReportPath, resourcesDirectory);
+				MergeResultsDocument(new Hashtable(), chartFilenames, substitutionStrings, reportTemplateFilename, comparisonReportPath, resourcesDirectory);
 				return comparisonReportPath;
 			}
 			else if (reportType == "CompleteReport")
@@ -459,11 +459,11 @@ namespace ReportPackage
 				Hashtable[] tacticalResultsTable = {resultsValuesTable};
 				reportCharts.SecurityMaturity(reportSecurityMaturityPath, tacticalResultsTable);
 
-				reportFilenames["RISKDEFENSE"] = reportRiskDefensePath;
-				reportFilenames["SECURITYMATURITY"] = reportSecurityMaturityPath;
+				chartFilenames["RISKDEFENSE"] = reportRiskDefensePath;
+				chartFilenames["SECURITYMATURITY"] = reportSecurityMaturityPath;
 	
 				// The complete report is the only one that passes fragment tables to the merge.
-				MergeResultsDocument(tableFilenames, reportFilenames, substitutionStrings, reportTemplateFilename, completeReportPath, resourcesDirectory);
+				MergeResultsDocument(tableFilenames, chartFilenames, substitutionStrings, reportTemplateFilename, completeReportPath, resourcesDirectory);
 
 				return completeReportPath;
 			}
@@ -657,22 +657,22 @@ namespace ReportPackage
 					if (survey.GetEnabled(answerIdentifier))
 					{
 						// These locals hold resource keys from the AnswerReport sheet. The
-						// same-named fields below turn them into display text.
-						string	findingText				= string.Empty;
-						string	recommendationsText		= string.Empty;
+						// findingText and recommendationsText tables below turn them into display text.
+						string	findingKey				= string.Empty;
+						string	recommendationKey		= string.Empty;
 
 						answerEntry.isVisible = true;
 						// A selected answer takes its finding and recommendation keys from the
 						// True columns, an unselected one from the False columns.
 						if (questionSelected) 
 						{
-							findingText = dt.VLookupString(answerIdentifier, "AnswerReport", dt.LookupColumnIndex("FindingTrue", "AnswerReport"));
-							recommendationsText = dt.VLookupString(answerIdentifier, "AnswerReport", dt.LookupColumnIndex("RecommendationTrue", "AnswerReport"));
+							findingKey = dt.VLookupString(answerIdentifier, "AnswerReport", dt.LookupColumnIndex("FindingTrue", "AnswerReport"));
+							recommendationKey = dt.VLookupString(answerIdentifier, "AnswerReport", dt.LookupColumnIndex("RecommendationTrue", "AnswerReport"));
 						}
 						else 
 						{
-							findingText = dt.VLookupString(answerIdentifier, "AnswerReport", dt.LookupColumnIndex("FindingFalse", "AnswerReport"));
-							recommendationsText = dt.VLookupString(answerIdentifier, "AnswerReport", dt.LookupColumnIndex("RecommendationFalse", "AnswerReport"));
+							findingKey = dt.VLookupString(answerIdentifier, "AnswerReport", dt.LookupColumnIndex("FindingFalse", "AnswerReport"));
+							recommendationKey = dt.VLookupString(answerIdentifier, "AnswerReport", dt.LookupColumnIndex("RecommendationFalse", "AnswerReport"));
 						}
 
 						answerEntry.isSelected = questionSelected;
@@ -692,8 +692,8 @@ namespace ReportPackage
 
 						// Turns the finding and recommendation keys into text. An empty result
 						// keeps the answer out of the assessment analysis.
-						answerEntry.findingText			= this.findingText.GetString("string", findingText);
-						answerEntry.recommendationsText	= this.recommendationsText.GetString("string", recommendationsText);
+						answerEntry.findingText			= this.findingText.GetString("string", findingKey);
+						answerEntry.recommendationsText	= this.recommendationsText.GetString("string", recommendationKey);
 						
 						// add the enteries to the answers table
 						answersTable[answerIdentifier] = answerEntry;
@@ -1027,20 +1027,20 @@ namespace ReportPackage
 				// The survey tree is three levels deep: area, category, then subcategory lists.
 				for (int i = 0; i < surveySectionTree.Count; i++)
 				{
-					SectionList catList = surveySectionTree[i] as SectionList;
+					SectionList areaList = surveySectionTree[i] as SectionList;
 					writer.WriteStartElement("Section");
-						writer.WriteAttributeString("Title", sectionText2.GetString("string", catList.SectionID));
-						writer.WriteElementString("Title", sectionText2.GetString("string", catList.SectionID));
+						writer.WriteAttributeString("Title", sectionText2.GetString("string", areaList.SectionID));
+						writer.WriteElementString("Title", sectionText2.GetString("string", areaList.SectionID));
 	
-						for (int j = 0; j < catList.Count; j++)
+						for (int j = 0; j < areaList.Count; j++)
 						{
-							SectionList subCatList = catList[j] as SectionList;
-							for (int m = 0; m < subCatList.Count; m++)
+							SectionList catList = areaList[j] as SectionList;
+							for (int m = 0; m < catList.Count; m++)
 							{
-								SubcategoryList questionList = subCatList[m] as SubcategoryList;
-								for (int n = 0; n < questionList.Count; n++)
+								SubcategoryList subCatList = catList[m] as SubcategoryList;
+								for (int n = 0; n < subCatList.Count; n++)
 								{
-									SubcategoryListEntry sle = questionList[n] as SubcategoryListEntry;
+									SubcategoryListEntry sle = subCatList[n] as SubcategoryListEntry;
 									ReportAnswerEntry  answerEntry = surveyAnswersTable[sle.answerKey] as ReportAnswerEntry;
 									if (answerEntry.isSelected)
 									{
@@ -1086,14 +1086,14 @@ namespace ReportPackage
 
 			for (int i = 0; i < surveySectionTree.Count; i++)
 			{
-				SectionList catList = surveySectionTree[i] as SectionList;
+				SectionList areaList = surveySectionTree[i] as SectionList;
 				writer.WriteStartElement("Section");
-					writer.WriteAttributeString("Title", sectionText2.GetString("string", catList.SectionID));
-					writer.WriteElementString("Title", sectionText2.GetString("string", catList.SectionID));
+					writer.WriteAttributeString("Title", sectionText2.GetString("string", areaList.SectionID));
+					writer.WriteElementString("Title", sectionText2.GetString("string", areaList.SectionID));
 				
 					// Looks up the area's entry by its AR key, the same key PrepareSectionScores
 					// stored it under.
-					SecurityRankEntry rankEntry = secArrayList.GetSecurityRankEntry("AR"+catList.SectionID);
+					SecurityRankEntry rankEntry = secArrayList.GetSecurityRankEntry("AR"+areaList.SectionID);
 					if (rankEntry != null )
 					{
 						// Any entry that is neither green nor yellow is written as Red. An element
@@ -1103,14 +1103,14 @@ namespace ReportPackage
 						else writer.WriteElementString("trafficLightImage", "Red");
 					}
 
-					for (int j = 0; j < catList.Count; j++)
+					for (int j = 0; j < areaList.Count; j++)
 					{
 
-						SectionList subCatList = catList[j] as SectionList;
+						SectionList catList = areaList[j] as SectionList;
 						writer.WriteStartElement("Category");
-							writer.WriteAttributeString("Title", sectionText2.GetString("string", subCatList.SectionID));
-							writer.WriteElementString("Title", sectionText2.GetString("string", subCatList.SectionID));
-							rankEntry = secArrayList.GetSecurityRankEntry("SR"+subCatList.SectionID);
+							writer.WriteAttributeString("Title", sectionText2.GetString("string", catList.SectionID));
+							writer.WriteElementString("Title", sectionText2.GetString("string", catList.SectionID));
+							rankEntry = secArrayList.GetSecurityRankEntry("SR"+catList.SectionID);
 							if (rankEntry != null )
 							{
 								if (rankEntry.IsGreen()) writer.WriteElementString("trafficLightImage", "Green");
@@ -1118,15 +1118,15 @@ namespace ReportPackage
 								else writer.WriteElementString("trafficLightImage", "Red");
 							}
 						
-							for (int k = 0; k < subCatList.Count; k++)
+							for (int k = 0; k < catList.Count; k++)
 							{
-								SubcategoryList scorecardList = subCatList[k] as SubcategoryList;
+								SubcategoryList subCatList = catList[k] as SubcategoryList;
 								writer.WriteStartElement("SubCategory");
-									writer.WriteAttributeString("subcategoryID", scorecardList.subcategoryID);
-									writer.WriteElementString("subcategoryText", subcategoryText.GetString("string", scorecardList.subcategoryID));
+									writer.WriteAttributeString("subcategoryID", subCatList.subcategoryID);
+									writer.WriteElementString("subcategoryText", subcategoryText.GetString("string", subCatList.subcategoryID));
 									// A subcategory with no enabled answers has no rank entry, so
 									// its row is written without a light.
-									rankEntry = secArrayList.GetSecurityRankEntry(scorecardList.subcategoryID);
+									rankEntry = secArrayList.GetSecurityRankEntry(subCatList.subcategoryID);
 									if (rankEntry != null )
 									{
 										if (rankEntry.IsGreen()) writer.WriteElementString("trafficLightImage", "Green");
@@ -1313,8 +1313,8 @@ namespace ReportPackage
 			writer.IndentChar			= '\t';
 			writer.WriteStartDocument();
 
-			string AssesmentReportTransform	= @"type='text/xsl' href='PrioritizedActionList.xslt'";
-			writer.WriteProcessingInstruction("xml-stylesheet", AssesmentReportTransform);
+			string PrioritizedActionListTransform	= @"type='text/xsl' href='PrioritizedActionList.xslt'";
+			writer.WriteProcessingInstruction("xml-stylesheet", PrioritizedActionListTransform);
 							
 			writer.WriteStartElement("PrioritizedActionList");
 			writer.WriteElementString("RecommendedActionListTitle", reportText.GetString("string", 186));
@@ -1609,11 +1609,11 @@ namespace ReportPackage
 		/// while expanding markers, and repeats the copy once on its own output. It always returns
 		/// true, and it leaves a .pass1 copy beside the report.
 		/// </summary>
-		private bool MergeResultsDocument(Hashtable reportFilenames, Hashtable chartFilenames, Hashtable substitutionStrings,
+		private bool MergeResultsDocument(Hashtable tableFilenames, Hashtable chartFilenames, Hashtable substitutionStrings,
 											string reportTemplateFilename, string finalReportFilename, string resourceDirectory)
 		{
 			// generate the transforms source xml files required by the merger algorithm
-			foreach( DictionaryEntry o in reportFilenames) 
+			foreach( DictionaryEntry o in tableFilenames) 
 			{
 				// Keys are marker names. The values are FilenamePairs whose first path names the
 				// fragment's XML and HTML and whose second names the XSLT.
@@ -1689,7 +1689,7 @@ namespace ReportPackage
 							
 							// An unknown table name writes a not-found paragraph in place of the
 							// line.
-							FilenamePair fp		= (FilenamePair) reportFilenames[t];
+							FilenamePair fp		= (FilenamePair) tableFilenames[t];
 							if (fp == null)
 							{
 								sw.WriteLine("<p> FAILED TO FIND TABLE RESOURCE </p>");
