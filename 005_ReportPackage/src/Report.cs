@@ -508,7 +508,6 @@ namespace ReportPackage
 			XmlNode questionTextNode			= documentRoot.GetXmlNode("/root/QuestionText");
 			XmlNode labelTextNode				= documentRoot.GetXmlNode("/root/LabelText");
 			XmlNode reportTextNode				= documentRoot.GetXmlNode("/root/ReportText");
-			XmlNode subcategoryScoreNode		= documentRoot.GetXmlNode("/root/subcategoryScore");
 			
 			// Picks the Region element whose key equals the region name. When none matches, the
 			// first Region that has any key is used instead.
@@ -1617,7 +1616,6 @@ namespace ReportPackage
 			{
 				// Keys are marker names. The values are FilenamePairs whose first path names the
 				// fragment's XML and HTML and whose second names the XSLT.
-				string key							= o.Key.ToString();
 				FilenamePair filenamePair			= o.Value as FilenamePair;
 
 				string xmlFilename					= Path.ChangeExtension(filenamePair.fragmentPath, ".xml");

@@ -77,7 +77,6 @@ namespace ReportPackage
 			chart1.BackColor = Color.White;
 			chart1.Legend.Visible = true;
 			
-			BrushInfo myBrush = new BrushInfo();
 			chart1.ChartInterior = new BrushInfo(Color.White);
 			chart1.ChartAreaShadow = false;
 			chart1.ForeColor = Color.Black;
@@ -160,7 +159,6 @@ namespace ReportPackage
 			chart2.BackColor = Color.White;
 			chart2.Legend.Visible = true;
 
-			BrushInfo myBrush = new BrushInfo();
 			chart2.ChartInterior = new BrushInfo(Color.White);
 			chart2.ChartAreaShadow = false;
 			chart2.ForeColor = Color.Black;
@@ -286,11 +284,6 @@ namespace ReportPackage
 				didi_1.Add((double)resultValues["DiDi.ARW.10"]);
 				didi_1.Add((double)resultValues["DiDi.ARW.11"]);
 
-				ArrayList brp_2 = new ArrayList();
-				brp_2.Add((double)resultValues["BRP.SRW.3"]);
-				brp_2.Add((double)resultValues["BRP.SRW.4"]);
-				brp_2.Add((double)resultValues["BRP.SRW.5"]);
-				brp_2.Add((double)resultValues["BRP.SRW.6"]);
 				ArrayList didi_2 = new ArrayList();
 				didi_2.Add((double)resultValues["DiDiComp.ARW.8"]);
 				didi_2.Add((double)resultValues["DiDiComp.ARW.9"]);
@@ -303,7 +296,6 @@ namespace ReportPackage
 				chart3.BackColor = Color.White;
 				chart3.Legend.Visible = true;
 
-				BrushInfo myBrush = new BrushInfo();
 				chart3.ChartInterior = new BrushInfo(Color.White);
 				chart3.ChartAreaShadow = false;
 				chart3.ForeColor = Color.Black;
