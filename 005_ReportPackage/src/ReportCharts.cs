@@ -60,16 +60,16 @@ namespace ReportPackage
 			chartItems.Add(2,resultValues["Section2"]);
 			chartItems.Add(3,resultValues["Section3"]);
 			
-			ArrayList brp_1 = new ArrayList();
-			brp_1.Add((double)resultValues["BRP.SRW.3"]);
-			brp_1.Add((double)resultValues["BRP.SRW.4"]);
-			brp_1.Add((double)resultValues["BRP.SRW.5"]);
-			brp_1.Add((double)resultValues["BRP.SRW.6"]);
-			ArrayList didi_1 = new ArrayList();
-			didi_1.Add((double)resultValues["DiDi.ARW.8"]);
-			didi_1.Add((double)resultValues["DiDi.ARW.9"]);
-			didi_1.Add((double)resultValues["DiDi.ARW.10"]);
-			didi_1.Add((double)resultValues["DiDi.ARW.11"]);
+			ArrayList riskScores = new ArrayList();
+			riskScores.Add((double)resultValues["BRP.SRW.3"]);
+			riskScores.Add((double)resultValues["BRP.SRW.4"]);
+			riskScores.Add((double)resultValues["BRP.SRW.5"]);
+			riskScores.Add((double)resultValues["BRP.SRW.6"]);
+			ArrayList defenseScores = new ArrayList();
+			defenseScores.Add((double)resultValues["DiDi.ARW.8"]);
+			defenseScores.Add((double)resultValues["DiDi.ARW.9"]);
+			defenseScores.Add((double)resultValues["DiDi.ARW.10"]);
+			defenseScores.Add((double)resultValues["DiDi.ARW.11"]);
 
 			Syncfusion.Windows.Forms.Chart.ChartControl chart1 = new Syncfusion.Windows.Forms.Chart.ChartControl();
 			chart1.Text = (string)resultValues["Chart1Name"];
@@ -88,7 +88,7 @@ namespace ReportPackage
 			chart1.Height = 320;
 			// X-axis labels come from chartItems through this handler, so a tick at 2 is shown as
 			// the Section2 name.
-			chart1.ChartFormatAxisLabel += new  Syncfusion.Windows.Forms.Chart.ChartFormatAxisLabelEventHandler(ChartControlSeries_Chart1FormatAxisLabelEventHandler);
+			chart1.ChartFormatAxisLabel += new  Syncfusion.Windows.Forms.Chart.ChartFormatAxisLabelEventHandler(ChartControl_FormatSectionAxisLabel);
 			chart1.PrimaryXAxis.Font = axisFont;
 			chart1.PrimaryYAxis.Font = axisFont;
 			
@@ -111,25 +111,25 @@ namespace ReportPackage
 			chart1.Model.ColorModel.CustomColors = colors;
 			chart1.Model.ColorModel.Palette = Syncfusion.Windows.Forms.Chart.ChartColorPalette.Custom;
 
-			ChartSeries risk_series1 = chart1.Model.NewSeries((string)resultValues["ReportText.204"],ChartSeriesType.Bar);
-			risk_series1.Text = risk_series1.Name;
-			risk_series1.PrepareStyle += new Syncfusion.Windows.Forms.Chart.ChartPrepareStyleInfoHandler(ChartControlSeries_PrepareStyle);
+			ChartSeries riskSeries = chart1.Model.NewSeries((string)resultValues["ReportText.204"],ChartSeriesType.Bar);
+			riskSeries.Text = riskSeries.Name;
+			riskSeries.PrepareStyle += new Syncfusion.Windows.Forms.Chart.ChartPrepareStyleInfoHandler(ChartControlSeries_PrepareStyle);
 			// Each loop adds exactly four points at X 0 to 3. These match the four entries in
 			// chartItems and the 0-to-4 range that the label handler accepts.
 			for( int k=0; k<4; k++)
 			{
-				risk_series1.Points.Add(k, double.Parse(brp_1[k].ToString()));
+				riskSeries.Points.Add(k, double.Parse(riskScores[k].ToString()));
 			}
-			chart1.Series.Add (risk_series1);
+			chart1.Series.Add (riskSeries);
 			
-			ChartSeries defense_series1 = chart1.Model.NewSeries((string)resultValues["ReportText.205"],ChartSeriesType.Bar);
-			defense_series1.Text = defense_series1.Name;
-			defense_series1.PrepareStyle += new Syncfusion.Windows.Forms.Chart.ChartPrepareStyleInfoHandler(ChartControlSeries_PrepareStyle);
+			ChartSeries defenseSeries = chart1.Model.NewSeries((string)resultValues["ReportText.205"],ChartSeriesType.Bar);
+			defenseSeries.Text = defenseSeries.Name;
+			defenseSeries.PrepareStyle += new Syncfusion.Windows.Forms.Chart.ChartPrepareStyleInfoHandler(ChartControlSeries_PrepareStyle);
 			for( int k=0; k<4; k++)
 			{
-				defense_series1.Points.Add(k, double.Parse(didi_1[k].ToString()));
+				defenseSeries.Points.Add(k, double.Parse(defenseScores[k].ToString()));
 			}
-			chart1.Series.Add (defense_series1);
+			chart1.Series.Add (defenseSeries);
 			
 			chart1.ChartArea.BackColor = Color.White;
 			chart1.ChartInterior = new BrushInfo(Syncfusion.Drawing.GradientStyle.None, Color.White, Color.White);
@@ -173,7 +173,7 @@ namespace ReportPackage
 			chart2.PrimaryXAxis.Range = new Syncfusion.Windows.Forms.Chart.MinMaxInfo(0, 400, 66.66666666666667);
 			chart2.PrimaryXAxis.DrawGrid = false;
 			chart2.PrimaryYAxis.DrawGrid = false;
-			chart2.ChartFormatAxisLabel += new  Syncfusion.Windows.Forms.Chart.ChartFormatAxisLabelEventHandler(ChartControlSeries_Chart2FormatAxisLabelEventHandler);
+			chart2.ChartFormatAxisLabel += new  Syncfusion.Windows.Forms.Chart.ChartFormatAxisLabelEventHandler(ChartControl_FormatRowAxisLabel);
 
 			chart2.PrimaryXAxis.Font = axisFont;
 			chart2.PrimaryYAxis.Font = axisFont;
@@ -234,13 +234,13 @@ namespace ReportPackage
 			// already exist when the loop below fills them by index.
 			for(int i=0; i<4; i++)
 			{
-				ChartSeries series2 = chart2.Model.NewSeries((string)chartItems[i],ChartSeriesType.StackingBar);
-				series2.Text = series2.Name;
-				series2.PrepareStyle += new Syncfusion.Windows.Forms.Chart.ChartPrepareStyleInfoHandler(ChartControlSeries_PrepareStyle2);
+				ChartSeries series = chart2.Model.NewSeries((string)chartItems[i],ChartSeriesType.StackingBar);
+				series.Text = series.Name;
+				series.PrepareStyle += new Syncfusion.Windows.Forms.Chart.ChartPrepareStyleInfoHandler(ChartControlSeries_PrepareStyle2);
 				// Bars are narrowed to 0.75 only when there are two rows.
 				if (r.Length > 1)	//COMPOSITE
-					series2.Style.PointWidth = 0.75f;
-				chart2.Series.Add(series2);
+					series.Style.PointWidth = 0.75f;
+				chart2.Series.Add(series);
 			}
 			// Each series gets one point per table: series k takes the k-th value of table i at
 			// position i, so all segments of one row share Y position i.
@@ -273,22 +273,22 @@ namespace ReportPackage
 				chartItems.Add(2,resultValues["Section2"]);
 				chartItems.Add(3,resultValues["Section3"]);
 
-				ArrayList brp_1 = new ArrayList();
-				brp_1.Add((double)resultValues["BRP.SRW.3"]);
-				brp_1.Add((double)resultValues["BRP.SRW.4"]);
-				brp_1.Add((double)resultValues["BRP.SRW.5"]);
-				brp_1.Add((double)resultValues["BRP.SRW.6"]);
-				ArrayList didi_1 = new ArrayList();
-				didi_1.Add((double)resultValues["DiDi.ARW.8"]);
-				didi_1.Add((double)resultValues["DiDi.ARW.9"]);
-				didi_1.Add((double)resultValues["DiDi.ARW.10"]);
-				didi_1.Add((double)resultValues["DiDi.ARW.11"]);
+				ArrayList riskScores = new ArrayList();
+				riskScores.Add((double)resultValues["BRP.SRW.3"]);
+				riskScores.Add((double)resultValues["BRP.SRW.4"]);
+				riskScores.Add((double)resultValues["BRP.SRW.5"]);
+				riskScores.Add((double)resultValues["BRP.SRW.6"]);
+				ArrayList defenseScores = new ArrayList();
+				defenseScores.Add((double)resultValues["DiDi.ARW.8"]);
+				defenseScores.Add((double)resultValues["DiDi.ARW.9"]);
+				defenseScores.Add((double)resultValues["DiDi.ARW.10"]);
+				defenseScores.Add((double)resultValues["DiDi.ARW.11"]);
 
-				ArrayList didi_2 = new ArrayList();
-				didi_2.Add((double)resultValues["DiDiComp.ARW.8"]);
-				didi_2.Add((double)resultValues["DiDiComp.ARW.9"]);
-				didi_2.Add((double)resultValues["DiDiComp.ARW.10"]);
-				didi_2.Add((double)resultValues["DiDiComp.ARW.11"]);
+				ArrayList comparisonDefenseScores = new ArrayList();
+				comparisonDefenseScores.Add((double)resultValues["DiDiComp.ARW.8"]);
+				comparisonDefenseScores.Add((double)resultValues["DiDiComp.ARW.9"]);
+				comparisonDefenseScores.Add((double)resultValues["DiDiComp.ARW.10"]);
+				comparisonDefenseScores.Add((double)resultValues["DiDiComp.ARW.11"]);
 
 				Syncfusion.Windows.Forms.Chart.ChartControl chart3 = new Syncfusion.Windows.Forms.Chart.ChartControl();
 				chart3.Text = resultValues["Chart3Name"].ToString();
@@ -305,7 +305,7 @@ namespace ReportPackage
 
 				chart3.Width = 560;
 				chart3.Height = 320;
-				chart3.ChartFormatAxisLabel += new Syncfusion.Windows.Forms.Chart.ChartFormatAxisLabelEventHandler(ChartControlSeries_Chart1FormatAxisLabelEventHandler);
+				chart3.ChartFormatAxisLabel += new Syncfusion.Windows.Forms.Chart.ChartFormatAxisLabelEventHandler(ChartControl_FormatSectionAxisLabel);
 				chart3.PrimaryXAxis.Font = axisFont;
 				chart3.PrimaryYAxis.Font = axisFont;
 
@@ -325,23 +325,23 @@ namespace ReportPackage
 
 				// The comparison series is added first, so it takes the first palette color and
 				// the current result takes the second.
-				ChartSeries comp1 = chart3.Model.NewSeries(resultValues["DidiCompName"].ToString(),ChartSeriesType.Bar);
-				comp1.Text = comp1.Name;
-				comp1.PrepareStyle += new Syncfusion.Windows.Forms.Chart.ChartPrepareStyleInfoHandler(ChartControlSeries_PrepareStyle);
+				ChartSeries comparisonSeries = chart3.Model.NewSeries(resultValues["DidiCompName"].ToString(),ChartSeriesType.Bar);
+				comparisonSeries.Text = comparisonSeries.Name;
+				comparisonSeries.PrepareStyle += new Syncfusion.Windows.Forms.Chart.ChartPrepareStyleInfoHandler(ChartControlSeries_PrepareStyle);
 				for(int k=0; k<4; k++)
 				{
-					comp1.Points.Add(k, double.Parse(didi_2[k].ToString()));
+					comparisonSeries.Points.Add(k, double.Parse(comparisonDefenseScores[k].ToString()));
 				}
-				chart3.Series.Add (comp1);
+				chart3.Series.Add (comparisonSeries);
 
-				ChartSeries thisDidi1 = chart3.Model.NewSeries(resultValues["DidiName"].ToString(),ChartSeriesType.Bar);
-				thisDidi1.Text = thisDidi1.Name;
-				thisDidi1.PrepareStyle += new Syncfusion.Windows.Forms.Chart.ChartPrepareStyleInfoHandler(ChartControlSeries_PrepareStyle);
+				ChartSeries currentSeries = chart3.Model.NewSeries(resultValues["DidiName"].ToString(),ChartSeriesType.Bar);
+				currentSeries.Text = currentSeries.Name;
+				currentSeries.PrepareStyle += new Syncfusion.Windows.Forms.Chart.ChartPrepareStyleInfoHandler(ChartControlSeries_PrepareStyle);
 				for(int k=0; k<4; k++)
 				{
-					thisDidi1.Points.Add(k, double.Parse(didi_1[k].ToString()));
+					currentSeries.Points.Add(k, double.Parse(defenseScores[k].ToString()));
 				}
-				chart3.Series.Add (thisDidi1);
+				chart3.Series.Add (currentSeries);
 
 				chart3.BackColor = Color.White;
 				chart3.ChartArea.BackColor = Color.White;
@@ -395,7 +395,7 @@ namespace ReportPackage
 			}
 		}
 		//--------------------------------------------------------------------------
-		private void ChartControlSeries_Chart1FormatAxisLabelEventHandler(object sender, Syncfusion.Windows.Forms.Chart.ChartFormatAxisLabelEventArgs args)
+		private void ChartControl_FormatSectionAxisLabel(object sender, Syncfusion.Windows.Forms.Chart.ChartFormatAxisLabelEventArgs args)
 		{
 			// Only the primary horizontal axis is relabelled. Other axes keep their default labels
 			// because Handled stays false for them.
@@ -430,7 +430,7 @@ namespace ReportPackage
 			}
 		}
 		//--------------------------------------------------------------------------
-		private void ChartControlSeries_Chart2FormatAxisLabelEventHandler(object sender, Syncfusion.Windows.Forms.Chart.ChartFormatAxisLabelEventArgs args)
+		private void ChartControl_FormatRowAxisLabel(object sender, Syncfusion.Windows.Forms.Chart.ChartFormatAxisLabelEventArgs args)
 		{
 			// The axis is taken from the sender. If the sender is not a ChartAxis, axis is null,
 			// and the resulting failure is caught below, leaving the default label.
