@@ -140,25 +140,25 @@ namespace ReportPackage
 				}
 				else
 				{
-					SectionList work = FindSectionList(newSection.ParentID);
-					if (work != null)
+					SectionList parent = FindSectionList(newSection.ParentID);
+					if (parent != null)
 					{
-						retVal = work.Add(newSection);
+						retVal = parent.Add(newSection);
 					}
 				}
 			}
 			else if (value is SubcategoryListEntry)
 			{
 				SubcategoryListEntry newSubcat = value as SubcategoryListEntry;
-				SectionList work = FindSectionList(newSubcat.SectionID);
-				if (work != null)
+				SectionList section = FindSectionList(newSubcat.SectionID);
+				if (section != null)
 				{
-					SubcategoryList subcat = work.FindSubcategoryList(newSubcat.SectionID, newSubcat.subcategoryID);
+					SubcategoryList subcat = section.FindSubcategoryList(newSubcat.SectionID, newSubcat.subcategoryID);
 					if (subcat == null)
 					{
 						subcat = new SubcategoryList();
 						subcat.subcategoryID = newSubcat.subcategoryID;
-						work.Add(subcat);
+						section.Add(subcat);
 					}
 					retVal = subcat.Add(newSubcat);
 				}
@@ -267,30 +267,30 @@ namespace ReportPackage
 		{
 			if (value is SecurityRankEntry)
 			{
-				SecurityRankEntry arry = GetSecurityRankEntry(key);
-				SecurityRankEntry work = value as SecurityRankEntry;
-				if (arry == null)
+				SecurityRankEntry entry = GetSecurityRankEntry(key);
+				SecurityRankEntry newEntry = value as SecurityRankEntry;
+				if (entry == null)
 				{
-					arry = work;
-					base.Add(key.ToString(), arry);
+					entry = newEntry;
+					base.Add(key.ToString(), entry);
 				}
-				arry.GreenThreshold = work.GreenThreshold;
-				arry.YellowThreshold = work.YellowThreshold;
-				arry.MaturityScore = work.MaturityScore;
-				arry.maxMaturity = work.maxMaturity;
-				arry.Score = work.Score;
-				arry.maxScore = work.maxScore;
+				entry.GreenThreshold = newEntry.GreenThreshold;
+				entry.YellowThreshold = newEntry.YellowThreshold;
+				entry.MaturityScore = newEntry.MaturityScore;
+				entry.maxMaturity = newEntry.maxMaturity;
+				entry.Score = newEntry.Score;
+				entry.maxScore = newEntry.maxScore;
 			}
 			else if (value is ReportAnswerEntry)
 			{
-				ReportAnswerEntry work = value as ReportAnswerEntry;
-				SecurityRankEntry arry = GetSecurityRankEntry(key);
-				if (arry == null)
+				ReportAnswerEntry answer = value as ReportAnswerEntry;
+				SecurityRankEntry entry = GetSecurityRankEntry(key);
+				if (entry == null)
 				{
-					arry = new SecurityRankEntry(work.subcategoryID);
-					base.Add(key.ToString(), arry);
+					entry = new SecurityRankEntry(answer.subcategoryID);
+					base.Add(key.ToString(), entry);
 				}
-				arry.answers[work.questionIdentifier] = value;
+				entry.answers[answer.questionIdentifier] = value;
 			}
 		}
 
@@ -417,12 +417,12 @@ namespace ReportPackage
 			{
 				if (this[i] is SubcategoryListEntry)
 				{
-					SubcategoryListEntry list = (this[i] as SubcategoryListEntry);
+					SubcategoryListEntry entry = (this[i] as SubcategoryListEntry);
 
 					if (i < this.Count - 1)
-						list.Next = this[i + 1];
+						entry.Next = this[i + 1];
 					else
-						list.Next = null;
+						entry.Next = null;
 				}
 			}
 		}
