@@ -1221,7 +1221,7 @@ namespace ReportPackage
 			string groupColor;
 			string categoryString;
 			double varianceResult;
-			double maturtityResult;
+			double maturityResult;
 
 			writer.WriteStartElement("Row");
 				categoryString = sectionText2.GetString("string", "8");
@@ -1236,9 +1236,9 @@ namespace ReportPackage
 				writer.WriteElementString("RiskDefenseDistribution",groupColor);
 				// Maturity below 33 is Red, below 66 is Yellow, otherwise Green. For example, 50
 				// gives Yellow.
-				maturtityResult = (double) resultsValuesTable["DiDi.AM.8"];
-				if (maturtityResult < 33) groupColor="Red";
-				else if (maturtityResult < 66) groupColor="Yellow";
+				maturityResult = (double) resultsValuesTable["DiDi.AM.8"];
+				if (maturityResult < 33) groupColor="Red";
+				else if (maturityResult < 66) groupColor="Yellow";
 				else groupColor="Green";
 				writer.WriteElementString("SecurityMaturity",groupColor);
 			writer.WriteEndElement();
@@ -1252,9 +1252,9 @@ namespace ReportPackage
 				else if (Math.Abs(varianceResult) < 20) groupColor="Yellow";
 				else groupColor="Red";
 				writer.WriteElementString("RiskDefenseDistribution",groupColor);
-				maturtityResult = (double) resultsValuesTable["DiDi.AM.9"];
-				if (maturtityResult < 33) groupColor="Red";
-				else if (maturtityResult < 66) groupColor="Yellow";
+				maturityResult = (double) resultsValuesTable["DiDi.AM.9"];
+				if (maturityResult < 33) groupColor="Red";
+				else if (maturityResult < 66) groupColor="Yellow";
 				else groupColor="Green";
 				writer.WriteElementString("SecurityMaturity",groupColor);
 			writer.WriteEndElement();
@@ -1268,9 +1268,9 @@ namespace ReportPackage
 				else if (Math.Abs(varianceResult) < 20) groupColor="Yellow";
 				else groupColor="Red";
 				writer.WriteElementString("RiskDefenseDistribution",groupColor);
-				maturtityResult = (double) resultsValuesTable["DiDi.AM.10"];
-				if (maturtityResult < 33) groupColor="Red";
-				else if (maturtityResult < 66) groupColor="Yellow";
+				maturityResult = (double) resultsValuesTable["DiDi.AM.10"];
+				if (maturityResult < 33) groupColor="Red";
+				else if (maturityResult < 66) groupColor="Yellow";
 				else groupColor="Green";
 				writer.WriteElementString("SecurityMaturity",groupColor);
 			writer.WriteEndElement();
@@ -1284,9 +1284,9 @@ namespace ReportPackage
 				else if (Math.Abs(varianceResult) < 20) groupColor="Yellow";
 				else groupColor="Red";
 				writer.WriteElementString("RiskDefenseDistribution",groupColor);
-				maturtityResult = (double) resultsValuesTable["DiDi.AM.11"];
-				if (maturtityResult < 33) groupColor="Red";
-				else if (maturtityResult < 66) groupColor="Yellow";
+				maturityResult = (double) resultsValuesTable["DiDi.AM.11"];
+				if (maturityResult < 33) groupColor="Red";
+				else if (maturityResult < 66) groupColor="Yellow";
 				else groupColor="Green";
 				writer.WriteElementString("SecurityMaturity",groupColor);
 			writer.WriteEndElement();
