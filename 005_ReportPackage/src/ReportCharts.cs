@@ -140,21 +140,21 @@ namespace ReportPackage
 		
 		#region bar chart for security maturity ranking
 		/// <summary>
-		/// Draws one stacked horizontal bar per result table: r[i] becomes the row at Y position i,
-		/// and its four DiDi.AM values stack as four segments. Only r[0] supplies the title, axis
-		/// labels and section names, so r must hold at least one table. Two tables give the
-		/// comparison view.
+		/// Draws one stacked horizontal bar per result table: resultTables[i] becomes the row at Y
+		/// position i, and its four DiDi.AM values stack as four segments. Only resultTables[0]
+		/// supplies the title, axis labels and section names, so at least one table is needed. Two
+		/// tables give the comparison view.
 		/// </summary>
-		public void SecurityMaturity(string filename, Hashtable[] r)
+		public void SecurityMaturity(string filename, Hashtable[] resultTables)
 		{
 			chartItems.Clear();
-			chartItems.Add(0,r[0]["Section0"]);
-			chartItems.Add(1,r[0]["Section1"]);
-			chartItems.Add(2,r[0]["Section2"]);
-			chartItems.Add(3,r[0]["Section3"]);
+			chartItems.Add(0,resultTables[0]["Section0"]);
+			chartItems.Add(1,resultTables[0]["Section1"]);
+			chartItems.Add(2,resultTables[0]["Section2"]);
+			chartItems.Add(3,resultTables[0]["Section3"]);
 
 			Syncfusion.Windows.Forms.Chart.ChartControl chart2 = new Syncfusion.Windows.Forms.Chart.ChartControl();
-			chart2.Text = (string)r[0]["Chart4Name"];
+			chart2.Text = (string)resultTables[0]["Chart4Name"];
 			chart2.Font = new Font("Arial",12.0f, FontStyle.Regular);
 			chart2.BackColor = Color.White;
 			chart2.Legend.Visible = true;
@@ -195,13 +195,13 @@ namespace ReportPackage
 			chart2.PrimaryXAxis.AutoValueType = false;
 			// Blank entries alternate with the three named labels, so text appears only at every
 			// second position.
-			chart2.PrimaryXAxis.LabelsImpl = new ChartAxisLabelModel(new string[] { "", (string)r[0]["BaselineLabel"], "", (string)r[0]["StandardizedLabel"], "", (string)r[0]["OptimizedLabel"] });
+			chart2.PrimaryXAxis.LabelsImpl = new ChartAxisLabelModel(new string[] { "", (string)resultTables[0]["BaselineLabel"], "", (string)resultTables[0]["StandardizedLabel"], "", (string)resultTables[0]["OptimizedLabel"] });
 			
 			// With a second table, both rows get names on the Y axis and the chart grows from 220
 			// to 270 pixels to fit them. With one table, the Y labels stay blank.
-			if (r.Length > 1) //COMPOSITE
+			if (resultTables.Length > 1) //COMPOSITE
 			{
-				chart2.PrimaryYAxis.LabelsImpl = new ChartAxisLabelModel(new string[] { r[0]["DidiName"].ToString(), r[1]["DidiName"].ToString() } );
+				chart2.PrimaryYAxis.LabelsImpl = new ChartAxisLabelModel(new string[] { resultTables[0]["DidiName"].ToString(), resultTables[1]["DidiName"].ToString() } );
 				chart2.Height += 50;
 			}
 			else {
@@ -238,15 +238,15 @@ namespace ReportPackage
 				series.Text = series.Name;
 				series.PrepareStyle += new Syncfusion.Windows.Forms.Chart.ChartPrepareStyleInfoHandler(ChartControlSeries_PrepareStyle2);
 				// Bars are narrowed to 0.75 only when there are two rows.
-				if (r.Length > 1)	//COMPOSITE
+				if (resultTables.Length > 1)	//COMPOSITE
 					series.Style.PointWidth = 0.75f;
 				chart2.Series.Add(series);
 			}
 			// Each series gets one point per table: series k takes the k-th value of table i at
 			// position i, so all segments of one row share Y position i.
-			for(int i=0; i<r.Length; i++)
+			for(int i=0; i<resultTables.Length; i++)
 			{
-				Hashtable t = r[i];
+				Hashtable t = resultTables[i];
 				chart2.Series[0].Points.Add( i, (double)t["DiDi.AM.8"] );
 				chart2.Series[1].Points.Add( i, (double)t["DiDi.AM.9"] );
 				chart2.Series[2].Points.Add( i, (double)t["DiDi.AM.10"] );
