@@ -1,6 +1,6 @@
 /*
  * Two result sets are scored against the AnswerReport and Section lookup tables. DoCalculations
- * scores c under the "BRP." prefix and post-processes it, then scores s without a prefix, carrying
+ * scores customerResults under the "BRP." prefix and post-processes it, then scores surveyResults without a prefix, carrying
  * IDs marked obsolete in the first pass into the second through invisibleQandATable. Each
  * CalculateResults pass loads answer rows into answersTable, reads selections from the results,
  * marks obsoleted IDs, sets items enabled or disabled, sums per-key values in the shared
@@ -69,21 +69,21 @@ public class Calculations : ICalculations
 		sectionMaturity = new Hashtable();
 		areaMaturity = new Hashtable();
 	}
-    public void DoCalculations(TALBETRA.Controls.ITableLookup dt, Results p, Results c, Results s)
+    public void DoCalculations(TALBETRA.Controls.ITableLookup dt, Results partnerResults, Results customerResults, Results surveyResults)
 	{
-		survey = s;	// Store survey to be able to use set/getDouble etc.
+		survey = surveyResults;	// Store survey to be able to use set/getDouble etc.
 
-		// Cleared so the first pass starts with no carried-over IDs; if c is read-only, the clone
+		// Cleared so the first pass starts with no carried-over IDs; if customerResults is read-only, the clone
 		// below is also empty because obsoleteQandATable was emptied at the end of the previous
 		// call.
 		invisibleQandATable.Clear();
-		CalculateResults( dt, c, "BRP." );
-		SpecialBRPCalculations(c, "BRP.");
+		CalculateResults( dt, customerResults, "BRP." );
+		SpecialBRPCalculations(customerResults, "BRP.");
 
 		// Takes a copy because the next CalculateResults empties obsoleteQandATable first; items
-		// obsoleted in c are then disabled and scored as obsolete in s.
+		// obsoleted in customerResults are then disabled and scored as obsolete in surveyResults.
 		invisibleQandATable = obsoleteQandATable.Clone() as Hashtable;
-		CalculateResults( dt, s, "" );
+		CalculateResults( dt, surveyResults, "" );
 		ClearTables();
 	}
 	private void ClearTables()
