@@ -169,8 +169,7 @@ public class Calculations : ICalculations
 				/*************************/
 				/*** .Enabled, .Visible***/
 				/*************************/
-				int ptr = qID.IndexOf(".");
-				qID = qID.Substring(0,ptr);
+				qID = qID.Substring(0,qID.IndexOf("."));
 				// If the answer result is disabled, its due to obsoletion (since I did before this
 				//SetEnabled(true)).  Make sure that the obsoleteQandATable reflects this fact.
 				if (!results.GetEnabled(qID) && (obsoleteQandATable[qID] == null))
@@ -255,16 +254,14 @@ public class Calculations : ICalculations
 							int ptr = strob.IndexOf(',');
 							if (ptr == -1)
 							{
-								string trimChars = " ";
-								strob = (strob.Trim(trimChars.ToCharArray()));
+								strob = strob.Trim(' ');
 								obsoleteQandATable[strob] = true;
 								strob = string.Empty;
 							}
 							else
 							{
 								string idstr = strob.Substring(0,ptr);
-								string trimChars = " ";
-								idstr = (idstr.Trim(trimChars.ToCharArray()));
+								idstr = idstr.Trim(' ');
 								obsoleteQandATable[idstr] = true;
 								strob = strob.Substring(ptr+1);
 							}
@@ -407,9 +404,8 @@ public class Calculations : ICalculations
 		foreach (DictionaryEntry scrItem in subCategoryScore)
 		{
 			// SCR cells hold the raw subcategory sums with no multiplier.
-			double val = (double) scrItem.Value;
 			results.SetDouble(prefix + "SCR." + (string)scrItem.Key,
-				val);
+				(double) scrItem.Value);
 		}
 		// ** SRW **
 		foreach (DictionaryEntry scrItem in sectionScore)
@@ -450,16 +446,14 @@ public class Calculations : ICalculations
 		{
 			// Maturity sums are written without any multiplier; TM.Score below totals the area
 			// sums.
-			double val = (double) scrItem.Value;
 			results.SetDouble(prefix + "SCM." + (string)scrItem.Key,
-				val);
+				(double) scrItem.Value);
 		}
 		// ** SM **
 		foreach (DictionaryEntry scrItem in sectionMaturity)
 		{
-			double val = (double) scrItem.Value;
 			results.SetDouble(prefix + "SM." + (string)scrItem.Key,
-				val);
+				(double) scrItem.Value);
 		}
 		// ** AM **
 		double totalMaturity = 0;
