@@ -106,7 +106,7 @@ public class Calculations : ICalculations
 
 		ClearTables();	// Initialize
 		results.BeginUpdate();
-		string str;
+		string identifier;
 
 		// load all of the answers
 		int numAnswers;
@@ -115,35 +115,35 @@ public class Calculations : ICalculations
 		numAnswers = dt.HNumRows("AnswerReport");
 		// Rows are numbered from 1; a row whose lookups throw is skipped, and a repeated
 		// identifier reuses and overwrites the same entry.
-		for (int ref1 = 1; ref1 <= numAnswers; ref1++)
+		for (int row = 1; row <= numAnswers; row++)
 		{
 			try 
 			{
-				str = dt.HLookupString("Identifier", "AnswerReport",ref1);
-				if (str.StartsWith("A"))
+				identifier = dt.HLookupString("Identifier", "AnswerReport",row);
+				if (identifier.StartsWith("A"))
 				{
-					aEntry = answersTable[str] as AnswerEntry;
+					aEntry = answersTable[identifier] as AnswerEntry;
 					if (aEntry == null)
 						aEntry = new AnswerEntry();
-					aEntry.answerID = str;
-					aEntry.obsoleteScore = dt.VLookupDouble(str, "AnswerReport",
+					aEntry.answerID = identifier;
+					aEntry.obsoleteScore = dt.VLookupDouble(identifier, "AnswerReport",
 						dt.LookupColumnIndex("Score if Obsoleted", "AnswerReport"));
-					aEntry.questionID = dt.VLookupString(str, "AnswerReport",
+					aEntry.questionID = dt.VLookupString(identifier, "AnswerReport",
 						dt.LookupColumnIndex("QuestionIdentifier", "AnswerReport"));
-					aEntry.categoryID = dt.VLookupString(str, "AnswerReport",
+					aEntry.categoryID = dt.VLookupString(identifier, "AnswerReport",
 						dt.LookupColumnIndex("CategoryID", "AnswerReport"));
-					aEntry.subcategoryID = dt.VLookupString(str, "AnswerReport",
+					aEntry.subcategoryID = dt.VLookupString(identifier, "AnswerReport",
 						dt.LookupColumnIndex("SubcategoryID", "AnswerReport"));
-					aEntry.sectionID = dt.VLookupString(str, "AnswerReport",
+					aEntry.sectionID = dt.VLookupString(identifier, "AnswerReport",
 						dt.LookupColumnIndex("SectionID", "AnswerReport"));
-					aEntry.valueTrue = dt.VLookupDouble(str, "AnswerReport",
+					aEntry.valueTrue = dt.VLookupDouble(identifier, "AnswerReport",
 						dt.LookupColumnIndex("ValueTrue", "AnswerReport"));
-					aEntry.valueFalse = dt.VLookupDouble(str, "AnswerReport",
+					aEntry.valueFalse = dt.VLookupDouble(identifier, "AnswerReport",
 						dt.LookupColumnIndex("ValueFalse", "AnswerReport"));
-					aEntry.subcategoryMaturity = dt.VLookupDouble(str, "AnswerReport",
+					aEntry.subcategoryMaturity = dt.VLookupDouble(identifier, "AnswerReport",
 						dt.LookupColumnIndex("Maturity Multiplier", "AnswerReport"));
 					aEntry.isSelected = false;
-					answersTable[str] = aEntry;
+					answersTable[identifier] = aEntry;
 				}
 			}
 			catch
@@ -157,7 +157,7 @@ public class Calculations : ICalculations
 		string qID,aID;
 		while (de.MoveNext())
 		{
-			bool val;
+			bool selected;
 			qID = de.Key.ToString();
 			aID = string.Empty;
 
@@ -187,7 +187,7 @@ public class Calculations : ICalculations
 				/*** QUESTIONS  ***/
 				/*************************/
 				aID = results.GetText(qID);
-				val = true;
+				selected = true;
 			}
 			else 
 			{
@@ -197,7 +197,7 @@ public class Calculations : ICalculations
 				if (!qID.StartsWith("A"))
 					continue;
 				aID = qID;	// For Some labels it should be set to text results.GetText(qID)
-				val = results.GetBoolean(qID);
+				selected = results.GetBoolean(qID);
 			}
 			string qid = dt.VLookupString(aID, "AnswerReport",
 				dt.LookupColumnIndex("QuestionIdentifier", "AnswerReport"));
@@ -216,7 +216,7 @@ public class Calculations : ICalculations
 					if (aEntry == null)
 						aEntry = new AnswerEntry();
 					aEntry.isUsed = true;
-					aEntry.isSelected = val;
+					aEntry.isSelected = selected;
 					answersTable[aID] = aEntry;
 
 				}
@@ -224,46 +224,46 @@ public class Calculations : ICalculations
 				{
 					continue;
 				}
-				if (val)
+				if (selected)
 				{
 					// Find what this obsolete
-					string strobQ = dt.VLookupString(aID, "AnswerReport",
+					string obsoletedQs = dt.VLookupString(aID, "AnswerReport",
 						dt.LookupColumnIndex("Obsoletes Qs", "AnswerReport"));
-					string strobA = dt.VLookupString(aID, "AnswerReport",
+					string obsoletedAs = dt.VLookupString(aID, "AnswerReport",
 						dt.LookupColumnIndex("Obsoletes As", "AnswerReport"));
 
-					string strob = string.Empty;
+					string obsoletedIDs = string.Empty;
 					// Answer IDs are placed before question IDs; for example "A5, A6" and "Q9"
 					// become "A5, A6,Q9".
-					if (strobA.Length > 0)
+					if (obsoletedAs.Length > 0)
 					{
-						if (strobQ.Length > 0)
-							strob = strobA + "," + strobQ;
+						if (obsoletedQs.Length > 0)
+							obsoletedIDs = obsoletedAs + "," + obsoletedQs;
 						else
-							strob = strobA;
+							obsoletedIDs = obsoletedAs;
 					}
 					else
-						if (strobQ.Length > 0)
-							strob = strobQ;
-					if (strob.Length > 0)
+						if (obsoletedQs.Length > 0)
+							obsoletedIDs = obsoletedQs;
+					if (obsoletedIDs.Length > 0)
 					{
 						// Each comma-separated piece is trimmed of spaces and marked true; "A5,
 						// A6,Q9" marks A5, A6 and Q9 as obsolete.
-						while (strob.Length != 0)
+						while (obsoletedIDs.Length != 0)
 						{
-							int ptr = strob.IndexOf(',');
-							if (ptr == -1)
+							int comma = obsoletedIDs.IndexOf(',');
+							if (comma == -1)
 							{
-								strob = strob.Trim(' ');
-								obsoleteQandATable[strob] = true;
-								strob = string.Empty;
+								obsoletedIDs = obsoletedIDs.Trim(' ');
+								obsoleteQandATable[obsoletedIDs] = true;
+								obsoletedIDs = string.Empty;
 							}
 							else
 							{
-								string idstr = strob.Substring(0,ptr);
-								idstr = idstr.Trim(' ');
-								obsoleteQandATable[idstr] = true;
-								strob = strob.Substring(ptr+1);
+								string obsoletedID = obsoletedIDs.Substring(0,comma);
+								obsoletedID = obsoletedID.Trim(' ');
+								obsoleteQandATable[obsoletedID] = true;
+								obsoletedIDs = obsoletedIDs.Substring(comma+1);
 							}
 						}
 					}
@@ -307,15 +307,15 @@ public class Calculations : ICalculations
 							sectionScore[aEntry.sectionID] = aEntry.obsoleteScore;
 						
 						// AreaScore
-						str = dt.VLookupString(aEntry.sectionID, "Section",
+						identifier = dt.VLookupString(aEntry.sectionID, "Section",
 							dt.LookupColumnIndex("ParentID", "Section"));
 						// The area is the ParentID of the answer's section in the Section table.
-						if (str != null)
+						if (identifier != null)
 						{
-							if (areaScore[str] != null)
-								areaScore[str] = (double) areaScore[str] + aEntry.obsoleteScore;
+							if (areaScore[identifier] != null)
+								areaScore[identifier] = (double) areaScore[identifier] + aEntry.obsoleteScore;
 							else
-								areaScore[str] = aEntry.obsoleteScore;
+								areaScore[identifier] = aEntry.obsoleteScore;
 						}
 					}
 				}
@@ -363,14 +363,14 @@ public class Calculations : ICalculations
 					sectionScore[aEntry.sectionID] = valueTmp;
 
 				// AreaScore
-				str = dt.VLookupString(aEntry.sectionID, "Section",
+				identifier = dt.VLookupString(aEntry.sectionID, "Section",
 					dt.LookupColumnIndex("ParentID", "Section"));
-				if (str != null)
+				if (identifier != null)
 				{
-					if (areaScore[str] != null)
-						areaScore[str] = (double) areaScore[str] + valueTmp;
+					if (areaScore[identifier] != null)
+						areaScore[identifier] = (double) areaScore[identifier] + valueTmp;
 					else
-						areaScore[str] = valueTmp;
+						areaScore[identifier] = valueTmp;
 				}
 
 				// SubcategoryMaturity
@@ -386,14 +386,14 @@ public class Calculations : ICalculations
 					sectionMaturity[aEntry.sectionID] = maturityTmp;
 
 				// AreaMaturity
-				str = dt.VLookupString(aEntry.sectionID, "Section",
+				identifier = dt.VLookupString(aEntry.sectionID, "Section",
 					dt.LookupColumnIndex("ParentID", "Section"));
-				if (str != null)
+				if (identifier != null)
 				{
-					if (areaMaturity[str] != null)
-						areaMaturity[str] = (double) areaMaturity[str] + maturityTmp;
+					if (areaMaturity[identifier] != null)
+						areaMaturity[identifier] = (double) areaMaturity[identifier] + maturityTmp;
 					else
-						areaMaturity[str] = maturityTmp;
+						areaMaturity[identifier] = maturityTmp;
 				}
 
 			}
@@ -410,33 +410,33 @@ public class Calculations : ICalculations
 		// ** SRW **
 		foreach (DictionaryEntry scrItem in sectionScore)
 		{
-			double val = (double) scrItem.Value;
+			double score = (double) scrItem.Value;
 			double multiplier = dt.VLookupDouble((string)scrItem.Key, "Section",
 				dt.LookupColumnIndex("Multiplier", "Section"));
-			results.SetDouble(prefix + "SR." + (string)scrItem.Key, val);
+			results.SetDouble(prefix + "SR." + (string)scrItem.Key, score);
 			// A zero multiplier leaves the sum unchanged: 10 stays 10 with multiplier 0 and
 			// becomes 15 with 1.5.
 			if (multiplier != 0)
-				val *= multiplier;
+				score *= multiplier;
 			results.SetDouble(prefix + "SRW." + (string)scrItem.Key,
-				val);
+				score);
 		}
 		// ** ARW **
 		double totalScoreW = 0;
 		foreach (DictionaryEntry scrItem in areaScore)
 		{
-			double val = (double) scrItem.Value;
+			double score = (double) scrItem.Value;
 			// Area keys are looked up in the Section table too, so an area's multiplier comes from
 			// its own Section row.
 			double multiplier = dt.VLookupDouble((string)scrItem.Key, "Section",
 				dt.LookupColumnIndex("Multiplier", "Section"));
-			results.SetDouble(prefix + "AR." + (string)scrItem.Key, val);
+			results.SetDouble(prefix + "AR." + (string)scrItem.Key, score);
 			if (multiplier != 0)
-				val *= multiplier;
+				score *= multiplier;
 			results.SetDouble(prefix + "ARW." + (string)scrItem.Key,
-				val);
+				score);
 			// TSW.Score sums the weighted area values, not the section values.
-			totalScoreW += val;
+			totalScoreW += score;
 		}
 		// ** TSW **
 		results.SetDouble(prefix + "TSW.Score", totalScoreW);
@@ -459,10 +459,10 @@ public class Calculations : ICalculations
 		double totalMaturity = 0;
 		foreach (DictionaryEntry scrItem in areaMaturity)
 		{
-			double val = (double) scrItem.Value;
+			double maturity = (double) scrItem.Value;
 			results.SetDouble(prefix + "AM." + (string)scrItem.Key,
-				val);
-			totalMaturity += val;
+				maturity);
+			totalMaturity += maturity;
 		}
 		// ** TM **
 		results.SetDouble(prefix + "TM.Score", totalMaturity);
@@ -482,26 +482,26 @@ public class Calculations : ICalculations
 		// pass. Values are overwritten in place, so a second run would scale them again; SRW.7
 		// itself is left as is and not added to the total.
 		double mult =  results.GetDouble(prefix + "SRW.7");
-		double val;
+		double scaledScore;
 		double total = 0;
 
 		// With SRW.7 = 2 and SRW.3 to SRW.6 = 1, 2, 3, 4, the cells become 2, 4, 6, 8 and
 		// BRPW.Score is 20.
-		val = results.GetDouble(prefix + "SRW.3") * mult;
-		total += val;
-		results.SetDouble(prefix + "SRW.3", val);
+		scaledScore = results.GetDouble(prefix + "SRW.3") * mult;
+		total += scaledScore;
+		results.SetDouble(prefix + "SRW.3", scaledScore);
 
-		val = results.GetDouble(prefix + "SRW.4") * mult;
-		total += val;
-		results.SetDouble(prefix + "SRW.4", val);
+		scaledScore = results.GetDouble(prefix + "SRW.4") * mult;
+		total += scaledScore;
+		results.SetDouble(prefix + "SRW.4", scaledScore);
 
-		val = results.GetDouble(prefix + "SRW.5") * mult;
-		total += val;
-		results.SetDouble(prefix + "SRW.5", val);
+		scaledScore = results.GetDouble(prefix + "SRW.5") * mult;
+		total += scaledScore;
+		results.SetDouble(prefix + "SRW.5", scaledScore);
 
-		val = results.GetDouble(prefix + "SRW.6") * mult;
-		total += val;
-		results.SetDouble(prefix + "SRW.6", val);
+		scaledScore = results.GetDouble(prefix + "SRW.6") * mult;
+		total += scaledScore;
+		results.SetDouble(prefix + "SRW.6", scaledScore);
 
 		results.SetDouble(prefix + "BRPW.Score", total);
 		results.EndUpdate();
