@@ -507,34 +507,34 @@ public class Calculations : ICalculations
 		results.EndUpdate();
 	}
 	
-	double ABS(double num)
+	double ABS(double number)
 	{
-		return Math.Abs(num);
+		return Math.Abs(number);
 	}
 
 	/// <summary>
 	/// Rounds up to a whole number only when the second argument is 0; any other value returns the
 	/// number unchanged.
 	/// </summary>
-	double ROUNDUP(double num, int dummy)
+	double ROUNDUP(double number, int digits)
 	{
-		if (dummy == 0)
-			return Math.Ceiling(num);
+		if (digits == 0)
+			return Math.Ceiling(number);
 		else
-			return num;
+			return number;
 	}
 		
-	int DATEDIF(string Date1, string Date2, string Interval)
+	int DATEDIF(string startDate, string endDate, string interval)
 	{
 		try
 		{
-			DateTime parsedDate = DateTime.Parse(Date1);
-			DateTime parsedDate2 = DateTime.Parse(Date2);
+			DateTime start = DateTime.Parse(startDate);
+			DateTime end = DateTime.Parse(endDate);
 			
 			// Whole years are counted as elapsed days divided by 365 with integer division, so 730
 			// days give 2 and 364 give 0; a parse failure returns 0.
-			TimeSpan SD_Res = new TimeSpan(parsedDate2.Ticks - parsedDate.Ticks);
-			return (SD_Res.Days)/365;
+			TimeSpan elapsed = new TimeSpan(end.Ticks - start.Ticks);
+			return (elapsed.Days)/365;
 		}
 		catch {}
 		return 0;
@@ -543,13 +543,13 @@ public class Calculations : ICalculations
 	/// <summary>
 	/// These wrappers act on survey, which stays null until DoCalculations runs.
 	/// </summary>
-	void SetText(string id, string val)
+	void SetText(string id, string value)
 	{
-		survey.SetText(id, val);
+		survey.SetText(id, value);
 	}
-	string GetText(string id, string val)
+	string GetText(string id, string defaultValue)
 	{
-		return survey.GetText(id,val);
+		return survey.GetText(id,defaultValue);
 	}
 	string GetText(string id)
 	{
@@ -563,22 +563,22 @@ public class Calculations : ICalculations
 	{
 		return survey.GetBoolean(id);
 	}
-	void SetInteger(string id, int val)
+	void SetInteger(string id, int value)
 	{
-		survey.SetInteger(id, val);
+		survey.SetInteger(id, value);
 	}
-	void SetDouble(string id, double val)
+	void SetDouble(string id, double value)
 	{
-		if (Double.IsInfinity(val) || Double.IsNaN(val) )		// Division by 0 can yield an invalid value, and ABS will crash if value is invalid
-			val = 0;
+		if (Double.IsInfinity(value) || Double.IsNaN(value) )		// Division by 0 can yield an invalid value, and ABS will crash if value is invalid
+			value = 0;
 		// Writes only when the value differs from the stored one, so unchanged cells are not
 		// rewritten.
-		if (ABS(val-GetDouble(id)) >= Double.Epsilon)
-			survey.SetDouble(id, val);
+		if (ABS(value-GetDouble(id)) >= Double.Epsilon)
+			survey.SetDouble(id, value);
 	}
-	double GetDouble(string id, double val)
+	double GetDouble(string id, double defaultValue)
 	{
-		return survey.GetDouble(id,val);
+		return survey.GetDouble(id,defaultValue);
 	}
 	double GetDouble(string id)
 	{
