@@ -45,17 +45,17 @@ namespace GALBETEC.Report
 				return instance;
 			}
 
-			XmlAccessor strAccessor = new XmlAccessor(strings);
+			XmlAccessor stringsAccessor = new XmlAccessor(strings);
 
-			foreach (XmlNode xn in strings.ChildNodes)
+			foreach (XmlNode stringNode in strings.ChildNodes)
 			{
-				if (xn.Attributes == null || xn.Attributes["id"] == null)
+				if (stringNode.Attributes == null || stringNode.Attributes["id"] == null)
 				{
 					continue;
 				}
 
 				// A repeated id sets the same entry again.
-				instance[xn.Attributes["id"].Value] = strAccessor.GetInternationalString(xn.Name + "[@id='" + xn.Attributes["id"].Value + "']");
+				instance[stringNode.Attributes["id"].Value] = stringsAccessor.GetInternationalString(stringNode.Name + "[@id='" + stringNode.Attributes["id"].Value + "']");
 			}
 
 			return instance;
