@@ -120,8 +120,8 @@ namespace TALBETRA.Controls
 
 			// Each link keeps its InternationalString, so a later culture change needs only
 			// UpdateControl, not a reload.
-			links = new LinkEntry[5];
-			for (int i = 0; i < 5; i++)
+			links = new LinkEntry[MAX_LINKS];
+			for (int i = 0; i < MAX_LINKS; i++)
 			{
 				// Paths run from link1 to link5 while the index is zero-based.
 				InternationalString text = GlobalContext.ApplicationManager.ApplicationDefinition.GetInternationalString(XPathUtility.Combine(RootPath, string.Format("link{0}/text", i + 1)));
@@ -144,8 +144,8 @@ namespace TALBETRA.Controls
 
 			// Each row holds one link's start and length within the label text, or -1 for a slot
 			// that is not shown.
-			int[,] offsets = new int[5, 2];
-			for (int i = 0; i < 5; i++)
+			int[,] offsets = new int[MAX_LINKS, 2];
+			for (int i = 0; i < MAX_LINKS; i++)
 			{
 				string strLinkText = links[i].LinkText.ToString();
 
@@ -153,7 +153,7 @@ namespace TALBETRA.Controls
 				// -1, so links after a gap never appear.
 				if (StringUtility.IsEmpty(strLinkText))
 				{
-					for (int j = i; j < 5; j++)
+					for (int j = i; j < MAX_LINKS; j++)
 					{
 						offsets[j, 0] = offsets[j, 1] = -1;
 					}
@@ -178,7 +178,7 @@ namespace TALBETRA.Controls
 			// Old ranges are cleared because the text and positions may have changed; each new
 			// range carries its command identifier as LinkData.
 			linkLabel.Links.Clear();
-			for (int i = 0; i < 5; i++)
+			for (int i = 0; i < MAX_LINKS; i++)
 			{
 				if (offsets[i, 0] != -1)
 					linkLabel.Links.Add(offsets[i, 0], offsets[i, 1], links[i].CommandIdentifier);
