@@ -23,7 +23,7 @@ namespace TALBETRA.Controls
 
 				this.Icon = GlobalContext.ApplicationManager.Icon;
 
-				this.buttonClose.Text = (string) GlobalContext.ApplicationManager.GetInternationalString("ok");
+				this.buttonClose.Text = GlobalContext.ApplicationManager.GetInternationalString("ok");
 			}
 		}
 

@@ -123,7 +123,7 @@ namespace TALBETRA.Controls
 		{
 			if (this.tt == null)
 			{
-				this.tt = ToolTipForm.ShowToolTipForm(this, (string) this.toolTipText);
+				this.tt = ToolTipForm.ShowToolTipForm(this, this.toolTipText);
 			}
 		}
 

@@ -188,7 +188,7 @@ namespace TALBETRA.Controls
 
 		protected virtual void UpdateForm()
 		{
-			this.Text = (string) title;
+			this.Text = title;
 		}
 
 		private void ApplicationManager_CurrentCultureChanged(object sender, EventArgs e)

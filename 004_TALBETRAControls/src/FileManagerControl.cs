@@ -74,7 +74,7 @@ namespace TALBETRA.Controls
 		protected virtual void SetColumnHeaderName()
 		{
 			// A subclass must set both fields before UpdateControl runs.
-			columnHeaderName.Text = (string)colName;
+			columnHeaderName.Text = colName;
 		}
 
 		protected void ApplicationManager_CurrentCultureChanged(object sender, EventArgs e)

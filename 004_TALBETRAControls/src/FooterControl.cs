@@ -138,7 +138,7 @@ namespace TALBETRA.Controls
 			linkLabel.Font = font;
 
 			StringBuilder stringBuffer = new StringBuilder();
-			string textValue = (string)text;
+			string textValue = text;
 			if (!StringUtility.IsEmpty(textValue))
 				stringBuffer.Append(textValue);
 

@@ -208,9 +208,9 @@ namespace TALBETRA.Controls {
 				// The checkmark spans 0.2 to 0.9 of markSize horizontally, dips to 0.75 of the
 				// font height and rises to 0.1 of it, and is drawn with a pen 0.15 of markSize
 				// wide.
-				PointF pt1 = new PointF(indent+(markSize * 0.2f),  0.5f * (float)font.Height);
-				PointF pt2 = new PointF(indent+(markSize * 0.5f),  0.75f * (float)font.Height);
-				PointF pt3 = new PointF(indent+(markSize * 0.9f),  0.1f * (float)font.Height);
+				PointF pt1 = new PointF(indent+(markSize * 0.2f),  0.5f * font.Height);
+				PointF pt2 = new PointF(indent+(markSize * 0.5f),  0.75f * font.Height);
+				PointF pt3 = new PointF(indent+(markSize * 0.9f),  0.1f * font.Height);
 				PointF[] pts = { pt1, pt2, pt3 };
 
 				using (Pen p = new Pen(checkmarkColor, 0.15f * markSize)) {
@@ -222,7 +222,7 @@ namespace TALBETRA.Controls {
 					// area, with its top at 0.4 of the font height.
 					e.Graphics.FillRectangle(p.Brush,
 						indent + (0.5f * markSize - (markSize * 0.1f)),
-						0.5f * (float)font.Height - (0.1f * (float)font.Height),
+						0.5f * font.Height - (0.1f * font.Height),
 						0.2f * markSize,
 						0.2f * markSize
 					);

@@ -94,7 +94,7 @@ namespace TALBETRA.Controls
 			}
 			set
 			{
-				if ((object) navigatorSection != (object) value)
+				if (navigatorSection != value)
 				{
 					// The old section is unhooked first, so a replaced section no longer
 					// invalidates this control after it is detached.
@@ -163,7 +163,7 @@ namespace TALBETRA.Controls
 				// With an empty name only the title is drawn; otherwise a title of Household and a
 				// name of Main are drawn as "Household - Main".
 				if (StringUtility.IsEmpty(navigatorSection.Name))
-					text = (string) navigatorSection.Title;
+					text = navigatorSection.Title;
 				else
 					text = string.Format("{0} - {1}", navigatorSection.Title, navigatorSection.Name);
 				using (SolidBrush brush = new SolidBrush(textColor))

@@ -25,7 +25,7 @@ namespace TALBETRA.Controls
 			UnderConstructionForm form = new UnderConstructionForm();
 			// Owned by the application's console form, so the dialog centres on it and blocks it
 			// until closed.
-			form.ShowDialog((IWin32Window) GlobalContext.ApplicationManager.ConsoleForm);
+			form.ShowDialog(GlobalContext.ApplicationManager.ConsoleForm);
 			form.Dispose();
 		}
 

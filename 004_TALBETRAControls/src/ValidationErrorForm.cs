@@ -47,9 +47,9 @@ namespace TALBETRA.Controls
 		{
 			using (new LayoutSuspender(this, false))
 			{
-				Text					= (string) (warning ? GetInternationalString("validationwarning") : GetInternationalString("validationerror"));
+				Text					= warning ? GetInternationalString("validationwarning") : GetInternationalString("validationerror");
 				labelError.Text			= errorText;
-				buttonOK.Text			= (string) (warning ? GetInternationalString("buttonok") : GetInternationalString("buttonretry"));
+				buttonOK.Text			= warning ? GetInternationalString("buttonok") : GetInternationalString("buttonretry");
 			}
 		}
 

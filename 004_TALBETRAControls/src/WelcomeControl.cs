@@ -159,11 +159,11 @@ namespace TALBETRA.Controls
 		{
 			base.UpdateControl();
 			
-			// The casts depend on a conversion operator that InternationalString defines to
+			// The texts convert through the operator that InternationalString defines to
 			// string.
-			this.button1.Text = (string)GetButtonText("welcomebutton");
-			this.label1.Text = (string)GetText("welcometext");
-			this.titleLabel.Text = (string)GlobalContext.ApplicationManager.ApplicationDefinition.GetInternationalString(XPathUtility.Combine(RootPath, "title/text"));
+			this.button1.Text = GetButtonText("welcomebutton");
+			this.label1.Text = GetText("welcometext");
+			this.titleLabel.Text = GlobalContext.ApplicationManager.ApplicationDefinition.GetInternationalString(XPathUtility.Combine(RootPath, "title/text"));
 		}
 
 		protected InternationalString GetButtonText(string buttonId)
