@@ -27,11 +27,11 @@ namespace TALBETRA.Controls
 				return "/application/welcomecontrol";
 			}
 		}
-		private System.Windows.Forms.Label label1;
-		private System.Windows.Forms.Button button1;
+		private System.Windows.Forms.Label textLabel;
+		private System.Windows.Forms.Button welcomeButton;
 		private InternationalFont titleFont;
 		private System.Windows.Forms.Label titleLabel;
-		private System.Windows.Forms.Panel panel1;
+		private System.Windows.Forms.Panel textPanel;
 		/// <summary>
 		/// Required designer variable.
 		/// </summary>
@@ -80,34 +80,34 @@ namespace TALBETRA.Controls
 		/// </summary>
 		private void InitializeComponent()
 		{
-			this.label1 = new System.Windows.Forms.Label();
-			this.button1 = new System.Windows.Forms.Button();
+			this.textLabel = new System.Windows.Forms.Label();
+			this.welcomeButton = new System.Windows.Forms.Button();
 			this.titleLabel = new System.Windows.Forms.Label();
-			this.panel1 = new System.Windows.Forms.Panel();
-			this.panel1.SuspendLayout();
+			this.textPanel = new System.Windows.Forms.Panel();
+			this.textPanel.SuspendLayout();
 			this.SuspendLayout();
 			// 
-			// label1
+			// textLabel
 			// 
-			this.label1.Anchor = ((System.Windows.Forms.AnchorStyles.Top
+			this.textLabel.Anchor = ((System.Windows.Forms.AnchorStyles.Top
 				| System.Windows.Forms.AnchorStyles.Left)
 				| System.Windows.Forms.AnchorStyles.Right);
-			this.label1.Location = new System.Drawing.Point(0, 0);
-			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(536, 296);
-			this.label1.TabIndex = 0;
-			this.label1.Text = "This is the supercool welcome text";
+			this.textLabel.Location = new System.Drawing.Point(0, 0);
+			this.textLabel.Name = "textLabel";
+			this.textLabel.Size = new System.Drawing.Size(536, 296);
+			this.textLabel.TabIndex = 0;
+			this.textLabel.Text = "This is the supercool welcome text";
 			// 
-			// button1
+			// welcomeButton
 			// 
-			this.button1.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
-			this.button1.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.button1.Location = new System.Drawing.Point(472, 368);
-			this.button1.Name = "button1";
-			this.button1.Size = new System.Drawing.Size(96, 23);
-			this.button1.TabIndex = 1;
-			this.button1.Text = "Start";
-			this.button1.Click += new System.EventHandler(this.button1_Click);
+			this.welcomeButton.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
+			this.welcomeButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.welcomeButton.Location = new System.Drawing.Point(472, 368);
+			this.welcomeButton.Name = "welcomeButton";
+			this.welcomeButton.Size = new System.Drawing.Size(96, 23);
+			this.welcomeButton.TabIndex = 1;
+			this.welcomeButton.Text = "Start";
+			this.welcomeButton.Click += new System.EventHandler(this.welcomeButton_Click);
 			// 
 			// titleLabel
 			// 
@@ -117,32 +117,32 @@ namespace TALBETRA.Controls
 			this.titleLabel.TabIndex = 2;
 			this.titleLabel.Text = "titleLabel";
 			// 
-			// panel1
+			// textPanel
 			// 
-			this.panel1.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+			this.textPanel.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
 				| System.Windows.Forms.AnchorStyles.Left)
 				| System.Windows.Forms.AnchorStyles.Right);
-			this.panel1.AutoScroll = true;
-			this.panel1.Controls.Add(this.label1);
-			this.panel1.Font = new System.Drawing.Font("Verdana", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
-			this.panel1.Location = new System.Drawing.Point(24, 56);
-			this.panel1.Name = "panel1";
-			this.panel1.Size = new System.Drawing.Size(536, 296);
-			this.panel1.TabIndex = 3;
+			this.textPanel.AutoScroll = true;
+			this.textPanel.Controls.Add(this.textLabel);
+			this.textPanel.Font = new System.Drawing.Font("Verdana", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+			this.textPanel.Location = new System.Drawing.Point(24, 56);
+			this.textPanel.Name = "textPanel";
+			this.textPanel.Size = new System.Drawing.Size(536, 296);
+			this.textPanel.TabIndex = 3;
 			// 
 			// WelcomeControl
 			// 
-			this.Controls.Add(this.panel1);
+			this.Controls.Add(this.textPanel);
 			this.Controls.Add(this.titleLabel);
-			this.Controls.Add(this.button1);
+			this.Controls.Add(this.welcomeButton);
 			this.Name = "WelcomeControl";
 			this.Size = new System.Drawing.Size(584, 400);
-			this.panel1.ResumeLayout(false);
+			this.textPanel.ResumeLayout(false);
 			this.ResumeLayout(false);
 		}
 		#endregion
 
-		private void button1_Click(object sender, System.EventArgs e)
+		private void welcomeButton_Click(object sender, System.EventArgs e)
 		{
 			// The flag is cleared before the command runs, so anything the command triggers
 			// already sees FirstRun as false.
@@ -161,8 +161,8 @@ namespace TALBETRA.Controls
 			
 			// The texts convert through the operator that InternationalString defines to
 			// string.
-			this.button1.Text = GetButtonText("welcomebutton");
-			this.label1.Text = GetText("welcometext");
+			this.welcomeButton.Text = GetButtonText("welcomebutton");
+			this.textLabel.Text = GetText("welcometext");
 			this.titleLabel.Text = GlobalContext.ApplicationManager.ApplicationDefinition.GetInternationalString(XPathUtility.Combine(RootPath, "title/text"));
 		}
 
@@ -186,11 +186,11 @@ namespace TALBETRA.Controls
 
 			Graphics g = e.Graphics;
 
-			// Measures the text wrapped to label1's current width; label1's new height can then
+			// Measures the text wrapped to textLabel's current width; textLabel's new height can then
 			// exceed the panel's 296 pixels, and the AutoScroll panel then shows a scrollbar.
-			SizeF stringSize = g.MeasureString(label1.Text, label1.Font, label1.Width, StringFormat.GenericDefault);
+			SizeF stringSize = g.MeasureString(textLabel.Text, textLabel.Font, textLabel.Width, StringFormat.GenericDefault);
 
-			label1.Height = (int) stringSize.Height;
+			textLabel.Height = (int) stringSize.Height;
 		}
 	}
 }
