@@ -17,7 +17,7 @@ namespace TALBETRA.Controls
 		private Bitmap bitmapRollover;
 
 		private InternationalString toolTipText = null;
-		private ToolTipForm tt = null;
+		private ToolTipForm toolTipForm = null;
 
 		public BitmapButton()
 		{
@@ -121,19 +121,19 @@ namespace TALBETRA.Controls
 
 		private void OpenToolTip()
 		{
-			if (this.tt == null)
+			if (this.toolTipForm == null)
 			{
-				this.tt = ToolTipForm.ShowToolTipForm(this, this.toolTipText);
+				this.toolTipForm = ToolTipForm.ShowToolTipForm(this, this.toolTipText);
 			}
 		}
 
 		private void CloseToolTip()
 		{
-			if (this.tt != null)
+			if (this.toolTipForm != null)
 			{
-				this.tt.Close();
-				this.tt.Dispose();
-				this.tt = null;
+				this.toolTipForm.Close();
+				this.toolTipForm.Dispose();
+				this.toolTipForm = null;
 			}
 		}
 	}

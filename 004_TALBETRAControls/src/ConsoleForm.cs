@@ -137,7 +137,7 @@ namespace TALBETRA.Controls
 			}
 		}
 
-		private MenuItem[] LoadMenuItems(XmlAccessor xmlAccessor, bool bIsPartner)
+		private MenuItem[] LoadMenuItems(XmlAccessor xmlAccessor, bool isPartner)
 		{
 			System.Xml.XmlNodeList xmlMenuItems = xmlAccessor.GetXmlNodeList("menuitems/menuitem");
 			if ((xmlMenuItems == null) || (xmlMenuItems.Count == 0))
@@ -148,13 +148,13 @@ namespace TALBETRA.Controls
 			System.Collections.ArrayList list = new System.Collections.ArrayList();
 			foreach (System.Xml.XmlNode xmlMenuItem in xmlMenuItems)
 			{
-				XmlAccessor x = new XmlAccessor(xmlMenuItem);
-				string cmdid = x.GetString("commandidentifier");
-				InternationalString text = x.GetInternationalString("text");
+				XmlAccessor menuItemAccessor = new XmlAccessor(xmlMenuItem);
+				string commandIdentifier = menuItemAccessor.GetString("commandidentifier");
+				InternationalString text = menuItemAccessor.GetInternationalString("text");
 
-				if (bIsPartner == false)
+				if (isPartner == false)
 				{
-					if (cmdid == "EditPartnerProfile" || cmdid == "AddPartnerLogo")
+					if (commandIdentifier == "EditPartnerProfile" || commandIdentifier == "AddPartnerLogo")
 					{
 						continue;
 					}
@@ -168,10 +168,10 @@ namespace TALBETRA.Controls
 					}
 				}
 
-				InternationalMenuItem menuItem = new InternationalMenuItem(cmdid, text);
+				InternationalMenuItem menuItem = new InternationalMenuItem(commandIdentifier, text);
 
 				// Add submenu
-				MenuItem[] subMenu = LoadMenuItems(x, bIsPartner);
+				MenuItem[] subMenu = LoadMenuItems(menuItemAccessor, isPartner);
 				if (subMenu != null)
 				{
 					menuItem.MenuItems.AddRange(subMenu);

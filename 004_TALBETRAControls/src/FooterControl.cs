@@ -124,10 +124,10 @@ namespace TALBETRA.Controls
 			for (int i = 0; i < MAX_LINKS; i++)
 			{
 				// Paths run from link1 to link5 while the index is zero-based.
-				InternationalString text = GlobalContext.ApplicationManager.ApplicationDefinition.GetInternationalString(XPathUtility.Combine(RootPath, string.Format("link{0}/text", i + 1)));
+				InternationalString linkText = GlobalContext.ApplicationManager.ApplicationDefinition.GetInternationalString(XPathUtility.Combine(RootPath, string.Format("link{0}/text", i + 1)));
 				string strCommandIdentifier = GlobalContext.ApplicationManager.ApplicationDefinition.GetString(XPathUtility.Combine(RootPath, string.Format("link{0}/commandidentifier", i + 1)));
 
-				links[i] = new LinkEntry(text, strCommandIdentifier);
+				links[i] = new LinkEntry(linkText, strCommandIdentifier);
 			}
 		}
 

@@ -90,9 +90,9 @@ namespace TALBETRA.Controls {
 		public void LayoutControl(Graphics graphics, int width) {
 			int y = this.topMargin;
 			// Entry width leaves out this body's own side margins.
-			int w = width - this.leftMargin - this.rightMargin;
+			int entryWidth = width - this.leftMargin - this.rightMargin;
 			foreach (BodyEntry bodyEntry in this.bodyEntries) {
-				bodyEntry.NavigatorSectionBodyEntryControl.LayoutControl(graphics, w);
+				bodyEntry.NavigatorSectionBodyEntryControl.LayoutControl(graphics, entryWidth);
 				bodyEntry.NavigatorSectionBodyEntryControl.Location = new Point(this.leftMargin, y);
 				// Entries are separated by a fixed 4-pixel gap. Example: topMargin 2, bottomMargin
 				// 3 and two entries of height 16 give y = 2, 22, then 42, and a final height of

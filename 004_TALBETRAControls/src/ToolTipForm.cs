@@ -136,25 +136,25 @@ namespace TALBETRA.Controls
 			base.OnLayout (e);
 
 			// determine width
-			RectangleF rect1;
+			RectangleF textBounds;
 			using (Graphics g = CreateGraphics())
 			{
-				rect1						= new RectangleF(0, 0, MAX_WIDTH, MAX_HEIGHT);
+				textBounds					= new RectangleF(0, 0, MAX_WIDTH, MAX_HEIGHT);
 				CharacterRange[]			ranges	= {new CharacterRange(0, text.Length)};
 				// Works on a copy, because SetMeasurableCharacterRanges would otherwise change the
 				// static format that every instance shares.
 				StringFormat				stringFormat	= new StringFormat(ToolTipForm.stringFormat);
 				stringFormat.SetMeasurableCharacterRanges(ranges);
-				Region[]					regions	= g.MeasureCharacterRanges(text, this.Font, rect1, stringFormat);
+				Region[]					regions	= g.MeasureCharacterRanges(text, this.Font, textBounds, stringFormat);
 				// Bounds of the whole text as laid out in the box; the next size adds 3 pixels on
 				// each side, e.g. a right edge of 120.4 becomes 121 + 6 = 127 pixels wide.
-				rect1						= regions[0].GetBounds(g);
+				textBounds					= regions[0].GetBounds(g);
 				regions[0].Dispose();
 				stringFormat.Dispose();
 			}
 
 			// calculate minimum tool tip size
-			Size dropSize					= new Size((int) Math.Ceiling(rect1.Right) + 3 + 3, (int) Math.Ceiling(rect1.Bottom) + 3 + 3);
+			Size dropSize					= new Size((int) Math.Ceiling(textBounds.Right) + 3 + 3, (int) Math.Ceiling(textBounds.Bottom) + 3 + 3);
 
 			// determine parent bounds
 			Rectangle parentRect			= parentControl.RectangleToScreen(parentControl.ClientRectangle);
