@@ -8,7 +8,7 @@ namespace TALBETRA.Controls
 	public class PopupBrowserForm : System.Windows.Forms.Form
 	{
 		private System.Windows.Forms.Button buttonClose;
-		private HeaderControl pictureBox;
+		private HeaderControl headerControl;
 		private System.ComponentModel.Container components = null;
 		private TALBETRA.Controls.WebBrowserControl webBrowserControl;
 
@@ -46,8 +46,8 @@ namespace TALBETRA.Controls
 
 				// WebBrowser
 				this.webBrowserControl.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
-				int offsetY = this.pictureBox.Bottom;
-				this.webBrowserControl.Bounds = new Rectangle(0, offsetY, this.ClientRectangle.Width, this.ClientRectangle.Height - this.buttonClose.Height - 10 - this.pictureBox.Bottom - 10);
+				int offsetY = this.headerControl.Bottom;
+				this.webBrowserControl.Bounds = new Rectangle(0, offsetY, this.ClientRectangle.Width, this.ClientRectangle.Height - this.buttonClose.Height - 10 - this.headerControl.Bottom - 10);
 				this.webBrowserControl.BringToFront();
 				this.webBrowserControl.Anchor = (AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right | AnchorStyles.Bottom);
 			}
@@ -74,7 +74,7 @@ namespace TALBETRA.Controls
 		{
 			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(PopupBrowserForm));
 			this.buttonClose = new System.Windows.Forms.Button();
-			this.pictureBox = new TALBETRA.Controls.HeaderControl();
+			this.headerControl = new TALBETRA.Controls.HeaderControl();
 			this.SuspendLayout();
 			// 
 			// buttonClose
@@ -87,16 +87,16 @@ namespace TALBETRA.Controls
 			this.buttonClose.TabIndex = 1;
 			this.buttonClose.Click += new System.EventHandler(this.buttonClose_Click);
 			// 
-			// pictureBox
+			// headerControl
 			// 
-			this.pictureBox.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+			this.headerControl.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
 				| System.Windows.Forms.AnchorStyles.Right)));
-			this.pictureBox.BackColor = System.Drawing.Color.FromArgb(((System.Byte)(100)), ((System.Byte)(135)), ((System.Byte)(220)));
-			this.pictureBox.Location = new System.Drawing.Point(0, 0);
-			this.pictureBox.Name = "pictureBox";
-			this.pictureBox.Size = new System.Drawing.Size(646, 64);
-			this.pictureBox.TabIndex = 3;
-			this.pictureBox.TabStop = false;
+			this.headerControl.BackColor = System.Drawing.Color.FromArgb(((System.Byte)(100)), ((System.Byte)(135)), ((System.Byte)(220)));
+			this.headerControl.Location = new System.Drawing.Point(0, 0);
+			this.headerControl.Name = "headerControl";
+			this.headerControl.Size = new System.Drawing.Size(646, 64);
+			this.headerControl.TabIndex = 3;
+			this.headerControl.TabStop = false;
 			// 
 			// PopupBrowserForm
 			// 
@@ -105,7 +105,7 @@ namespace TALBETRA.Controls
 			this.BackColor = System.Drawing.Color.FromArgb(((System.Byte)(140)), ((System.Byte)(170)), ((System.Byte)(230)));
 			this.CancelButton = this.buttonClose;
 			this.ClientSize = new System.Drawing.Size(645, 471);
-			this.Controls.Add(this.pictureBox);
+			this.Controls.Add(this.headerControl);
 			this.Controls.Add(this.buttonClose);
 			this.Font = new System.Drawing.Font("Verdana", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));

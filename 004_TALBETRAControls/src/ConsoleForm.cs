@@ -145,7 +145,7 @@ namespace TALBETRA.Controls
 				return null;
 			}
 
-			System.Collections.ArrayList list = new System.Collections.ArrayList();
+			System.Collections.ArrayList menuItems = new System.Collections.ArrayList();
 			foreach (System.Xml.XmlNode xmlMenuItem in xmlMenuItems)
 			{
 				XmlAccessor menuItemAccessor = new XmlAccessor(xmlMenuItem);
@@ -177,13 +177,13 @@ namespace TALBETRA.Controls
 					menuItem.MenuItems.AddRange(subMenu);
 				}
 
-				list.Add(menuItem);
+				menuItems.Add(menuItem);
 			}
-			if (list.Count == 0)
+			if (menuItems.Count == 0)
 			{
 				return null;
 			}
-			return (MenuItem[]) list.ToArray(typeof(MenuItem));
+			return (MenuItem[]) menuItems.ToArray(typeof(MenuItem));
 		}
 
 		protected virtual void UpdateForm()
