@@ -46,8 +46,7 @@ namespace TALBETRA.Controls
 
 				// WebBrowser
 				this.webBrowserControl.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
-				int offsetY = this.headerControl.Bottom;
-				this.webBrowserControl.Bounds = new Rectangle(0, offsetY, this.ClientRectangle.Width, this.ClientRectangle.Height - this.buttonClose.Height - 10 - this.headerControl.Bottom - 10);
+				this.webBrowserControl.Bounds = new Rectangle(0, this.headerControl.Bottom, this.ClientRectangle.Width, this.ClientRectangle.Height - this.buttonClose.Height - 10 - this.headerControl.Bottom - 10);
 				this.webBrowserControl.BringToFront();
 				this.webBrowserControl.Anchor = (AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right | AnchorStyles.Bottom);
 			}

@@ -160,8 +160,7 @@ namespace TALBETRA.Controls
 			Rectangle parentRect			= parentControl.RectangleToScreen(parentControl.ClientRectangle);
 
 			// determine screen size
-			Screen screen					= Screen.FromControl(parentControl);
-			Rectangle workingArea			= screen.WorkingArea;
+			Rectangle workingArea			= Screen.FromControl(parentControl).WorkingArea;
 
 			// Example: parent right edge 800, popup width 127, working area right 1024 gives 800 +
 			// 3 + 127 = 930 < 1024, so it goes on the right; if neither side fits, Bounds is left

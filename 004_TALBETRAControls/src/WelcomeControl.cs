@@ -184,11 +184,9 @@ namespace TALBETRA.Controls
 		{
 			base.OnPaint (e);
 
-			Graphics g = e.Graphics;
-
 			// Measures the text wrapped to textLabel's current width; textLabel's new height can then
 			// exceed the panel's 296 pixels, and the AutoScroll panel then shows a scrollbar.
-			SizeF stringSize = g.MeasureString(textLabel.Text, textLabel.Font, textLabel.Width, StringFormat.GenericDefault);
+			SizeF stringSize = e.Graphics.MeasureString(textLabel.Text, textLabel.Font, textLabel.Width, StringFormat.GenericDefault);
 
 			textLabel.Height = (int) stringSize.Height;
 		}
