@@ -46,23 +46,22 @@ namespace TALBETRA.Controls
 		/// </summary>
 		public double Convert(double val, string sourceCurrency, string destinationCurrency)
 		{
-			string sc = Normalize(sourceCurrency);
-			string dc = Normalize(destinationCurrency);
+			string sourceCode = Normalize(sourceCurrency);
+			string destinationCode = Normalize(destinationCurrency);
 
 			// Matching codes return the value as is, even when neither code has an entry.
-			if (sc == dc)
+			if (sourceCode == destinationCode)
 				return val;
 
-			CurrencyEntry srcce = (CurrencyEntry)currencyTable[sc];
-			if (srcce == null)
+			CurrencyEntry sourceEntry = (CurrencyEntry)currencyTable[sourceCode];
+			if (sourceEntry == null)
 				throw new InvalidOperationException("Unable to locate a currency entry for " + sourceCurrency);
 
-			CurrencyEntry dstce = (CurrencyEntry)currencyTable[dc];
-			if (dstce == null)
+			CurrencyEntry destinationEntry = (CurrencyEntry)currencyTable[destinationCode];
+			if (destinationEntry == null)
 				throw new InvalidOperationException("Unable to locate a currency entry for " + destinationCurrency);
 
-			double ret = srcce.FCtoUS * val * dstce.UStoFC;
-			return ret;
+			return sourceEntry.FCtoUS * val * destinationEntry.UStoFC;
 		}
 
 		class CurrencyEntry
@@ -75,13 +74,13 @@ namespace TALBETRA.Controls
 			public CurrencyEntry(XmlNode xmlNode)
 			{
 
-				XmlAccessor xa = new XmlAccessor(xmlNode);
+				XmlAccessor entryAccessor = new XmlAccessor(xmlNode);
 
-				currency = xa.GetString("currency");
-				symbol = xa.GetString("symbol");
-				description = xa.GetString("description");
-				fctous = xa.GetDouble("FCtoUS");
-				ustofc = xa.GetDouble("UStoFC");
+				currency = entryAccessor.GetString("currency");
+				symbol = entryAccessor.GetString("symbol");
+				description = entryAccessor.GetString("description");
+				fctous = entryAccessor.GetDouble("FCtoUS");
+				ustofc = entryAccessor.GetDouble("UStoFC");
 			}
 
 			public string Currency 
@@ -131,31 +130,31 @@ namespace TALBETRA.Controls
 
 		public string Symbol(string currency)
 		{
-			string nc = Normalize(currency);
-			CurrencyEntry srcce = (CurrencyEntry)currencyTable[nc];
-			if (srcce == null)
+			string code = Normalize(currency);
+			CurrencyEntry entry = (CurrencyEntry)currencyTable[code];
+			if (entry == null)
 				throw new InvalidOperationException("Unable to locate a currency entry for " + currency);
 
-			return srcce.Symbol;
+			return entry.Symbol;
 		}
 		
 		void Load()
 		{
-			XmlDocument xd = new XmlDocument();
+			XmlDocument exchangeRateDocument = new XmlDocument();
 			// With no resolver, the document does not fetch external resources such as a DTD while
 			// loading.
-			xd.XmlResolver = null;
+			exchangeRateDocument.XmlResolver = null;
 
-			xd.Load(exchangeRateFilename);
+			exchangeRateDocument.Load(exchangeRateFilename);
 			
 			// Each child element of the exchangerates root becomes one entry, whatever its element
 			// name.
-			XmlNodeList addressNodes = xd.DocumentElement.SelectNodes("/exchangerates/*");
+			XmlNodeList currencyNodes = exchangeRateDocument.DocumentElement.SelectNodes("/exchangerates/*");
 
-			foreach (XmlNode addressNode in addressNodes)
+			foreach (XmlNode currencyNode in currencyNodes)
 			{
-				CurrencyEntry ce = new CurrencyEntry(addressNode);
-				currencyTable[Normalize(ce.Currency)] = ce;
+				CurrencyEntry entry = new CurrencyEntry(currencyNode);
+				currencyTable[Normalize(entry.Currency)] = entry;
 			}
 		}
 
