@@ -40,10 +40,10 @@ namespace TALBETRA.Controls
 			this.resourcesVersion = xmlAccessor.GetInt32("resourcesversion");
 
 			// Load culture from registry
-			object obj = GlobalContext.ApplicationUserRegistry.GetValue("Language");
-			if ( (obj != null) && (obj is string) )
+			object language = GlobalContext.ApplicationUserRegistry.GetValue("Language");
+			if ( (language != null) && (language is string) )
 			{
-				currentCulture = obj as string;
+				currentCulture = language as string;
 			}
 			else
 			{
@@ -244,8 +244,8 @@ namespace TALBETRA.Controls
 
 		public System.Drawing.Bitmap GetBitmapResource(string filename)
 		{
-			string upperFilename = filename.ToLower();
-			Bitmap image = (Bitmap)this.imageCache[upperFilename];
+			string lowerFilename = filename.ToLower();
+			Bitmap image = (Bitmap)this.imageCache[lowerFilename];
 			if (image == null)
 			{
 				string imageFile = Path.Combine(GlobalContext.ImagesDirectory, filename);
@@ -255,7 +255,7 @@ namespace TALBETRA.Controls
 					image = new Bitmap(imageFile);
 					if (image != null)
 					{
-						this.imageCache[upperFilename] = image;
+						this.imageCache[lowerFilename] = image;
 					}
 				}
 				else

@@ -39,19 +39,19 @@ namespace TALBETRA.Controls
 			// up.
 			localUserAppDataPath = Path.GetDirectoryName(localUserAppDataPath);
 
-			RegistryKey rk = Application.UserAppDataRegistry;
-            String subKeyName = rk.Name;
-            rk.Close();
+			RegistryKey userAppDataKey = Application.UserAppDataRegistry;
+            String subKeyName = userAppDataKey.Name;
+            userAppDataKey.Close();
             
             // Example: a key named HKEY_CURRENT_USER\A\B\C gives A\B\C here and A\B on the next
             // line. A\B is created if missing and opened writable, then A\B\C is deleted.
-            String mainKeyName1 = subKeyName.Substring(subKeyName.IndexOf("\\") + 1);
+            String versionKeyName = subKeyName.Substring(subKeyName.IndexOf("\\") + 1);
             String mainKeyName = subKeyName.Substring(subKeyName.IndexOf("\\") + 1, subKeyName.LastIndexOf("\\") - subKeyName.IndexOf("\\") - 1);
 
 			Microsoft.Win32.Registry.CurrentUser.CreateSubKey(mainKeyName).Close();
 			applicationUserRegistry = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(mainKeyName, true);
 
-			Microsoft.Win32.Registry.CurrentUser.DeleteSubKey(mainKeyName1);
+			Microsoft.Win32.Registry.CurrentUser.DeleteSubKey(versionKeyName);
 
 			Uri uri = new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase, true);
 			// Removes the assembly's file name from its local path, leaving its folder with a
