@@ -67,9 +67,9 @@ namespace TALBETRA.Controls
 
 		public override string GetOverrideResultString()
 		{
-			ResultCurrency resultDouble = Survey.SurveyResults.GetResult(CurrencyOverrideIdentifier) as ResultCurrency;
-			if (resultDouble == null) return string.Empty;
-			return FormatResultString((resultDouble.Currency == Survey.SurveyResults.ResultsCurrency) ? resultDouble.Value : GlobalContext.ApplicationManager.CurrencyManager.Convert(resultDouble.Value, resultDouble.Currency, Survey.SurveyResults.ResultsCurrency));
+			ResultCurrency resultCurrency = Survey.SurveyResults.GetResult(CurrencyOverrideIdentifier) as ResultCurrency;
+			if (resultCurrency == null) return string.Empty;
+			return FormatResultString((resultCurrency.Currency == Survey.SurveyResults.ResultsCurrency) ? resultCurrency.Value : GlobalContext.ApplicationManager.CurrencyManager.Convert(resultCurrency.Value, resultCurrency.Currency, Survey.SurveyResults.ResultsCurrency));
 		}
 
 		public override bool SetOverrideResultString(Form form, string resultString)

@@ -35,7 +35,7 @@ namespace TALBETRA.Controls
 	{		
 		const string SOLID_COLOR = "solidcolor";
 		const string HORIZONTAL_GRADIENT = "horizontalgradient";
-		const string VERTICALL_GRADIENT = "verticalgradient";
+		const string VERTICAL_GRADIENT = "verticalgradient";
 
 		/// <summary>
 		/// Every query is evaluated against this node, which may be null.
@@ -111,13 +111,13 @@ namespace TALBETRA.Controls
 
 		public double GetDouble(string xpath, double defaultValue)
 		{
-			string t = GetString(xpath).ToLower();
+			string text = GetString(xpath).ToLower();
 
 			// "NaN" in any letter case counts as missing; for example, "NaN" gives defaultValue,
 			// and "1.5" gives 1.5.
-			if( !StringUtility.IsEmpty(t) && t.ToLower() != "nan")
+			if( !StringUtility.IsEmpty(text) && text.ToLower() != "nan")
 			{
-				return double.Parse(t, CultureInfo.InvariantCulture);
+				return double.Parse(text, CultureInfo.InvariantCulture);
 			}
 
 			return defaultValue;
@@ -130,21 +130,21 @@ namespace TALBETRA.Controls
 
 		public bool GetBoolean(string xpath, bool defaultValue)
 		{
-			string t = GetString(xpath).ToLower();
+			string text = GetString(xpath).ToLower();
 
 			// The text is compared after ToLower, so "True" gives true; text such as "yes" is
 			// reported and gives the default.
-			if(t == "true")
+			if(text == "true")
 			{
 				return true;
 			}
 
-			if(t =="false")
+			if(text =="false")
 			{
 				return false;
 			}
 
-			if(t == string.Empty)
+			if(text == string.Empty)
 			{
 				return defaultValue;
 			}
@@ -294,7 +294,7 @@ namespace TALBETRA.Controls
 					return BackgroundStyle.SolidColor;
 				case HORIZONTAL_GRADIENT:
 					return BackgroundStyle.HorizontalGradient;
-				case VERTICALL_GRADIENT:
+				case VERTICAL_GRADIENT:
 					return BackgroundStyle.VerticalGradient;
 			}
 
