@@ -574,14 +574,14 @@ namespace TALBETRA.Controls
 			XmlDocument doc = new XmlDocument();
 			doc.XmlResolver = null;
 			doc.Load(filename);
-			XmlAccessor x = new XmlAccessor(doc.DocumentElement);
+			XmlAccessor resultsAccessor = new XmlAccessor(doc.DocumentElement);
 
-			resultsIdentifier = x.GetString("/results/identifier");
-			ResultsCurrency = x.GetString("/results/currency");
+			resultsIdentifier = resultsAccessor.GetString("/results/identifier");
+			ResultsCurrency = resultsAccessor.GetString("/results/currency");
 
-			resultsComplete = x.GetBoolean("/results/complete", false);
-			resultsGuid = x.GetString("/results/guid", System.Guid.NewGuid().ToString());
-			resultsUploaded = x.GetBoolean("/results/uploaded", false);
+			resultsComplete = resultsAccessor.GetBoolean("/results/complete", false);
+			resultsGuid = resultsAccessor.GetString("/results/guid", System.Guid.NewGuid().ToString());
+			resultsUploaded = resultsAccessor.GetBoolean("/results/uploaded", false);
 
 
 			// Every child element of items is read as one result whatever its name; entries for
@@ -707,22 +707,22 @@ namespace TALBETRA.Controls
 			if (result != null && result is ResultBoolean && !((ResultBoolean)result).Value)
 				return null;
 
-			double x;
+			double dollars;
 
 			result = GetResult(CurrencyIdentifier(OverrideIdentifier(identifier)));
 			if (result != null && result is ResultCurrency)
 			{
 				ResultCurrency currencyResult = (ResultCurrency)result;
-				x = GlobalContext.ApplicationManager.CurrencyManager.Convert(currencyResult.Value, currencyResult.Currency, "USD");
-				return new ResultDouble(CurrencyIdentifier(OverrideIdentifier(identifier)), x);
+				dollars = GlobalContext.ApplicationManager.CurrencyManager.Convert(currencyResult.Value, currencyResult.Currency, "USD");
+				return new ResultDouble(CurrencyIdentifier(OverrideIdentifier(identifier)), dollars);
 			}
 
 			result = GetResult(CurrencyIdentifier(identifier));
 			if (result != null && result is ResultCurrency)
 			{
 				ResultCurrency currencyResult = (ResultCurrency)result;
-				x = GlobalContext.ApplicationManager.CurrencyManager.Convert(currencyResult.Value, currencyResult.Currency, "USD");
-				return new ResultDouble(CurrencyIdentifier(identifier), x);
+				dollars = GlobalContext.ApplicationManager.CurrencyManager.Convert(currencyResult.Value, currencyResult.Currency, "USD");
+				return new ResultDouble(CurrencyIdentifier(identifier), dollars);
 			}
 
 			result = GetResult(OverrideIdentifier(identifier));
@@ -998,7 +998,7 @@ namespace TALBETRA.Controls
 				// for this call and disposed at the end; the caller's font serves regular runs and
 				// is not disposed here.
 				SolidBrush brush = new SolidBrush(color);
-				Hashtable hashtable = new Hashtable();
+				Hashtable fontHashtable = new Hashtable();
 				int currentX = bounds.X;
 				int currentY = bounds.Y;
 
@@ -1014,11 +1014,11 @@ namespace TALBETRA.Controls
 					else
 					{
 
-						f = hashtable[fontStyle] as Font;
+						f = fontHashtable[fontStyle] as Font;
 						if (f == null)
 						{
 							f = new Font(font, fontStyle);
-							hashtable[fontStyle] = f;
+							fontHashtable[fontStyle] = f;
 						}
 					}
 					
@@ -1026,7 +1026,7 @@ namespace TALBETRA.Controls
 
 				}
 
-				foreach (Font f in hashtable.Values)
+				foreach (Font f in fontHashtable.Values)
 				{
 					f.Dispose();
 				}
@@ -1049,16 +1049,16 @@ namespace TALBETRA.Controls
 				if (StringUtility.IsEmpty(text))
 					return false;
 
-				bool isMarkupCounter = false;
+				bool inTag = false;
 				foreach (char c in text)
 				{
 					if (c == '[')
-						isMarkupCounter = !isMarkupCounter;
-					else if (isMarkupCounter)
+						inTag = !inTag;
+					else if (inTag)
 						break;
 				}
 				
-				return isMarkupCounter;
+				return inTag;
 			}
 		}
 		#endregion
@@ -1122,7 +1122,7 @@ namespace TALBETRA.Controls
 				RichTextPainter.Run currentLine = null;
 				int currentX = 0;
 				int currentY = 0;
-				bool markupCounter = false;
+				bool inTag = false;
 				StringBuilder stringBuilder = new StringBuilder();
 				StringBuilder markupStringBuilder = new StringBuilder();
 
@@ -1158,19 +1158,19 @@ namespace TALBETRA.Controls
 
 					// The RichTextPainter uses the syntax "[]" to mark up text. 
 					// '[' signifies the start of markup.
-					if (markupCounter == true && markupStringBuilder.Length == 1 && currentChar == '[')
+					if (inTag == true && markupStringBuilder.Length == 1 && currentChar == '[')
 					{
 						// This is the 2nd time a '[' has been encountered in a row.
 						// Clear and assume the 2nd character is the start of markup.
 						markupStringBuilder.Length = 0;
 						// With the '[' branch below, "[[b]" acts as "[b]": the second bracket
 						// restarts the tag rather than escaping it.
-						markupCounter = false;
+						inTag = false;
 					}
 
 					// Tag characters are collected until ']' and never reach the drawn text; an
 					// unfinished tag at the end of the text is dropped.
-					if (markupCounter == true)
+					if (inTag == true)
 					{
 						markupStringBuilder.Append(currentChar);
 
@@ -1220,14 +1220,14 @@ namespace TALBETRA.Controls
 						}
 
 						markupStringBuilder.Length = 0;
-						markupCounter = false;
+						inTag = false;
 					}
 					else
 					{
 						if (currentChar == '[')
 						{
 							// This is a markup start character. Assume next character is markup command.
-							markupCounter = !markupCounter;
+							inTag = !inTag;
 							markupStringBuilder.Append(currentChar);
 							// A word right before the tag ends here and is placed below, before
 							// the tag can move to the next line.
@@ -1367,13 +1367,13 @@ namespace TALBETRA.Controls
 		/// Measures in a fixed 1000 by 1000 layout and returns the right edge of the range
 		/// truncated to int; null or empty text gives 0.
 		/// </summary>
-		private int MeasureStringWidth(Graphics graphics, Font font, string value, bool mesaureTrailingSpaces)
+		private int MeasureStringWidth(Graphics graphics, Font font, string value, bool measureTrailingSpaces)
 		{
 			if (value == null || value.Length == 0)
 				return 0;
 
 			StringFormat stringFormat = (StringFormat)StringFormat.GenericTypographic.Clone();
-			if (mesaureTrailingSpaces)
+			if (measureTrailingSpaces)
 			{
 				stringFormat.FormatFlags = StringFormatFlags.MeasureTrailingSpaces;
 			}
@@ -1411,16 +1411,16 @@ namespace TALBETRA.Controls
 		public string					reportType;
 		public object					surveyParameters;
 		
-		public ReportGenerateEventArgs(string val)
+		public ReportGenerateEventArgs(string reportType)
 		{
-			reportType = val;
+			this.reportType = reportType;
 			surveyParameters = null;
 		}
 
-		public ReportGenerateEventArgs(string val, object survParams)
+		public ReportGenerateEventArgs(string reportType, object surveyParameters)
 		{
-			reportType = val;
-			surveyParameters = survParams;
+			this.reportType = reportType;
+			this.surveyParameters = surveyParameters;
 		}
 
 	} // public class ReportGenerateEventArgs
@@ -1436,9 +1436,9 @@ namespace TALBETRA.Controls
 	{
 		public SurveyItemReport										surveyItemReport;
 		
-		public ReportControlCreationEventArgs(SurveyItemReport val)
+		public ReportControlCreationEventArgs(SurveyItemReport surveyItemReport)
 		{
-			surveyItemReport = val;
+			this.surveyItemReport = surveyItemReport;
 		}
 
 	} // public class ReportControlCreationEventArgs
