@@ -17,7 +17,7 @@ namespace TALBETRA.Controls
 	/// </summary>
 	public class InternationalMenuItem : MenuItem
 	{
-		string commandIdentifer;
+		string commandIdentifier;
 		InternationalString text;
 
 		private System.ComponentModel.Container components = null;
@@ -28,9 +28,9 @@ namespace TALBETRA.Controls
 			InitializeComponent();
 		}
 
-		public InternationalMenuItem(string commandIdentifer, InternationalString text) : this()
+		public InternationalMenuItem(string commandIdentifier, InternationalString text) : this()
 		{
-			this.commandIdentifer = commandIdentifer;
+			this.commandIdentifier = commandIdentifier;
 			this.text = text;
 			// Text takes the current culture's string at this moment, and the handler below
 			// reassigns it on each culture change.
@@ -67,9 +67,9 @@ namespace TALBETRA.Controls
 		{
 			base.OnClick (e);
 
-			if (!StringUtility.IsEmpty(commandIdentifer))
+			if (!StringUtility.IsEmpty(commandIdentifier))
 			{
-				GlobalContext.ApplicationManager.PerformCommand(commandIdentifer);
+				GlobalContext.ApplicationManager.PerformCommand(commandIdentifier);
 			}
 		}
 		 

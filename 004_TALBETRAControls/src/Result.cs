@@ -56,7 +56,7 @@ namespace TALBETRA.Controls
 
 		private string identifier;
 
-		protected abstract void LoadResult(XmlAccessor xmlAccesor);
+		protected abstract void LoadResult(XmlAccessor xmlAccessor);
 		protected abstract void SaveResult(System.Xml.XmlTextWriter xmlTextWriter);
 
 		public Result(string identifier)

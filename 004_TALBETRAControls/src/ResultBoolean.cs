@@ -40,9 +40,9 @@ namespace TALBETRA.Controls
 			}
 		}
 
-		protected override void LoadResult(XmlAccessor xmlAccesor)
+		protected override void LoadResult(XmlAccessor xmlAccessor)
 		{
-			this.resultValue = xmlAccesor.GetBoolean(Result.VALUE);
+			this.resultValue = xmlAccessor.GetBoolean(Result.VALUE);
 		}
 
 		protected override void SaveResult(System.Xml.XmlTextWriter xmlTextWriter)

@@ -54,10 +54,10 @@ namespace TALBETRA.Controls
 			return resultValue.GetHashCode() ^ (currency == null ? 0 : currency.GetHashCode());
 		}
 
-		protected override void LoadResult(XmlAccessor xmlAccesor)
+		protected override void LoadResult(XmlAccessor xmlAccessor)
 		{
-			this.currency = xmlAccesor.GetString(ResultCurrency.CURRENCY);
-			this.resultValue = xmlAccesor.GetDouble(Result.VALUE);
+			this.currency = xmlAccessor.GetString(ResultCurrency.CURRENCY);
+			this.resultValue = xmlAccessor.GetDouble(Result.VALUE);
 		}
 
 		protected override void SaveResult(System.Xml.XmlTextWriter xmlTextWriter)

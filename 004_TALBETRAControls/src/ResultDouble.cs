@@ -42,9 +42,9 @@ namespace TALBETRA.Controls
 			return resultValue.GetHashCode();
 		}
 
-		protected override void LoadResult(XmlAccessor xmlAccesor)
+		protected override void LoadResult(XmlAccessor xmlAccessor)
 		{
-			this.resultValue = xmlAccesor.GetDouble(Result.VALUE);
+			this.resultValue = xmlAccessor.GetDouble(Result.VALUE);
 		}
 
 		protected override void SaveResult(System.Xml.XmlTextWriter xmlTextWriter)

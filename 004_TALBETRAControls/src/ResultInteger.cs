@@ -42,9 +42,9 @@ namespace TALBETRA.Controls
 			return resultValue.GetHashCode();
 		}
 
-		protected override void LoadResult(XmlAccessor xmlAccesor)
+		protected override void LoadResult(XmlAccessor xmlAccessor)
 		{
-			this.resultValue = xmlAccesor.GetInt32(Result.VALUE);
+			this.resultValue = xmlAccessor.GetInt32(Result.VALUE);
 		}
 
 		protected override void SaveResult(System.Xml.XmlTextWriter xmlTextWriter)

@@ -792,9 +792,9 @@ namespace TALBETRA.Controls
 		/// Reads the text straight from the accessor, without the NullToEmpty step the constructor
 		/// applies.
 		/// </summary>
-		protected override void LoadResult(XmlAccessor xmlAccesor)
+		protected override void LoadResult(XmlAccessor xmlAccessor)
 		{
-			resultValue = xmlAccesor.GetString(VALUE);
+			resultValue = xmlAccessor.GetString(VALUE);
 
 		}
 

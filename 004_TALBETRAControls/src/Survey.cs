@@ -295,11 +295,11 @@ namespace TALBETRA.Controls
         /// Returns null when no report generator was supplied, for example when one of the shorter
         /// Load overloads was used.
         /// </summary>
-        public string GenerateReport(string reportType, object survParam)
+        public string GenerateReport(string reportType, object surveyParameters)
         {
             if (reportGeneratorDelegate != null)
             {
-                return reportGeneratorDelegate(this, new ReportGenerateEventArgs(reportType, survParam));
+                return reportGeneratorDelegate(this, new ReportGenerateEventArgs(reportType, surveyParameters));
             }
             return null;
         }
@@ -318,14 +318,14 @@ namespace TALBETRA.Controls
             XmlDocument surveyXmlDoc = new XmlDocument();
             surveyXmlDoc.Load(surveyFilename);
 
-            XmlAccessor surveyAccesor = new XmlAccessor(surveyXmlDoc.DocumentElement);
+            XmlAccessor surveyAccessor = new XmlAccessor(surveyXmlDoc.DocumentElement);
 
             // The table file is read whole into memory and decrypted before it is parsed as XML. A
             // decryption or parse failure propagates out of the constructor.
             if (File.Exists(zdtFilename))
             {
                 XmlDocument surveyDataDoc = new XmlDocument();
-                CipherWrapper cypher = new CipherWrapper();
+                CipherWrapper cipher = new CipherWrapper();
                 byte[] encryptedBytes;
 
                 using (FileStream fStream = File.OpenRead(zdtFilename))
@@ -336,14 +336,14 @@ namespace TALBETRA.Controls
 
                 // Tables are filled before the section tree is built, so lookups through this
                 // object during that construction already see them.
-                byte[] bytes = cypher.DecryptMessage(encryptedBytes);
+                byte[] bytes = cipher.DecryptMessage(encryptedBytes);
                 surveyDataDoc.Load(new MemoryStream(bytes));
                 LoadSurveyTables(surveyDataDoc);
             }
             
             // The root section is built from the first /survey/section node and is given this
             // object, so it can reach the lookups.
-            XmlNode mainSurveyItemRootNode = surveyAccesor.GetXmlNode("/survey/section");
+            XmlNode mainSurveyItemRootNode = surveyAccessor.GetXmlNode("/survey/section");
             mainSurveyItemSection = new SurveyItemSection(this, mainSurveyItemRootNode, 0);
 
             
@@ -351,7 +351,7 @@ namespace TALBETRA.Controls
             // incomplete, so it exists from then on.
             if (!File.Exists(resultsFilename)) //new file, does not exist
             {
-                surveyResults.ResultsIdentifier = surveyAccesor.GetString("/survey/identifier");
+                surveyResults.ResultsIdentifier = surveyAccessor.GetString("/survey/identifier");
                 surveyResults.Save(false);
             }
             
