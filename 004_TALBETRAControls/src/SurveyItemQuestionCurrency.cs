@@ -117,12 +117,10 @@ namespace TALBETRA.Controls
 			resultValue = 0.0D;
 			try
 			{
-				string trimmedResultString = resultString.Trim();
-
 				// NumberStyles.Currency accepts the culture's currency symbol, group separators
 				// and decimals, so "$1,250.50" parses as 1250.5 under a culture whose symbol is
 				// "$".
-				resultValue = double.Parse(trimmedResultString, System.Globalization.NumberStyles.Currency, Survey.SurveyResults.ResultsCultureInfo);
+				resultValue = double.Parse(resultString.Trim(), System.Globalization.NumberStyles.Currency, Survey.SurveyResults.ResultsCultureInfo);
 				if ((resultValue < ValidationMinValue) || (resultValue > ValidationMaxValue))
 				{
 					bool warning = ValidationWarning;

@@ -72,9 +72,7 @@ namespace TALBETRA.Controls
 			resultValue = 0.0D;
 			try
 			{
-				string trimmedResultString = resultString.Trim();
-
-				resultValue = double.Parse(trimmedResultString, System.Globalization.NumberStyles.Number);
+				resultValue = double.Parse(resultString.Trim(), System.Globalization.NumberStyles.Number);
 				if ((resultValue < ValidationMinValue) || (resultValue > ValidationMaxValue))
 				{
 					bool warning = ValidationWarning;

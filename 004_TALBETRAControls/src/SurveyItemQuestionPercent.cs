@@ -70,8 +70,7 @@ namespace TALBETRA.Controls
 			try
 			{
 				// The percent sign is stripped, so "25%" and "25" both parse to 25 and store 0.25.
-				string trimmedResultString = resultString.Trim().Replace("%", string.Empty);
-				resultValue = double.Parse(trimmedResultString) / 100.0D;
+				resultValue = double.Parse(resultString.Trim().Replace("%", string.Empty)) / 100.0D;
 				// The limits are compared with the fraction, so an XML maximum of 1 caps entry at
 				// 100%.
 				if ((resultValue < ValidationMinValue) || (resultValue > ValidationMaxValue))

@@ -165,14 +165,12 @@ namespace TALBETRA.Controls
 		{
 			// Recursion point: the child's constructor loads its own subtree before it is added
 			// here.
-			SurveyItemSection surveyItem = new SurveyItemSection(this.Survey, xmlNode, this.level + 1);
-			surveyItemArrayList.Add(surveyItem);
+			surveyItemArrayList.Add(new SurveyItemSection(this.Survey, xmlNode, this.level + 1));
 		}
 
 		private void LoadSurveyItemExplanation(XmlNode xmlNode)
 		{
-			SurveyItemExplanation surveyItem = new SurveyItemExplanation(this.Survey, xmlNode);
-			surveyItemArrayList.Add(surveyItem);
+			surveyItemArrayList.Add(new SurveyItemExplanation(this.Survey, xmlNode));
 		}
 
 		private void LoadSurveyItemQuestion(XmlNode xmlNode)
@@ -202,62 +200,52 @@ namespace TALBETRA.Controls
 
 		private void LoadSurveyItemReport(XmlNode xmlNode)
 		{
-			SurveyItemReport surveyItem = new SurveyItemReport(this.Survey, xmlNode);
-			surveyItemArrayList.Add(surveyItem);
+			surveyItemArrayList.Add(new SurveyItemReport(this.Survey, xmlNode));
 		}
 
 		private void LoadSurveyItemQuestionText(XmlNode xmlNode)
 		{
-			SurveyItemQuestionText surveyItem = new SurveyItemQuestionText(this.Survey, xmlNode);
-			surveyItemArrayList.Add(surveyItem);
+			surveyItemArrayList.Add(new SurveyItemQuestionText(this.Survey, xmlNode));
 		}
 
 		private void LoadSurveyItemQuestionInteger(XmlNode xmlNode)
 		{
-			SurveyItemQuestionInteger surveyItem = new SurveyItemQuestionInteger(this.Survey, xmlNode);
-			surveyItemArrayList.Add(surveyItem);
+			surveyItemArrayList.Add(new SurveyItemQuestionInteger(this.Survey, xmlNode));
 		}
 
 		private void LoadSurveyItemQuestionPercent(XmlNode xmlNode)
 		{
-			SurveyItemQuestionPercent surveyItem = new SurveyItemQuestionPercent(this.Survey, xmlNode);
-			surveyItemArrayList.Add(surveyItem);
+			surveyItemArrayList.Add(new SurveyItemQuestionPercent(this.Survey, xmlNode));
 		}
 
 		private void LoadSurveyItemQuestionDouble(XmlNode xmlNode)
 		{
-			SurveyItemQuestionDouble surveyItem = new SurveyItemQuestionDouble(this.Survey, xmlNode);
-			surveyItemArrayList.Add(surveyItem);
+			surveyItemArrayList.Add(new SurveyItemQuestionDouble(this.Survey, xmlNode));
 		}
 
 		private void LoadSurveyItemQuestionCurrency(XmlNode xmlNode)
 		{
-			SurveyItemQuestionCurrency surveyItem = new SurveyItemQuestionCurrency(this.Survey, xmlNode);
-			surveyItemArrayList.Add(surveyItem);
+			surveyItemArrayList.Add(new SurveyItemQuestionCurrency(this.Survey, xmlNode));
 		}
 
 		private void LoadSurveyItemQuestionDropDownList(XmlNode xmlNode)
 		{
-			SurveyItemQuestionDropDownList surveyItem = new SurveyItemQuestionDropDownList(this.Survey, xmlNode);
-			surveyItemArrayList.Add(surveyItem);
+			surveyItemArrayList.Add(new SurveyItemQuestionDropDownList(this.Survey, xmlNode));
 		}
 
 		private void LoadSurveyItemQuestionMultiCheck(XmlNode xmlNode)
 		{
-			SurveyItemQuestionMultiCheck surveyItem = new SurveyItemQuestionMultiCheck(this.Survey, xmlNode);
-			surveyItemArrayList.Add(surveyItem);
+			surveyItemArrayList.Add(new SurveyItemQuestionMultiCheck(this.Survey, xmlNode));
 		}
 
 		private void LoadSurveyItemQuestionMultiRadio(XmlNode xmlNode)
 		{
-			SurveyItemQuestionMultiRadio surveyItem = new SurveyItemQuestionMultiRadio(this.Survey, xmlNode);
-			surveyItemArrayList.Add(surveyItem);
+			surveyItemArrayList.Add(new SurveyItemQuestionMultiRadio(this.Survey, xmlNode));
 		}
 
 		private void LoadSurveyItemQuestionCompound(XmlNode xmlNode)
 		{
-			SurveyItemQuestionCompound surveyItem = new SurveyItemQuestionCompound(this.Survey, xmlNode);
-			surveyItemArrayList.Add(surveyItem);
+			surveyItemArrayList.Add(new SurveyItemQuestionCompound(this.Survey, xmlNode));
 		}
 	}
 }
