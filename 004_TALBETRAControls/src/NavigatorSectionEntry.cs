@@ -16,7 +16,7 @@ namespace TALBETRA.Controls
 		private InternationalString text;
 		private object tag;
 
-		public NavigatorSectionEntryCollection _Entries;
+		public NavigatorSectionEntryCollection entries;
 
 		public event System.EventHandler EnabledChanged;
 		public event System.EventHandler HighlightedChanged;
@@ -87,11 +87,11 @@ namespace TALBETRA.Controls
 		{
 			get
 			{
-				return _Entries;
+				return entries;
 			}
 			set
 			{
-				_Entries = value;
+				entries = value;
 			}
 		}
 
