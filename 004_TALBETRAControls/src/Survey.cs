@@ -230,13 +230,13 @@ namespace TALBETRA.Controls
             //H/VLOOKUP (lookup_value,table_array,col_/row_index_num,[range_lookup])
             //range_lookup defaults to TRUE.
             // col/row_index_num is defaulted to non-zero indexes.
-            object val = surveyTablesLookupTable[string.Format("{0}.{1}.{2}", tableArray, lookupValue, rowIndexNum)];
+            object cellValue = surveyTablesLookupTable[string.Format("{0}.{1}.{2}", tableArray, lookupValue, rowIndexNum)];
 
             // Cells that did not parse as numbers are stored as strings, and blank cells are not
             // stored at all; both give 0 here.
-            if (val is double)
+            if (cellValue is double)
             {
-                return (double)val;
+                return (double)cellValue;
             }
             else
             {
@@ -255,15 +255,15 @@ namespace TALBETRA.Controls
         /// </summary>
         public string HLookupString(string lookupValue, string tableArray, int rowIndexNum)     // Original
         {
-            object val = surveyTablesLookupTable[string.Format("{0}.{1}.{2}", tableArray, lookupValue, rowIndexNum)];
+            object cellValue = surveyTablesLookupTable[string.Format("{0}.{1}.{2}", tableArray, lookupValue, rowIndexNum)];
 
-            if (val is string)
+            if (cellValue is string)
             {
-                return (string)val;
+                return (string)cellValue;
             }
-            else if (val is double)
+            else if (cellValue is double)
             {
-                return val.ToString();
+                return cellValue.ToString();
             }
             else
             {
@@ -425,15 +425,15 @@ namespace TALBETRA.Controls
                             
                             //it stores double if value can be parsed to double value
                             //it stores string if value can not be parsed to double value
-                            double val;
+                            double number;
                             // Cells are parsed with invariant culture. NumberStyles.Number allows
                             // thousands separators and a leading sign, so "1,234.5" is stored as
                             // the double 1234.5, while "12%" stays a string.
                             if (double.TryParse(dataValue,
                                 global::System.Globalization.NumberStyles.Number | global::System.Globalization.NumberStyles.AllowDecimalPoint,
-                                global::System.Globalization.CultureInfo.InvariantCulture.NumberFormat, out val))
+                                global::System.Globalization.CultureInfo.InvariantCulture.NumberFormat, out number))
                             {
-                                surveyTablesLookupTable[lookupValueKey] = val;
+                                surveyTablesLookupTable[lookupValueKey] = number;
                             }
                             else
                             {
