@@ -193,9 +193,9 @@ namespace TALBETRA.Controls {
 			if (this.Tag != null && this.Tag is NavigatorSectionEntry) {
 				NavigatorSectionEntry navigatorSectionEntry = this.Tag as NavigatorSectionEntry;
 				// The checkmark is considered only for entries whose model is tagged with a
-				// SurveyItemSection and whose indent level equals the collection's maxIndentLevel;
+				// SurveyItemSection and whose indent level equals the collection's MaxIndentLevel;
 				// all other entries get a bullet.
-				if (navigatorSectionEntry.Tag is SurveyItemSection && indentLevel == navigatorSectionEntry.Entries.maxIndentLevel) {
+				if (navigatorSectionEntry.Tag is SurveyItemSection && indentLevel == navigatorSectionEntry.Entries.MaxIndentLevel) {
 					SurveyItemSection surveyItemSection = navigatorSectionEntry.Tag as SurveyItemSection;
 					isComplete = surveyItemSection.Complete;
 				}

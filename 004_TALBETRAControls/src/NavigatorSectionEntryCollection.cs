@@ -1,7 +1,7 @@
 /*
  * Holds the entries of one navigator section as a typed list built on CollectionBase, with
  * wrappers that cast to and from NavigatorSectionEntry. Add and AddRange also point each entry's
- * Entries property back at this collection. maxIndentLevel scans the entries for the deepest
+ * Entries property back at this collection. MaxIndentLevel scans the entries for the deepest
  * indent.
  */
 using System.Collections;
@@ -70,7 +70,7 @@ namespace TALBETRA.Controls
 
 		public event System.EventHandler Changed;
 
-		public int maxIndentLevel
+		public int MaxIndentLevel
 		{
 			get
 			{
