@@ -44,14 +44,14 @@ namespace TALBETRA.Controls
 		/// Example: 10 in a source whose FCtoUS is 0.5 gives 5, and a destination UStoFC of 2 turns
 		/// that into 10.
 		/// </summary>
-		public double Convert(double val, string sourceCurrency, string destinationCurrency)
+		public double Convert(double amount, string sourceCurrency, string destinationCurrency)
 		{
 			string sourceCode = Normalize(sourceCurrency);
 			string destinationCode = Normalize(destinationCurrency);
 
 			// Matching codes return the value as is, even when neither code has an entry.
 			if (sourceCode == destinationCode)
-				return val;
+				return amount;
 
 			CurrencyEntry sourceEntry = (CurrencyEntry)currencyTable[sourceCode];
 			if (sourceEntry == null)
@@ -61,7 +61,7 @@ namespace TALBETRA.Controls
 			if (destinationEntry == null)
 				throw new InvalidOperationException("Unable to locate a currency entry for " + destinationCurrency);
 
-			return sourceEntry.FCtoUS * val * destinationEntry.UStoFC;
+			return sourceEntry.FCtoUS * amount * destinationEntry.UStoFC;
 		}
 
 		class CurrencyEntry

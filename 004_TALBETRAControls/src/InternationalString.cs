@@ -48,13 +48,13 @@ namespace TALBETRA.Controls
 
 		public override string ToString()
 		{
-			string val = this[GlobalContext.ApplicationManager.CurrentCulture];
-			if (val.Length == 0)
+			string text = this[GlobalContext.ApplicationManager.CurrentCulture];
+			if (text.Length == 0)
 			{
-				val = this[GlobalContext.ApplicationManager.DefaultCulture];
+				text = this[GlobalContext.ApplicationManager.DefaultCulture];
 			}
 
-			return val;
+			return text;
 		}
 
 		public bool IsEmpty()
