@@ -71,33 +71,33 @@ namespace ReportPackage
 			defenseScores.Add((double)resultValues["DiDi.ARW.10"]);
 			defenseScores.Add((double)resultValues["DiDi.ARW.11"]);
 
-			Syncfusion.Windows.Forms.Chart.ChartControl chart1 = new Syncfusion.Windows.Forms.Chart.ChartControl();
-			chart1.Text = (string)resultValues["Chart1Name"];
-			chart1.Font = new Font("Arial",12.0f,FontStyle.Regular);
-			chart1.BackColor = Color.White;
-			chart1.Legend.Visible = true;
+			Syncfusion.Windows.Forms.Chart.ChartControl chart = new Syncfusion.Windows.Forms.Chart.ChartControl();
+			chart.Text = (string)resultValues["Chart1Name"];
+			chart.Font = new Font("Arial",12.0f,FontStyle.Regular);
+			chart.BackColor = Color.White;
+			chart.Legend.Visible = true;
 			
-			chart1.ChartInterior = new BrushInfo(Color.White);
-			chart1.ChartAreaShadow = false;
-			chart1.ForeColor = Color.Black;
-			chart1.Legend.Size = new Size(12,12);
-			chart1.Legend.Border.ForeColor = Color.FromArgb(0, 0, 0, 0);
-			chart1.Legend.Border.Width = 1.0f;
+			chart.ChartInterior = new BrushInfo(Color.White);
+			chart.ChartAreaShadow = false;
+			chart.ForeColor = Color.Black;
+			chart.Legend.Size = new Size(12,12);
+			chart.Legend.Border.ForeColor = Color.FromArgb(0, 0, 0, 0);
+			chart.Legend.Border.Width = 1.0f;
 			
-			chart1.Width = 560;
-			chart1.Height = 320;
+			chart.Width = 560;
+			chart.Height = 320;
 			// X-axis labels come from chartItems through this handler, so a tick at 2 is shown as
 			// the Section2 name.
-			chart1.ChartFormatAxisLabel += new  Syncfusion.Windows.Forms.Chart.ChartFormatAxisLabelEventHandler(ChartControl_FormatSectionAxisLabel);
-			chart1.PrimaryXAxis.Font = axisFont;
-			chart1.PrimaryYAxis.Font = axisFont;
+			chart.ChartFormatAxisLabel += new  Syncfusion.Windows.Forms.Chart.ChartFormatAxisLabelEventHandler(ChartControl_FormatSectionAxisLabel);
+			chart.PrimaryXAxis.Font = axisFont;
+			chart.PrimaryYAxis.Font = axisFont;
 			
-			chart1.LegendPosition = ChartLegendPosition.Bottom;
+			chart.LegendPosition = ChartLegendPosition.Bottom;
 			// The Y axis runs from 0 to 110 with a tick every 10, which leaves one tick above a
 			// value of 100.
-			chart1.PrimaryYAxis.Range = new Syncfusion.Windows.Forms.Chart.MinMaxInfo(0, 110, 10);
-			chart1.PrimaryXAxis.DrawGrid = false;
-			chart1.PrimaryYAxis.DrawGrid = true;
+			chart.PrimaryYAxis.Range = new Syncfusion.Windows.Forms.Chart.MinMaxInfo(0, 110, 10);
+			chart.PrimaryXAxis.DrawGrid = false;
+			chart.PrimaryYAxis.DrawGrid = true;
 
 			System.Drawing.Color[] colors = new Color[4];
 			colors[0] = Color.FromArgb(1,114,137);
@@ -108,10 +108,10 @@ namespace ReportPackage
 			
 			// With the Custom palette, series take these colors in the order they are added, so
 			// the risk series gets the first color and the defense series the second.
-			chart1.Model.ColorModel.CustomColors = colors;
-			chart1.Model.ColorModel.Palette = Syncfusion.Windows.Forms.Chart.ChartColorPalette.Custom;
+			chart.Model.ColorModel.CustomColors = colors;
+			chart.Model.ColorModel.Palette = Syncfusion.Windows.Forms.Chart.ChartColorPalette.Custom;
 
-			ChartSeries riskSeries = chart1.Model.NewSeries((string)resultValues["ReportText.204"],ChartSeriesType.Bar);
+			ChartSeries riskSeries = chart.Model.NewSeries((string)resultValues["ReportText.204"],ChartSeriesType.Bar);
 			riskSeries.Text = riskSeries.Name;
 			riskSeries.PrepareStyle += new Syncfusion.Windows.Forms.Chart.ChartPrepareStyleInfoHandler(ChartControlSeries_PrepareStyle);
 			// Each loop adds exactly four points at X 0 to 3. These match the four entries in
@@ -120,21 +120,21 @@ namespace ReportPackage
 			{
 				riskSeries.Points.Add(k, double.Parse(riskScores[k].ToString()));
 			}
-			chart1.Series.Add (riskSeries);
+			chart.Series.Add (riskSeries);
 			
-			ChartSeries defenseSeries = chart1.Model.NewSeries((string)resultValues["ReportText.205"],ChartSeriesType.Bar);
+			ChartSeries defenseSeries = chart.Model.NewSeries((string)resultValues["ReportText.205"],ChartSeriesType.Bar);
 			defenseSeries.Text = defenseSeries.Name;
 			defenseSeries.PrepareStyle += new Syncfusion.Windows.Forms.Chart.ChartPrepareStyleInfoHandler(ChartControlSeries_PrepareStyle);
 			for( int k=0; k<4; k++)
 			{
 				defenseSeries.Points.Add(k, double.Parse(defenseScores[k].ToString()));
 			}
-			chart1.Series.Add (defenseSeries);
+			chart.Series.Add (defenseSeries);
 			
-			chart1.ChartArea.BackColor = Color.White;
-			chart1.ChartInterior = new BrushInfo(Syncfusion.Drawing.GradientStyle.None, Color.White, Color.White);
-			chart1.BackColor = Color.White;
-			SaveChartToFile(chart1,filename);
+			chart.ChartArea.BackColor = Color.White;
+			chart.ChartInterior = new BrushInfo(Syncfusion.Drawing.GradientStyle.None, Color.White, Color.White);
+			chart.BackColor = Color.White;
+			SaveChartToFile(chart,filename);
 		}
 		#endregion
 		
@@ -153,30 +153,30 @@ namespace ReportPackage
 			chartItems.Add(2,resultTables[0]["Section2"]);
 			chartItems.Add(3,resultTables[0]["Section3"]);
 
-			Syncfusion.Windows.Forms.Chart.ChartControl chart2 = new Syncfusion.Windows.Forms.Chart.ChartControl();
-			chart2.Text = (string)resultTables[0]["Chart4Name"];
-			chart2.Font = new Font("Arial",12.0f, FontStyle.Regular);
-			chart2.BackColor = Color.White;
-			chart2.Legend.Visible = true;
+			Syncfusion.Windows.Forms.Chart.ChartControl chart = new Syncfusion.Windows.Forms.Chart.ChartControl();
+			chart.Text = (string)resultTables[0]["Chart4Name"];
+			chart.Font = new Font("Arial",12.0f, FontStyle.Regular);
+			chart.BackColor = Color.White;
+			chart.Legend.Visible = true;
 
-			chart2.ChartInterior = new BrushInfo(Color.White);
-			chart2.ChartAreaShadow = false;
-			chart2.ForeColor = Color.Black;
-			chart2.Legend.ShowBorder = false;
-			chart2.Legend.Size = new Size(12,12);
-			chart2.Width = 560;
-			chart2.Height = 220;
+			chart.ChartInterior = new BrushInfo(Color.White);
+			chart.ChartAreaShadow = false;
+			chart.ForeColor = Color.Black;
+			chart.Legend.ShowBorder = false;
+			chart.Legend.Size = new Size(12,12);
+			chart.Width = 560;
+			chart.Height = 220;
 
-			chart2.LegendPosition = ChartLegendPosition.Bottom;
+			chart.LegendPosition = ChartLegendPosition.Bottom;
 			// The X axis spans 0 to 400 with an interval of 400/6, so it is split into six equal
 			// steps.
-			chart2.PrimaryXAxis.Range = new Syncfusion.Windows.Forms.Chart.MinMaxInfo(0, 400, 66.66666666666667);
-			chart2.PrimaryXAxis.DrawGrid = false;
-			chart2.PrimaryYAxis.DrawGrid = false;
-			chart2.ChartFormatAxisLabel += new  Syncfusion.Windows.Forms.Chart.ChartFormatAxisLabelEventHandler(ChartControl_FormatRowAxisLabel);
+			chart.PrimaryXAxis.Range = new Syncfusion.Windows.Forms.Chart.MinMaxInfo(0, 400, 66.66666666666667);
+			chart.PrimaryXAxis.DrawGrid = false;
+			chart.PrimaryYAxis.DrawGrid = false;
+			chart.ChartFormatAxisLabel += new  Syncfusion.Windows.Forms.Chart.ChartFormatAxisLabelEventHandler(ChartControl_FormatRowAxisLabel);
 
-			chart2.PrimaryXAxis.Font = axisFont;
-			chart2.PrimaryYAxis.Font = axisFont;
+			chart.PrimaryXAxis.Font = axisFont;
+			chart.PrimaryYAxis.Font = axisFont;
 
 			System.Drawing.Color[] colors = new System.Drawing.Color[4];
 			colors[0] = Color.FromArgb(191,230,140);
@@ -185,27 +185,27 @@ namespace ReportPackage
 			colors[3] = Color.FromArgb(225,88,65);
 
 
-			chart2.Model.ColorModel.CustomColors = colors;
-			chart2.Model.ColorModel.Palette = Syncfusion.Windows.Forms.Chart.ChartColorPalette.Custom;
+			chart.Model.ColorModel.CustomColors = colors;
+			chart.Model.ColorModel.Palette = Syncfusion.Windows.Forms.Chart.ChartColorPalette.Custom;
 
-			chart2.BackColor = Color.White;
-			chart2.ChartArea.BackColor = Color.White;
+			chart.BackColor = Color.White;
+			chart.ChartArea.BackColor = Color.White;
 
-			chart2.PrimaryXAxis.ValueType = Syncfusion.Windows.Forms.Chart.ChartValueType.Custom;
-			chart2.PrimaryXAxis.AutoValueType = false;
+			chart.PrimaryXAxis.ValueType = Syncfusion.Windows.Forms.Chart.ChartValueType.Custom;
+			chart.PrimaryXAxis.AutoValueType = false;
 			// Blank entries alternate with the three named labels, so text appears only at every
 			// second position.
-			chart2.PrimaryXAxis.LabelsImpl = new ChartAxisLabelModel(new string[] { "", (string)resultTables[0]["BaselineLabel"], "", (string)resultTables[0]["StandardizedLabel"], "", (string)resultTables[0]["OptimizedLabel"] });
+			chart.PrimaryXAxis.LabelsImpl = new ChartAxisLabelModel(new string[] { "", (string)resultTables[0]["BaselineLabel"], "", (string)resultTables[0]["StandardizedLabel"], "", (string)resultTables[0]["OptimizedLabel"] });
 			
 			// With a second table, both rows get names on the Y axis and the chart grows from 220
 			// to 270 pixels to fit them. With one table, the Y labels stay blank.
 			if (resultTables.Length > 1) //COMPOSITE
 			{
-				chart2.PrimaryYAxis.LabelsImpl = new ChartAxisLabelModel(new string[] { resultTables[0]["DidiName"].ToString(), resultTables[1]["DidiName"].ToString() } );
-				chart2.Height += 50;
+				chart.PrimaryYAxis.LabelsImpl = new ChartAxisLabelModel(new string[] { resultTables[0]["DidiName"].ToString(), resultTables[1]["DidiName"].ToString() } );
+				chart.Height += 50;
 			}
 			else {
-				chart2.PrimaryYAxis.LabelsImpl = new ChartAxisLabelModel(new string[] { "", "" } );
+				chart.PrimaryYAxis.LabelsImpl = new ChartAxisLabelModel(new string[] { "", "" } );
 			}
 			ChartStripLine verticalLine = new ChartStripLine();
 			verticalLine.Enabled = true;
@@ -216,7 +216,7 @@ namespace ReportPackage
 			verticalLine.Period = 133;
 			verticalLine.Text = "";
 			verticalLine.Interior = new BrushInfo(Color.Black);
-			chart2.PrimaryXAxis.StripLines.Add(verticalLine);
+			chart.PrimaryXAxis.StripLines.Add(verticalLine);
 
 			ChartStripLine horizontalLine = new ChartStripLine();
 			horizontalLine.Enabled = true;
@@ -228,31 +228,31 @@ namespace ReportPackage
 			horizontalLine.Width = 0.01;
 			horizontalLine.Text = "";
 			horizontalLine.Interior = new BrushInfo(Color.Black);
-			chart2.PrimaryYAxis.StripLines.Add(horizontalLine);
+			chart.PrimaryYAxis.StripLines.Add(horizontalLine);
 			
 			// All four series are created before any point is added, so Series[0] to Series[3]
 			// already exist when the loop below fills them by index.
 			for(int i=0; i<4; i++)
 			{
-				ChartSeries series = chart2.Model.NewSeries((string)chartItems[i],ChartSeriesType.StackingBar);
+				ChartSeries series = chart.Model.NewSeries((string)chartItems[i],ChartSeriesType.StackingBar);
 				series.Text = series.Name;
 				series.PrepareStyle += new Syncfusion.Windows.Forms.Chart.ChartPrepareStyleInfoHandler(ChartControlSeries_PrepareStyle2);
 				// Bars are narrowed to 0.75 only when there are two rows.
 				if (resultTables.Length > 1)	//COMPOSITE
 					series.Style.PointWidth = 0.75f;
-				chart2.Series.Add(series);
+				chart.Series.Add(series);
 			}
 			// Each series gets one point per table: series k takes the k-th value of table i at
 			// position i, so all segments of one row share Y position i.
 			for(int i=0; i<resultTables.Length; i++)
 			{
 				Hashtable t = resultTables[i];
-				chart2.Series[0].Points.Add( i, (double)t["DiDi.AM.8"] );
-				chart2.Series[1].Points.Add( i, (double)t["DiDi.AM.9"] );
-				chart2.Series[2].Points.Add( i, (double)t["DiDi.AM.10"] );
-				chart2.Series[3].Points.Add( i, (double)t["DiDi.AM.11"] );
+				chart.Series[0].Points.Add( i, (double)t["DiDi.AM.8"] );
+				chart.Series[1].Points.Add( i, (double)t["DiDi.AM.9"] );
+				chart.Series[2].Points.Add( i, (double)t["DiDi.AM.10"] );
+				chart.Series[3].Points.Add( i, (double)t["DiDi.AM.11"] );
 			}
-			SaveChartToFile(chart2,filename);
+			SaveChartToFile(chart,filename);
 		}
 		#endregion
 
@@ -290,29 +290,29 @@ namespace ReportPackage
 				comparisonDefenseScores.Add((double)resultValues["DiDiComp.ARW.10"]);
 				comparisonDefenseScores.Add((double)resultValues["DiDiComp.ARW.11"]);
 
-				Syncfusion.Windows.Forms.Chart.ChartControl chart3 = new Syncfusion.Windows.Forms.Chart.ChartControl();
-				chart3.Text = resultValues["Chart3Name"].ToString();
-				chart3.Font = new Font("Arial", 12.0f, FontStyle.Regular);
-				chart3.BackColor = Color.White;
-				chart3.Legend.Visible = true;
+				Syncfusion.Windows.Forms.Chart.ChartControl chart = new Syncfusion.Windows.Forms.Chart.ChartControl();
+				chart.Text = resultValues["Chart3Name"].ToString();
+				chart.Font = new Font("Arial", 12.0f, FontStyle.Regular);
+				chart.BackColor = Color.White;
+				chart.Legend.Visible = true;
 
-				chart3.ChartInterior = new BrushInfo(Color.White);
-				chart3.ChartAreaShadow = false;
-				chart3.ForeColor = Color.Black;
-				chart3.Legend.Size = new Size(12, 12);
-				chart3.Legend.Border.ForeColor = Color.FromArgb(0, 0, 0, 0);
-				chart3.Legend.Border.Width = 1.0f;
+				chart.ChartInterior = new BrushInfo(Color.White);
+				chart.ChartAreaShadow = false;
+				chart.ForeColor = Color.Black;
+				chart.Legend.Size = new Size(12, 12);
+				chart.Legend.Border.ForeColor = Color.FromArgb(0, 0, 0, 0);
+				chart.Legend.Border.Width = 1.0f;
 
-				chart3.Width = 560;
-				chart3.Height = 320;
-				chart3.ChartFormatAxisLabel += new Syncfusion.Windows.Forms.Chart.ChartFormatAxisLabelEventHandler(ChartControl_FormatSectionAxisLabel);
-				chart3.PrimaryXAxis.Font = axisFont;
-				chart3.PrimaryYAxis.Font = axisFont;
+				chart.Width = 560;
+				chart.Height = 320;
+				chart.ChartFormatAxisLabel += new Syncfusion.Windows.Forms.Chart.ChartFormatAxisLabelEventHandler(ChartControl_FormatSectionAxisLabel);
+				chart.PrimaryXAxis.Font = axisFont;
+				chart.PrimaryYAxis.Font = axisFont;
 
-				chart3.LegendPosition = ChartLegendPosition.Bottom;
-				chart3.PrimaryYAxis.Range = new Syncfusion.Windows.Forms.Chart.MinMaxInfo(0,110,10);
-				chart3.PrimaryXAxis.DrawGrid = false;
-				chart3.PrimaryYAxis.DrawGrid = true;
+				chart.LegendPosition = ChartLegendPosition.Bottom;
+				chart.PrimaryYAxis.Range = new Syncfusion.Windows.Forms.Chart.MinMaxInfo(0,110,10);
+				chart.PrimaryXAxis.DrawGrid = false;
+				chart.PrimaryYAxis.DrawGrid = true;
 
 				System.Drawing.Color[] colors = new System.Drawing.Color[4];
 				colors[0] = Color.FromArgb(151,31,31);
@@ -320,33 +320,33 @@ namespace ReportPackage
 				colors[2] = Color.FromArgb(1,114,137);
 				colors[3] = Color.FromArgb(125,190,38);
 	
-				chart3.Model.ColorModel.CustomColors = colors;
-				chart3.Model.ColorModel.Palette = Syncfusion.Windows.Forms.Chart.ChartColorPalette.Custom;
+				chart.Model.ColorModel.CustomColors = colors;
+				chart.Model.ColorModel.Palette = Syncfusion.Windows.Forms.Chart.ChartColorPalette.Custom;
 
 				// The comparison series is added first, so it takes the first palette color and
 				// the current result takes the second.
-				ChartSeries comparisonSeries = chart3.Model.NewSeries(resultValues["DidiCompName"].ToString(),ChartSeriesType.Bar);
+				ChartSeries comparisonSeries = chart.Model.NewSeries(resultValues["DidiCompName"].ToString(),ChartSeriesType.Bar);
 				comparisonSeries.Text = comparisonSeries.Name;
 				comparisonSeries.PrepareStyle += new Syncfusion.Windows.Forms.Chart.ChartPrepareStyleInfoHandler(ChartControlSeries_PrepareStyle);
 				for(int k=0; k<4; k++)
 				{
 					comparisonSeries.Points.Add(k, double.Parse(comparisonDefenseScores[k].ToString()));
 				}
-				chart3.Series.Add (comparisonSeries);
+				chart.Series.Add (comparisonSeries);
 
-				ChartSeries currentSeries = chart3.Model.NewSeries(resultValues["DidiName"].ToString(),ChartSeriesType.Bar);
+				ChartSeries currentSeries = chart.Model.NewSeries(resultValues["DidiName"].ToString(),ChartSeriesType.Bar);
 				currentSeries.Text = currentSeries.Name;
 				currentSeries.PrepareStyle += new Syncfusion.Windows.Forms.Chart.ChartPrepareStyleInfoHandler(ChartControlSeries_PrepareStyle);
 				for(int k=0; k<4; k++)
 				{
 					currentSeries.Points.Add(k, double.Parse(defenseScores[k].ToString()));
 				}
-				chart3.Series.Add (currentSeries);
+				chart.Series.Add (currentSeries);
 
-				chart3.BackColor = Color.White;
-				chart3.ChartArea.BackColor = Color.White;
-				chart3.ChartInterior = new BrushInfo(Syncfusion.Drawing.GradientStyle.None, Color.White, Color.White);
-				SaveChartToFile(chart3,filename);
+				chart.BackColor = Color.White;
+				chart.ChartArea.BackColor = Color.White;
+				chart.ChartInterior = new BrushInfo(Syncfusion.Drawing.GradientStyle.None, Color.White, Color.White);
+				SaveChartToFile(chart,filename);
 			}
 			catch
 			{
