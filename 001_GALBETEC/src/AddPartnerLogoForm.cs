@@ -31,9 +31,9 @@ namespace GALBETEC
 			{
 				InitializeComponent();
 		
-				this.Text = (string)GetInternationalString("addpartnerlogo");
-				IntroLabel.Text = (string)GetInternationalString("addpartnerlogointro");
-				InstructionsLabel.Text = (string)GetInternationalString("addpartnerlogoinstructions");
+				this.Text = GetInternationalString("addpartnerlogo");
+				IntroLabel.Text = GetInternationalString("addpartnerlogointro");
+				InstructionsLabel.Text = GetInternationalString("addpartnerlogoinstructions");
 
 				try
 				{
@@ -43,9 +43,9 @@ namespace GALBETEC
 				catch // No partner logo
 				{}
 
-				SaveButton.Text = (string)GetInternationalString("buttonsave");
-				CancelButton.Text = (string)GetInternationalString("buttoncancel");
-				BrowseButton.Text = (string)GetInternationalString("buttonbrowse");
+				SaveButton.Text = GetInternationalString("buttonsave");
+				CancelButton.Text = GetInternationalString("buttoncancel");
+				BrowseButton.Text = GetInternationalString("buttonbrowse");
 
 				int oldInstructionsHeight = InstructionsLabel.Height;
 				string instructions = InstructionsLabel.Text;
@@ -208,7 +208,7 @@ namespace GALBETEC
 			}
 			catch
 			{
-				string title = (string)GetInternationalString("opengiferror");
+				string title = GetInternationalString("opengiferror");
 				MessageBox.Show("The file could not be opened. Please check that this is a valid GIF image.");
 			}
 		}

@@ -234,13 +234,13 @@ namespace GALBETEC
                 // Status and type headings come from the application's international strings and
                 // are fetched again in SetColumnHeaderName, so each rebuild picks up the current
                 // culture.
-                this.columnHeaderStatus.Text = (string) GlobalContext.ApplicationManager.GetInternationalString("surveystatus");
+                this.columnHeaderStatus.Text = GlobalContext.ApplicationManager.GetInternationalString("surveystatus");
                 this.columnHeaderStatus.Width = 96;
                 this.listViewSurveys.Columns.Add(columnHeaderStatus);
 
                 // create type column header and add column to listView
                 this.columnHeaderType = new System.Windows.Forms.ColumnHeader();
-                this.columnHeaderType.Text = (string) GlobalContext.ApplicationManager.GetInternationalString("surveytype");
+                this.columnHeaderType.Text = GlobalContext.ApplicationManager.GetInternationalString("surveytype");
                 this.columnHeaderType.Width = 170;
                 this.listViewSurveys.Columns.Add(columnHeaderType);
 
@@ -356,8 +356,8 @@ namespace GALBETEC
 			// The date heading comes from the base class's column text, while status and type come
 			// straight from the application's international strings.
 			this.columnHeaderDate.Text = (string) base.GetColumnText("date");
-			this.columnHeaderType.Text = (string) GlobalContext.ApplicationManager.GetInternationalString("surveytype");
-			this.columnHeaderStatus.Text = (string) GlobalContext.ApplicationManager.GetInternationalString("surveystatus");
+			this.columnHeaderType.Text = GlobalContext.ApplicationManager.GetInternationalString("surveytype");
+			this.columnHeaderStatus.Text = GlobalContext.ApplicationManager.GetInternationalString("surveystatus");
 		}
 
         #endregion Initialization
@@ -869,12 +869,12 @@ namespace GALBETEC
 
             // Both strings are looked up for every row, and the flag picks which one fills the
             // status column.
-            string completeText = (string) GlobalContext.ApplicationManager.GetInternationalString("surveycomplete");
-            string incompleteText = (string) GlobalContext.ApplicationManager.GetInternationalString("surveyincomplete");
+            string completeText = GlobalContext.ApplicationManager.GetInternationalString("surveycomplete");
+            string incompleteText = GlobalContext.ApplicationManager.GetInternationalString("surveyincomplete");
 
             item.SubItems.Add(complete ? completeText : incompleteText);
             // The type column shows the package name, not the identifier read from the file.
-            item.SubItems.Add((string) package.Name);
+            item.SubItems.Add(package.Name);
 
             // With Sorting set to Ascending the row is placed in order by its text, not at the
             // end.

@@ -16,7 +16,7 @@ namespace GALBETEC
 		public CopyProfileForm() : base("copyprofile", "name", null)
 		{
 			checkBoxCopyAssessments = new CheckBox();
-			checkBoxCopyAssessments.Text = (string)GetInternationalString("copyassessmentstoo");
+			checkBoxCopyAssessments.Text = GetInternationalString("copyassessmentstoo");
 			checkBoxCopyAssessments.Checked = true;
 			AddRow(checkBoxCopyAssessments);
 		}

@@ -59,13 +59,13 @@ namespace GALBETEC
 
 			// Set up form so in your langauge
 
-			this.Text = (string)GetInternationalString("downloadprofile");
+			this.Text = GetInternationalString("downloadprofile");
 
-			labelExplanation.Text = (string)GetInternationalString("downloadexplanation");
-			labelCustomerKey.Text = (string)GetInternationalString("downloadcustomerkey");
-			labelCustomerZipCode.Text = (string)GetInternationalString("downloadcustomerzipcode");
-			buttonSubmitInformation.Text = (string)GetInternationalString("buttonsubmitinformation");
-			buttonCancel.Text = (string)GetInternationalString("buttondone");
+			labelExplanation.Text = GetInternationalString("downloadexplanation");
+			labelCustomerKey.Text = GetInternationalString("downloadcustomerkey");
+			labelCustomerZipCode.Text = GetInternationalString("downloadcustomerzipcode");
+			buttonSubmitInformation.Text = GetInternationalString("buttonsubmitinformation");
+			buttonCancel.Text = GetInternationalString("buttondone");
 
 			// Calculate size of explanation label
 
@@ -242,13 +242,13 @@ namespace GALBETEC
 			// Both values are required; the dialog stays open for correction.
 			if (StringUtility.IsEmpty(customerKey) || StringUtility.IsEmpty(customerZipCode))
 			{
-				MessageBox.Show(this, (string)GetInternationalString("downloadneeddataerror"), (string)GetInternationalString("downloadneeddatacaption"),
+				MessageBox.Show(this, GetInternationalString("downloadneeddataerror"), GetInternationalString("downloadneeddatacaption"),
 					MessageBoxButtons.OK, MessageBoxIcon.Error);
 				return;
 			}
 
 			// Indicate to customer download might take a while
-			using (ProgressForm progressForm = ProgressForm.ShowProgressForm(this, (string)GetInternationalString("downloadingprofile")))
+			using (ProgressForm progressForm = ProgressForm.ShowProgressForm(this, GetInternationalString("downloadingprofile")))
 			{
 			try
 			{
@@ -265,7 +265,7 @@ namespace GALBETEC
                     // Hides the progress window before the warning is shown.
                     progressForm.Hide();                        
                     MessageBox.Show(this, (string)GetInternationalString("downloadfailure") + "\r\n\r\n[" + error + "]\r\n",
-                        (string)GetInternationalString("downloadfailurecaption"),
+                        GetInternationalString("downloadfailurecaption"),
                         MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
                 else
@@ -323,7 +323,7 @@ namespace GALBETEC
 					textBoxCustomerZipCode.Text = null;
                     
 					progressForm.Hide();
-					MessageBox.Show(this, (string)GetInternationalString("downloadsuccessmessage"), (string)GetInternationalString("downloadsuccesscaption"),
+					MessageBox.Show(this, GetInternationalString("downloadsuccessmessage"), GetInternationalString("downloadsuccesscaption"),
 						MessageBoxButtons.OK, MessageBoxIcon.Information);
 					}
 				}
@@ -333,8 +333,8 @@ namespace GALBETEC
 				// here and gets one generic localized message.
 				progressForm.Hide();
 
-				MessageBox.Show(this, (string)GetInternationalString("downloadexceptionerror"),
-					(string)GetInternationalString("downloadexceptioncaption"),
+				MessageBox.Show(this, GetInternationalString("downloadexceptionerror"),
+					GetInternationalString("downloadexceptioncaption"),
 					MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 			finally

@@ -165,7 +165,7 @@ namespace GALBETEC
 				string category = arguments.Length==1 ? (arguments[0] as string) : null;
 
 				if (activeSurvey == null || activeSurvey.BestPracticesFilename == null)
-					MessageBox.Show(ConsoleForm, (string)GetInternationalString("noassessmentopen"));
+					MessageBox.Show(ConsoleForm, GetInternationalString("noassessmentopen"));
 				else
 					TALBETRA.Controls.BestPracticesForm.ShowBestPractice(activeSurvey.BestPracticesFilename, category);
 
@@ -1058,7 +1058,7 @@ namespace GALBETEC
 			ConsoleForm.Update();
 
 			loadingSurveyForm = TALBETRA.Controls.LoadingSurveyForm.ShowLoadingSurveyForm(ConsoleForm);
-			loadingSurveyForm.SetStatusText((string)GetInternationalString("loadingassessment"));
+			loadingSurveyForm.SetStatusText(GetInternationalString("loadingassessment"));
 			loadingSurveyForm.Closed += new EventHandler(loadingSurveyForm_Closed);
 
 			// Assumes that the profile name has been changed to match the new profile name.
@@ -1124,7 +1124,7 @@ namespace GALBETEC
 		{
 			if (activePackage == null)
 			{
-				MessageBox.Show(ConsoleForm, (string)GetInternationalString("noassessmentopen"), (string)GetInternationalString("uploadcaption"), MessageBoxButtons.OK, MessageBoxIcon.Information);
+				MessageBox.Show(ConsoleForm, GetInternationalString("noassessmentopen"), GetInternationalString("uploadcaption"), MessageBoxButtons.OK, MessageBoxIcon.Information);
 				return;
 			}
 
@@ -1407,7 +1407,7 @@ namespace GALBETEC
 				return;
 			}
 
-			using (ProgressForm pf = ProgressForm.ShowProgressForm(ConsoleForm, (string)GetInternationalString("checkingforupdates")))
+			using (ProgressForm pf = ProgressForm.ShowProgressForm(ConsoleForm, GetInternationalString("checkingforupdates")))
 			{
 				try
 				{
@@ -1420,7 +1420,7 @@ namespace GALBETEC
 					if (currentAppVersion>this.ApplicationVersion)
 					{
 						pf.Hide();
-						DialogResult dr = MessageBox.Show(ConsoleForm, (string)GetInternationalString("downloadnewversion"), (string)GetInternationalString("downloadnewversioncaption"), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+						DialogResult dr = MessageBox.Show(ConsoleForm, GetInternationalString("downloadnewversion"), GetInternationalString("downloadnewversioncaption"), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 						if (dr == DialogResult.Yes)
 						{
 							EndSurvey();
@@ -1434,12 +1434,12 @@ namespace GALBETEC
 					if (currentResourcesZipVersion<=this.ResourcesVersion && currentPackageZipVersion<=this.packageManager.Version)
 					{
 						pf.Hide();
-						MessageBox.Show(ConsoleForm, (string)GetInternationalString("uptodate"), (string)GetInternationalString("uptodatecaption"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+						MessageBox.Show(ConsoleForm, GetInternationalString("uptodate"), GetInternationalString("uptodatecaption"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					}
 					else
 					{
 						pf.Hide();
-						DialogResult dr = MessageBox.Show(ConsoleForm, (string)GetInternationalString("downloadupdates"), (string)GetInternationalString("downloadupdatescaption"), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+						DialogResult dr = MessageBox.Show(ConsoleForm, GetInternationalString("downloadupdates"), GetInternationalString("downloadupdatescaption"), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 						if (dr == DialogResult.Yes)
 						{
 							EndSurvey();
@@ -1447,7 +1447,7 @@ namespace GALBETEC
 							ConsoleForm.Invalidate();
 							ConsoleForm.Update();
 
-							pf.SetStatusText((string)GetInternationalString("downloadingupdates"));
+							pf.SetStatusText(GetInternationalString("downloadingupdates"));
 							pf.Show();
 							pf.Invalidate();
 							pf.Update();
@@ -1472,7 +1472,7 @@ namespace GALBETEC
 							}
 							PendingUpdates = true;
 							pf.Hide();
-							MessageBox.Show(ConsoleForm, (string)GetInternationalString("updatesdownloaded"), (string)GetInternationalString("updatesdownloadedcaption"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+							MessageBox.Show(ConsoleForm, GetInternationalString("updatesdownloaded"), GetInternationalString("updatesdownloadedcaption"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
 							ConsoleForm.Close();	// Invalidates on close.
 							System.Diagnostics.Process.Start(Application.ExecutablePath);
 						}
@@ -1481,7 +1481,7 @@ namespace GALBETEC
 				catch (Exception ex)
 				{
 					pf.Hide();
-					MessageBox.Show(ConsoleForm, (string)GetInternationalString("checkforupdatesexception") + ex.Message, (string)GetInternationalString("checkforupdatesexceptioncaption"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+					MessageBox.Show(ConsoleForm, (string)GetInternationalString("checkforupdatesexception") + ex.Message, GetInternationalString("checkforupdatesexceptioncaption"), MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
 				finally
 				{
@@ -1691,7 +1691,7 @@ namespace GALBETEC
 		{
 			if (!activeSurvey.Complete)
 			{
-				MessageBox.Show(this.ConsoleForm, (string)GetInternationalString("incompletepartner"), (string)GetInternationalString("incompletepartnercaption"), MessageBoxButtons.OK, MessageBoxIcon.Information);
+				MessageBox.Show(this.ConsoleForm, GetInternationalString("incompletepartner"), GetInternationalString("incompletepartnercaption"), MessageBoxButtons.OK, MessageBoxIcon.Information);
 			}
 
 			EndSurvey();
@@ -1707,7 +1707,7 @@ namespace GALBETEC
 
 			if (!activeSurvey.Complete)
 			{
-				MessageBox.Show(ConsoleForm, (string)GetInternationalString("incompletecompany"), (string)GetInternationalString("incompletecompanycaption"), MessageBoxButtons.OK, MessageBoxIcon.Information);
+				MessageBox.Show(ConsoleForm, GetInternationalString("incompletecompany"), GetInternationalString("incompletecompanycaption"), MessageBoxButtons.OK, MessageBoxIcon.Information);
 			}
 
 			EndSurvey();
@@ -1723,7 +1723,7 @@ namespace GALBETEC
 			
 			if (!activeSurvey.Complete)
 			{
-				MessageBox.Show(ConsoleForm, (string)GetInternationalString("incompletecompany"), (string)GetInternationalString("incompletecompanycaption"), MessageBoxButtons.OK, MessageBoxIcon.Information);
+				MessageBox.Show(ConsoleForm, GetInternationalString("incompletecompany"), GetInternationalString("incompletecompanycaption"), MessageBoxButtons.OK, MessageBoxIcon.Information);
 			}
 
 			EndSurvey();

@@ -37,10 +37,10 @@ namespace GALBETEC
 			{
 				InitializeComponent();
 
-				this.Text = (string)GetInternationalString(titleId);
-				labelPrompt.Text = (string)GetInternationalString(promptId);
-				buttonOK.Text = (string)GetInternationalString("buttonok");
-				buttonCancel.Text = (string)GetInternationalString("buttoncancel");
+				this.Text = GetInternationalString(titleId);
+				labelPrompt.Text = GetInternationalString(promptId);
+				buttonOK.Text = GetInternationalString("buttonok");
+				buttonCancel.Text = GetInternationalString("buttoncancel");
 				textBoxName.Text = StringUtility.NullToEmpty(name);
 			}
 		}
@@ -172,7 +172,7 @@ namespace GALBETEC
 
 			if (error != null)
 			{
-				MessageBox.Show(this, (string)GetInternationalString(error), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				MessageBox.Show(this, GetInternationalString(error), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				textBoxName.Focus();
 				return;
 			}

@@ -19,7 +19,7 @@ namespace GALBETEC
 			this.profileName = profileName;
 
 			Label labelPackage = new Label();
-			labelPackage.Text = (string)GetInternationalString("assessmentpackage");
+			labelPackage.Text = GetInternationalString("assessmentpackage");
 			AddRow(labelPackage);
 
 			comboBoxPackage = new ComboBox();

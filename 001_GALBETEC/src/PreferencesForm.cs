@@ -29,11 +29,11 @@ namespace GALBETEC
 			{
 				InitializeComponent();
 
-				this.Text = (string)GetInternationalString("preferences");
-				labelPromoCode.Text = (string)GetInternationalString("promocode");
-				checkBoxAutoCheckForUpdates.Text = (string)GetInternationalString("autocheckforupdates");
-				buttonOK.Text = (string)GetInternationalString("buttonok");
-				buttonCancel.Text = (string)GetInternationalString("buttoncancel");
+				this.Text = GetInternationalString("preferences");
+				labelPromoCode.Text = GetInternationalString("promocode");
+				checkBoxAutoCheckForUpdates.Text = GetInternationalString("autocheckforupdates");
+				buttonOK.Text = GetInternationalString("buttonok");
+				buttonCancel.Text = GetInternationalString("buttoncancel");
 
 				textBoxPromoCode.Text = StringUtility.NullToEmpty(GlobalContext.ApplicationManager.PartnerID);
 				checkBoxAutoCheckForUpdates.Checked = GlobalContext.ApplicationManager.AutoCheckForUpdates;

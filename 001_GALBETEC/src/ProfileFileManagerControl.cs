@@ -155,7 +155,7 @@ namespace GALBETEC {
 
 		protected override void SetColumnHeaderName() {
 			base.SetColumnHeaderName();
-			this.columnHeaderStatus.Text = (string) GlobalContext.ApplicationManager.GetInternationalString("surveystatus");
+			this.columnHeaderStatus.Text = GlobalContext.ApplicationManager.GetInternationalString("surveystatus");
 		}
 
 		/// <summary>
@@ -178,7 +178,7 @@ namespace GALBETEC {
 				this.listViewSurveys.Columns.Add(this.columnHeaderName);
 
 				this.columnHeaderStatus = new ColumnHeader();
-				this.columnHeaderStatus.Text = (string) GlobalContext.ApplicationManager.GetInternationalString("surveystatus");
+				this.columnHeaderStatus.Text = GlobalContext.ApplicationManager.GetInternationalString("surveystatus");
 				this.columnHeaderStatus.Width = 78;
 				this.listViewSurveys.Columns.Add(this.columnHeaderStatus);
 
@@ -581,8 +581,8 @@ namespace GALBETEC {
 			item.Tag = profileFilename;
 			item.ImageIndex = 0;
 
-			string surveyComplete = (string) GlobalContext.ApplicationManager.GetInternationalString("surveycomplete");
-			string surveyIncomplete = (string) GlobalContext.ApplicationManager.GetInternationalString("surveyincomplete");
+			string surveyComplete = GlobalContext.ApplicationManager.GetInternationalString("surveycomplete");
+			string surveyIncomplete = GlobalContext.ApplicationManager.GetInternationalString("surveyincomplete");
 
 			// The status text goes into the second column; a file that is not well-formed XML
 			// makes the load throw, and the exception leaves this method.

@@ -159,37 +159,37 @@ namespace GALBETEC
 		/// </summary>
 		private void UpdateText()
 		{
-			saveFileDialog.Filter = (string)GlobalContext.ApplicationManager.GetInternationalString("creportsavedialogfilter");
+			saveFileDialog.Filter = GlobalContext.ApplicationManager.GetInternationalString("creportsavedialogfilter");
 
-			this.summaryReportTabPage.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("creporttabsummary");
+			this.summaryReportTabPage.Text = GlobalContext.ApplicationManager.GetInternationalString("creporttabsummary");
 			this.summaryReportTabPage.Title = this.summaryReportTabPage.Text;
-			this.completeReportTabPage.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("creporttabcomplete");
+			this.completeReportTabPage.Text = GlobalContext.ApplicationManager.GetInternationalString("creporttabcomplete");
 			this.completeReportTabPage.Title = this.completeReportTabPage.Text;
-			this.compareAssessmentsTabPage.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("creporttabcomparison");
+			this.compareAssessmentsTabPage.Text = GlobalContext.ApplicationManager.GetInternationalString("creporttabcomparison");
 			this.compareAssessmentsTabPage.Title = this.compareAssessmentsTabPage.Text;
 
-			this.cCompleteReportButton.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("creportshowbutton");
-			this.cCompleteReportHeaderLabel.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("ccompletereportchoseregiontitle");
-			this.cCompleteReportDeckLabel.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("ccompletereportdeck");
-			this.cCompleteReportRegionLabel.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("ccompletereportregion");
-			this.cReportHeaderLabel.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("creporttitle");
-			this.cReportDeckLabel.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("creportdeck");
-			this.cReportTypeLabel.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("creportchoosereort");
-			this.cPeerGroupLabel.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("creportchoosepeergroup");
-			this.cSizeLabel.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("creportchoosepeersize");
-			this.cAssessementLabel.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("creportchooseassessment");
-			this.cReportButton.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("creportshowbutton");
+			this.cCompleteReportButton.Text = GlobalContext.ApplicationManager.GetInternationalString("creportshowbutton");
+			this.cCompleteReportHeaderLabel.Text = GlobalContext.ApplicationManager.GetInternationalString("ccompletereportchoseregiontitle");
+			this.cCompleteReportDeckLabel.Text = GlobalContext.ApplicationManager.GetInternationalString("ccompletereportdeck");
+			this.cCompleteReportRegionLabel.Text = GlobalContext.ApplicationManager.GetInternationalString("ccompletereportregion");
+			this.cReportHeaderLabel.Text = GlobalContext.ApplicationManager.GetInternationalString("creporttitle");
+			this.cReportDeckLabel.Text = GlobalContext.ApplicationManager.GetInternationalString("creportdeck");
+			this.cReportTypeLabel.Text = GlobalContext.ApplicationManager.GetInternationalString("creportchoosereort");
+			this.cPeerGroupLabel.Text = GlobalContext.ApplicationManager.GetInternationalString("creportchoosepeergroup");
+			this.cSizeLabel.Text = GlobalContext.ApplicationManager.GetInternationalString("creportchoosepeersize");
+			this.cAssessementLabel.Text = GlobalContext.ApplicationManager.GetInternationalString("creportchooseassessment");
+			this.cReportButton.Text = GlobalContext.ApplicationManager.GetInternationalString("creportshowbutton");
 
-			this.buttonPrint.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("creportbuttonprint");
-			this.buttonSave.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("creportbuttonsave");
-			this.buttonUpload.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("creportbuttonupload");
+			this.buttonPrint.Text = GlobalContext.ApplicationManager.GetInternationalString("creportbuttonprint");
+			this.buttonSave.Text = GlobalContext.ApplicationManager.GetInternationalString("creportbuttonsave");
+			this.buttonUpload.Text = GlobalContext.ApplicationManager.GetInternationalString("creportbuttonupload");
 
 			// These assignments run after the earlier ones for the same complete-report labels and
 			// button, so these keys decide the final text.
-			this.cCompleteReportHeaderLabel.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("completereporttitle");
-			this.cCompleteReportDeckLabel.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("completereportdeck");
-			this.cCompleteReportRegionLabel.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("completereportregion");
-			this.cCompleteReportButton.Text = (string)GlobalContext.ApplicationManager.GetInternationalString("creportshowbutton");
+			this.cCompleteReportHeaderLabel.Text = GlobalContext.ApplicationManager.GetInternationalString("completereporttitle");
+			this.cCompleteReportDeckLabel.Text = GlobalContext.ApplicationManager.GetInternationalString("completereportdeck");
+			this.cCompleteReportRegionLabel.Text = GlobalContext.ApplicationManager.GetInternationalString("completereportregion");
+			this.cCompleteReportButton.Text = GlobalContext.ApplicationManager.GetInternationalString("creportshowbutton");
 		}
 
 		/// <summary>
@@ -1085,7 +1085,7 @@ namespace GALBETEC
 		/// </summary>
 		private void cCompleteReportButton_Click(object sender, System.EventArgs e)
 		{
-			loadingSurveyForm = LoadingSurveyForm.ShowLoadingSurveyForm(GlobalContext.ApplicationManager.ConsoleForm, (string)GlobalContext.ApplicationManager.GetInternationalString("generatingreport"));
+			loadingSurveyForm = LoadingSurveyForm.ShowLoadingSurveyForm(GlobalContext.ApplicationManager.ConsoleForm, GlobalContext.ApplicationManager.GetInternationalString("generatingreport"));
 			Results results = new Results("", "", false);
 			results.SetText("Region", this.cRegionListBox.SelectedItem.ToString());
 			string path = surveyItemReport.Survey.GenerateReport("CompleteReport", results);

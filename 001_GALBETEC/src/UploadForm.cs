@@ -43,10 +43,10 @@ namespace GALBETEC
 				this.profileResults = profileResults;
 				this.surveyResults = surveyResults;
 
-				this.Text = (string)GetInternationalString("upload");
-				labelExplanation.Text = (string)GetInternationalString("uploadexplanation");
-				buttonUpload.Text = (string)GetInternationalString("upload");
-				buttonCancel.Text = (string)GetInternationalString("buttoncancel");
+				this.Text = GetInternationalString("upload");
+				labelExplanation.Text = GetInternationalString("uploadexplanation");
+				buttonUpload.Text = GetInternationalString("upload");
+				buttonCancel.Text = GetInternationalString("buttoncancel");
 			}
 		}
 
@@ -124,7 +124,7 @@ namespace GALBETEC
 
 		private void buttonUpload_Click(object sender, System.EventArgs e)
 		{
-			using (ProgressForm progressForm = ProgressForm.ShowProgressForm(this, (string)GetInternationalString("uploading")))
+			using (ProgressForm progressForm = ProgressForm.ShowProgressForm(this, GetInternationalString("uploading")))
 			{
 				try
 				{
@@ -133,17 +133,17 @@ namespace GALBETEC
 
 					if (!uploaded)
 					{
-						MessageBox.Show(this, (string)GetInternationalString("uploadfailure"), (string)GetInternationalString("uploadcaption"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+						MessageBox.Show(this, GetInternationalString("uploadfailure"), GetInternationalString("uploadcaption"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
 						return;
 					}
 
-					MessageBox.Show(this, (string)GetInternationalString("uploadsuccess"), (string)GetInternationalString("uploadcaption"), MessageBoxButtons.OK, MessageBoxIcon.Information);
+					MessageBox.Show(this, GetInternationalString("uploadsuccess"), GetInternationalString("uploadcaption"), MessageBoxButtons.OK, MessageBoxIcon.Information);
 					this.DialogResult = DialogResult.OK;
 				}
 				catch (Exception ex)
 				{
 					progressForm.Hide();
-					MessageBox.Show(this, (string)GetInternationalString("uploadfailure") + "\r\n\r\n[" + ex.Message + "]", (string)GetInternationalString("uploadcaption"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+					MessageBox.Show(this, (string)GetInternationalString("uploadfailure") + "\r\n\r\n[" + ex.Message + "]", GetInternationalString("uploadcaption"), MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
 				finally
 				{
