@@ -350,6 +350,33 @@ namespace GALBETEC.Tests
 		}
 
 		[Fact]
+		public void ComparisonTabWithoutPastAssessmentsKeepsItsChoicesWhenTheCultureChanges()
+		{
+			WriteAssessment("Only", "DiDi", true);
+			Call("ActionEditAssessment", new PackageManager().FindPackage("DiDi"), "Only");
+			TELVOTRAReportControl report = ShowReportPage();
+			Func<string, object> field = name => ReportField(report, name);
+			ComboBox peerGroups = (ComboBox)field("cPeerGroupComboBox");
+			ComboBox sizes = (ComboBox)field("cSizeComboBox");
+
+			((TALBETRA.UI.Controls.TabControl)field("reportTabControl")).SelectedTab = (TALBETRA.UI.Controls.TabPage)field("compareAssessmentsTabPage");
+			peerGroups.SelectedValue = "retail";
+			sizes.SelectedValue = "large";
+			try
+			{
+				manager.CurrentCulture = "de";
+
+				Assert.Equal("peergroup", ((ComboBox)field("cReportTypeComboBox")).SelectedValue);
+				Assert.Equal("retail", peerGroups.SelectedValue);
+				Assert.Equal("large", sizes.SelectedValue);
+			}
+			finally
+			{
+				manager.CurrentCulture = "en";
+			}
+		}
+
+		[Fact]
 		public void ComparisonTabOffersTheCompletePastAssessmentsOnly()
 		{
 			WriteAssessment("Known", "DiDi", true);

@@ -131,7 +131,9 @@ namespace GALBETEC
 					CompareAssessments();
 
 					// We need to recover the state of the UI
-					this.cAssessmentComboBox.SelectedValue = peerAssessment;
+					// (with no earlier complete assessment the list is empty: nothing to put back)
+					if (peerAssessment != null)
+						this.cAssessmentComboBox.SelectedValue = peerAssessment;
 					// Restoring the report type after the assessment changes the index, which runs
 					// cReportTypeComboBox_SelectedIndexChanged and shows the matching pickers
 					// again.
